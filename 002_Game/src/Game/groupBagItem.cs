@@ -1,0 +1,16 @@
+using UnityEngine;
+using ProtoBuf;
+using ClientServiceCommon;
+using Beltefen;
+using Proto;
+
+namespace Game
+{
+    /// <summary>
+    /// A row of three bag slots.
+    /// </summary>
+    public class groupBagItem : MonoBehaviour
+    {
+        public bagSlot[] slots = new bagSlot[3];
+    }
+}

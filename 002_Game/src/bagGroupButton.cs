@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Tags a bag filter button with the item type it selects.
+/// </summary>
+public class bagGroupButton : MonoBehaviour
+{
+    public BagManager.Type type;
+}
