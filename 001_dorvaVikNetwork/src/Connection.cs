@@ -42,7 +42,7 @@ namespace dorvaVik.Network
             socket = incomingSocket;
         }
      
-        public void Disconnect(int timeout)
+        public void Disconnect(int timeout = 0)
         {
             if (socket != null && socket.Connected)
             {

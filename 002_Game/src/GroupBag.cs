@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+namespace Game {
 /// <summary>
 /// Popup listing the owned items of one bag group; it is created lazily as a single panel and
 /// reused.
@@ -282,4 +283,5 @@ public class GroupBag : MonoBehaviour
         listView.UpdatePosition();
     }
 	
+}
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 
+namespace Game {
 /// <summary>
 /// Card showing one fighter profession, with a button to switch the target fighter to it.
 /// </summary>
@@ -108,4 +109,5 @@ public class JobPanel : MonoBehaviour
             btnChange.isEnabled = false;
         }
     }
+}
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 
+namespace Game {
 public class arenaRewardItem : MonoBehaviour
 {
     public UITexture spriteIcon;
@@ -58,4 +59,5 @@ public class arenaRewardItem : MonoBehaviour
             this.textCount.text = null;
         }
     }
+}
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 
+namespace Game {
 /// <summary>
 /// Lists an equipment piece's stats and skills and adds up its GS score.
 /// </summary>
@@ -89,4 +90,5 @@ public class bagEquipDetailHandler : MonoBehaviour
         listBar.value = 0f;
         list.UpdatePosition();
     }
+}
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Game;
 
 /// <summary>
 /// Tags a bag filter button with the item type it selects.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Game;
 
 /// <summary>
 /// One grid row of 7 item slots, reached by index 0 to 6.

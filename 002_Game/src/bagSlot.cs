@@ -1,6 +1,7 @@
 using UnityEngine;
 
 
+namespace Game {
 /// <summary>
 /// One item cell in the group bag list.
 /// </summary>
@@ -69,4 +70,5 @@ public class bagSlot : MonoBehaviour
         }
     }
 
+}
 }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+namespace Game {
 /// <summary>
 /// Virtual grid: 5 row objects are reused over all rows of 7 items, and only 4 rows fit in view.
 /// </summary>
@@ -355,4 +356,5 @@ public class bagSlotsHandler : MonoBehaviour
         movement = Vector3.Lerp(movement, movement + change * 0.35f, 0.67f);
     }
 
+}
 }

@@ -461,5 +461,15 @@ namespace Beltefen
             [ProtoEnum(Name="SLAVE", Value=4)]
             SLAVE = 4
         }
+
+        /// <summary>
+        /// Values of gender (and of the client's integer sex): a value above MALE names a boss model,
+        /// boss_{sex - MALE}. Constants, so the integer sex compares with them directly.
+        /// </summary>
+        public static class Sex
+        {
+            public const int FEMALE = 0;
+            public const int MALE = 1;
+        }
     }
 }

@@ -115,5 +115,16 @@ namespace Beltefen
                 set { this._value = value; }
             }
         }
+
+        /// <summary>
+        /// Item codes below MIN_MALL_ITEM are resources, not items (rewards and shop goods use them).
+        /// </summary>
+        public enum ITEM_TYPE
+        {
+            ITEM_TYPE_COIN = 666,
+            ITEM_TYPE_SLAVE = 777,
+            ITEM_TYPE_DIAMOND = 888,
+            MIN_MALL_ITEM = 1000
+        }
     }
 }

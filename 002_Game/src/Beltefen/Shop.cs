@@ -56,6 +56,17 @@ namespace Beltefen
         }
         
         /// <summary>
+        /// The values of Goods.money_type: TYPE_MONEY_NORMAL (0) is coin; any other type is paid
+        /// in diamonds.
+        /// </summary>
+        [global::System.Serializable, ProtoBuf.ProtoContract(Name=@"Type")]
+        public enum Type
+        {
+            [ProtoBuf.ProtoEnum(Name=@"TYPE_MONEY_NORMAL", Value=0)]
+            TYPE_MONEY_NORMAL = 0
+        }
+        
+        /// <summary>
         /// Every field is required and always written, including zero counts, false and a zero
         /// left_time.
         /// </summary>

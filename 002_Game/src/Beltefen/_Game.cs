@@ -151,6 +151,12 @@ namespace Beltefen
         [ProtoEnum(Name = @"E_ARENA_BOSS_CLOSED", Value = 146)]
         E_ARENA_BOSS_CLOSED = 146,
         
+        /// <summary>
+        /// The old arena's reward must be claimed before a new challenge.
+        /// </summary>
+        [ProtoEnum(Name = @"E_ARENA_REWARD_NOT_CLAIMED", Value = 147)]
+        E_ARENA_REWARD_NOT_CLAIMED = 147,
+        
         [ProtoEnum(Name = @"E_EXCHANGE_CODE_INVALID", Value = 150)]
         E_EXCHANGE_CODE_INVALID = 150,
         
@@ -187,6 +193,12 @@ namespace Beltefen
         
         [ProtoEnum(Name = @"E_FRIEND_BUY_LOCKED", Value = 168)]
         E_FRIEND_BUY_LOCKED = 168,
+        
+        /// <summary>
+        /// Today's sign-in was already taken; the reply still carries the roll to show.
+        /// </summary>
+        [ProtoEnum(Name = @"E_SIGNIN_COMPLETED", Value = 170)]
+        E_SIGNIN_COMPLETED = 170,
         
         [ProtoEnum(Name = @"E_SHOP_PROMOTION_END", Value = 180)]
         E_SHOP_PROMOTION_END = 180,

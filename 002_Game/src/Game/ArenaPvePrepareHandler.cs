@@ -1,11 +1,9 @@
 using System;
 using UnityEngine;
-using Phantom.Base;
-using dorvaVik.Network.Manager;
 using dorvaVik.Network;
 using Umeng;
 using Beltefen;
-using Beltefen.Gladiatus;
+using static Beltefen.Gladiatus;
 
 namespace Game
 {
@@ -67,11 +65,11 @@ namespace Game
 		
 		private void RefreshPveTeam()
 		{
-			ArenaType t = _root.arenaType;
+			Beltefen.ArenaType t = _root.arenaType;
 			// The boss arena reads its unlock levels and team row from the black arena entry, so
 			// both modes share one team.
-			if (t == ArenaType.ARENA_TYPE_BOSS)
-				t = ArenaType.ARENA_TYPE_BLACK;//boss 和黑色 同样的队伍开启位置
+			if (t == Beltefen.ArenaType.ARENA_TYPE_BOSS)
+				t = Beltefen.ArenaType.ARENA_TYPE_BLACK;//boss 和黑色 同样的队伍开启位置
 			team_unlock tu = Game.arena.GetTeamUnlock(t);
 			GladiatorData[,] teamMember = Game.player.team_member;
 			int firstValidTeamMemberIndex = -1;
@@ -101,7 +99,7 @@ namespace Game
 		}
 		
 		private void OnGladiatorRemoved(GladiatorData gd) {
-			if (_root.arenaType == ArenaType.ARENA_TYPE_BLACK || _root.arenaType == ArenaType.ARENA_TYPE_BOSS)
+			if (_root.arenaType == Beltefen.ArenaType.ARENA_TYPE_BLACK || _root.arenaType == Beltefen.ArenaType.ARENA_TYPE_BOSS)
 			{
 				RefreshPveTeam();
 			}
@@ -133,7 +131,7 @@ namespace Game
 				// A master with level 0 is shown as a map stage instead of a player.
 				if (_root.master.level > 0)
 				{
-					spriteMaskterHead.texPath = string.Format((_root.master.sex == (uint)POD_SEX.SEX_WOMEN ? "HeadIcon/waman" : "HeadIcon/man")
+					spriteMaskterHead.texPath = string.Format((_root.master.sex == (uint)Gladiatus.Sex.FEMALE ? "HeadIcon/waman" : "HeadIcon/man")
 					                                          + "{0:d2}", _root.master.face);
 					textMasterName.text = "奴隶主 " + _root.master.name + " 的队伍";
 					textMasterLevel.text = "等级 " + _root.master.level;
@@ -265,11 +263,11 @@ namespace Game
 			else
 			{
 				textName.text = Game.creative.GetQualityColor(gd.quality) + gd.name + "[-]";
-				// sex values up to SEX_MAX are human models; larger values pick a boss prefab
-				// numbered by how far they exceed SEX_MAX.
-				if (gd.sex <= (int)POD_SEX.SEX_MAX)
+				// sex values up to MALE are human models; larger values pick a boss prefab
+				// numbered by how far they exceed MALE.
+				if (gd.sex <= (int)Gladiatus.Sex.MALE)
 				{
-					bool isMan = (gd.sex == (int)POD_SEX.SEX_MAN);
+					bool isMan = (gd.sex == (int)Gladiatus.Sex.MALE);
 					mCurrentGladiator = (isMan)?mMale:mFemale;
 					if (Game.scale_rate > 1.0f)
 						mCurrentGladiator.transform.localScale = UnityEngine.Vector3.one * Game.scale_rate;
@@ -295,7 +293,7 @@ namespace Game
 						// The prefab name uses three digits. Example: an offset of 2 loads
 						// "boss_002".
 						UnityEngine.GameObject boss = Game.resource.GetObject(String.Format("boss_{0:d3}", 
-						                                                                    gd.sex - (int)POD_SEX.SEX_MAX)) as UnityEngine.GameObject;
+						                                                                    gd.sex - (int)Gladiatus.Sex.MALE)) as UnityEngine.GameObject;
 						mBossShow = (UnityEngine.Object.Instantiate(boss, mMale.transform.position, 
 						                                            UnityEngine.Quaternion.identity) as UnityEngine.GameObject).GetComponent<BossShow>();
 						if (mBossShow.is_human())
@@ -440,28 +438,28 @@ namespace Game
 		{
 			switch (reply.result)
 			{
-			case POD_ARENA_FAILED_REASON.REASON_ARENA_CLOSED:
+			case (int)Beltefen.Result.E_ARENA_CLOSED:
 				Game.MsgBox("挑战错误", "荣耀竞技场已关闭，请稍后再进入", Game.MessageType.INFO, null, "确定");
 				break;
-			case POD_ARENA_FAILED_REASON.REASON_NOT_CLAIM_OLD_ARENA_REWARD:
+			case (int)Beltefen.Result.E_ARENA_REWARD_NOT_CLAIMED:
 				Game.MsgBox("挑战错误", "请先领取竞技场奖励再进行挑战", Game.MessageType.INFO, null, "确定");
 				break;
-			case POD_ARENA_FAILED_REASON.REASON_MASTER_NOT_FOUND:
+			case (int)Beltefen.Result.E_ARENA_ENEMY_NOT_EXIST:
 				Game.MsgBox("挑战错误", "挑战者不存在，不能进行挑战", Game.MessageType.INFO, null, "确定");
 				break;
-			case POD_ARENA_FAILED_REASON.REASON_MASTER_EMPTY:
+			case (int)Beltefen.Result.E_ARENA_TEAM_EMPTY:
 				Game.MsgBox("挑战错误", "竞技场队伍为空，不能进行挑战", Game.MessageType.INFO, null, "确定");
 				break;
-			case POD_ARENA_FAILED_REASON.REASON_INVALID_MASTER:
+			case (int)Beltefen.Result.E_ARENA_TARGET_INVALID:
 				Game.MsgBox("挑战错误", "无效的挑战目标，请选择其他人进行挑战", Game.MessageType.INFO, null, "确定");
 				break;
-			case POD_ARENA_FAILED_REASON.REASON_BOSS_FINISHED:
+			case (int)Beltefen.Result.E_ARENA_BOSS_DONE:
 				Game.MsgBox("挑战错误", "当前BOSS已经挑战结束，请等待下一场战斗", Game.MessageType.INFO, null, "确定");
 				break;
-			case POD_ARENA_FAILED_REASON.REASON_BOSS_NOT_BEGIN:
+			case (int)Beltefen.Result.E_ARENA_BOSS_CLOSED:
 				Game.MsgBox("挑战错误", "当前BOSS还未开启挑战，请稍后", Game.MessageType.INFO, null, "确定");
 				break;
-			case POD_ARENA_FAILED_REASON.REASON_REQUEST_FAILED:
+			case (int)Beltefen.Result.E_ARENA_FAILED:
 				Game.MsgBox("挑战错误", "暂时无法进行挑战，请稍后", Game.MessageType.INFO, null, "确定");
 				break;
 			}

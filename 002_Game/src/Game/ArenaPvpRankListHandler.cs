@@ -136,7 +136,7 @@ namespace Game {
 				_root.RequestPvpReward();
 			} else {
 				string msg = "本场奖励将在本轮挑战结束后领取，本轮挑战结束时间为" + string.Format("{0,2:d}:{1,2:d}:{2,2:d}", pvp_rank_over_time.Hour, pvp_rank_over_time.Minute, pvp_rank_over_time.Second);
-				Game.MsgBox ("竞技场", msg, MessageType.INFO, null, "确定");
+				Game.MsgBox ("竞技场", msg, Game.MessageType.INFO, null, "确定");
 			}
 		}
 		void OnTeamManagerClicked(GameObject btn) {

@@ -237,7 +237,7 @@ namespace Game
                 {
                     textOp.text = "退出队伍";
                 }
-                else if (_currentSelect.state == Gladiatus.State.NORMAL || _currentSelect.state == Gladiatus.State.BATTLE)
+                else if (_currentSelect.state == Gladiatus.State.REST || _currentSelect.state == Gladiatus.State.BATTLE)
                 {
                     textOp.text = "加入队伍";
                     //添加引导
@@ -261,7 +261,7 @@ namespace Game
         {
             if(_currentSelect != null)
             {
-                if (_currentSelect.state != Gladiatus.State.BATTLE && _currentSelect.state != Gladiatus.State.NORMAL)
+                if (_currentSelect.state != Gladiatus.State.BATTLE && _currentSelect.state != Gladiatus.State.REST)
                     return;
                 if (_currentSelect.state == Gladiatus.State.BATTLE && _currentSelect.battle_type == (int)teamType)
                 {

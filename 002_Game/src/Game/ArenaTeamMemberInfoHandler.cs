@@ -55,7 +55,7 @@ namespace Game
         /// Shows a lock with its unlock level when the player is below lockLevel. A free unlocked
         /// slot shows an add icon. A lockLevel of 0 or less with no gladiator shows a blank.
         /// </summary>
-        public void SetData(GladiatorData gd, int lockLevel)
+        public void SetData(GladiatorData gd, int lockLevel = 0)
         {
             _gd = gd;
             // Set to true again only for a free unlocked slot, so a locked slot never counts as

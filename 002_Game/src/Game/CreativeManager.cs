@@ -256,7 +256,7 @@ namespace Game
 		}
 		void LoadCreative()
 		{
-            UnityEngine.TextAsset text = resource.GetConfig("creatives");
+            UnityEngine.TextAsset text = Game.resource.GetConfig("creatives");
 			if (text == null)
 			{
 				UnityEngine.Debug.LogError("creative item data not exist");
@@ -313,7 +313,7 @@ namespace Game
 		}
 		void LoadPropValue()
 		{
-			UnityEngine.TextAsset text = resource.GetConfig("prop_value");
+			UnityEngine.TextAsset text = Game.resource.GetConfig("prop_value");
 			if (text == null)
 			{
 				UnityEngine.Debug.LogError("prop_value data not exist");
@@ -369,7 +369,7 @@ namespace Game
 		}
 		void LoadGladiatorTrain()
 		{
-			UnityEngine.TextAsset text = resource.GetConfig("gladiator_train");
+			UnityEngine.TextAsset text = Game.resource.GetConfig("gladiator_train");
 			if (text == null)
 			{
 				UnityEngine.Debug.LogError("gladiator_train data not exist");

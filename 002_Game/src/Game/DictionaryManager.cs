@@ -11,7 +11,7 @@ namespace Game
 		Dictionary<string,string> dict;
 		public void Init()
 		{
-			UnityEngine.TextAsset text = resource.GetConfig("dictionary");
+			UnityEngine.TextAsset text = Game.resource.GetConfig("dictionary");
 			if (text == null)
 			{
 				UnityEngine.Debug.LogError("dictionary data not exist");

@@ -31,14 +31,14 @@ namespace Game
             foreach (Beltefen.Item.EquipProp ep in e.extend) {
                 // Sell value sums each property's unit price times its value as a float and
                 // truncates it to uint once at the end.
-                _coin += creative.GetPropertySellValue(ep.type) * ep.value;
+                _coin += Game.creative.GetPropertySellValue(ep.type) * ep.value;
                 this.props.Add(ep);
             }
 
             this.coin = (uint)_coin;
 
             // The cast yields null if the configured item is not equipment data.
-            this.data = itemmgr.GetItemData(e.cfgindex) as EquipmentData;
+            this.data = Game.itemmgr.GetItemData(e.cfgindex) as EquipmentData;
         }
 
         /// <summary>

@@ -75,7 +75,7 @@ namespace Game
 
                     for (int i = 0;child != null;i++, child=child.NextSibling) {
                         this.genProperties[i] = new GenProperty();
-                        this.genProperties[i].type = creative.GetPropertyType(child.Attributes["name"].Value);
+                        this.genProperties[i].type = Game.creative.GetPropertyType(child.Attributes["name"].Value);
 
                         // PART_ARMOR_HP_0 is shifted by the part type, so equip must come before
                         // modify or the type is still its default.

@@ -5,21 +5,23 @@ namespace Game
 {
 	/// <summary>
 	/// Opens the configured "flash_url" in the platform browser as soon as this procedure is
-	/// entered; it keeps no state and does nothing on leave.
+	/// entered; it keeps no state and adds nothing of its own on leave.
 	/// </summary>
 	public class FlashRedirectProcedure : ProcedureBase
 	{
-		public override void Init()
+		public FlashRedirectProcedure() : base("flash", false)
 		{
 		}
 
-		public override void OnEnter(System.Object context)
+		internal override void OnEnter()
 		{
+			base.OnEnter();
             Application.OpenURL(Game.framework.get_config("flash_url"));
 		}
 
-		public override void OnLeave()
+		internal override void OnLeave()
 		{
+			base.OnLeave();
 		}
 	}
 }

@@ -75,8 +75,8 @@ namespace Game
 				Game.guide.RegisterNoticeObject(GuideObjectIndex.GOI_HOME_SLAVE_MARKET_REFRESH, btnRefresh.transform);
                 for (int i = 0; i < slaves.Length; ++i)
                 {
-                    // Each card gets its own guide index, counting up from SLAVE0.
-                    Game.guide.RegisterNoticeObject(GuideObjectIndex.GOI_HOME_SLAVE_MARKET_SLAVE0 + i, slaves[i].transform);
+                    // Each card gets its own guide index, counting up from GOI_HOME_SLAVE_MARKET_BUY.
+                    Game.guide.RegisterNoticeObject(GuideObjectIndex.GOI_HOME_SLAVE_MARKET_BUY + i, slaves[i].transform);
                 }
 			}
 			progress_update = true;
@@ -98,7 +98,7 @@ namespace Game
 				Game.guide.UnRegisterNoticeObject(GuideObjectIndex.GOI_HOME_SLAVE_MARKET_REFRESH);
                 for (int i = 0; i < slaves.Length; ++i)
                 {
-                    Game.guide.UnRegisterNoticeObject(GuideObjectIndex.GOI_HOME_SLAVE_MARKET_SLAVE0 + i);
+                    Game.guide.UnRegisterNoticeObject(GuideObjectIndex.GOI_HOME_SLAVE_MARKET_BUY + i);
                 }
 			}
 			// The panel is destroyed on close and the static reference is cleared so instance
@@ -159,9 +159,9 @@ namespace Game
 			}
 			else
 			{
-				// Picks the gold or coin guide event to match the refresh currency; a veto cancels
+				// Picks the diamonds or coin guide event to match the refresh currency; a veto cancels
 				// the refresh.
-				if(Game.guide != null && !Game.guide.OnGuideEvent(Game.player.sg_slave_refresh_cost_type == (uint)Beltefen.CostType.GOLD ? GuideEvent.GE_GOLD_COST : GuideEvent.GE_COIN_COST, Game.player.sg_slave_refresh_cost.ToString()))
+				if(Game.guide != null && !Game.guide.OnGuideEvent(Game.player.sg_slave_refresh_cost_type == (uint)Game.MoneyType.DIAMONDS ? GuideEvent.GE_DIAMONDS_COST : GuideEvent.GE_COIN_COST, Game.player.sg_slave_refresh_cost.ToString()))
 					return;
 				if(Game.player.sg_slave_refresh_cost > Game.player.GetMoney(Game.player.sg_slave_refresh_cost_type))
 				{

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Network;
 
 namespace Game
 {
@@ -84,8 +83,8 @@ namespace Game
 			
 			for(int i=0; i<4; i++)
 			{
-                // Relies on the four HP property types being consecutive starting at HP_HEAD.
-                propHp[i].SetData((Beltefen.GladiatusPropertyType)(int)(Beltefen.GladiatusPropertyType.HP_HEAD + i), gd);
+                // Relies on the four HP property types being consecutive starting at PART_HP_0.
+                propHp[i].SetData((Beltefen.GladiatusPropertyType)(int)(Beltefen.GladiatusPropertyType.PART_HP_0 + i), gd);
 			}
 
 			quality = gd.quality;

@@ -570,6 +570,7 @@ namespace Game
         {
             COIN = 0,
             DIAMONDS = 1,
+            RMB = 2,    // shop goods paid in real money
         }
 
         public delegate void OnMessageBoxOptionClicked();
@@ -585,7 +586,7 @@ namespace Game
         /// Dialogs share one reused MessageBox, so every field must be set on each call to clear
         /// what the previous dialog left.
         /// </summary>
-        public static void MsgBox(string caption, string message, MessageType type, MessageBox.OnButtonClicked onClick, string yes = "确定")
+        public static void MsgBox(string caption, string message, MessageType type = MessageType.INFO, MessageBox.OnButtonClicked onClick = null, string yes = "确定")
         {
             MessageBox msgbox = GetMessageBox(type);
             if (msgbox == null)
@@ -623,7 +624,7 @@ namespace Game
             msgbox.gameObject.SetActive(true);
         }
 
-        public static void MsgBoxWithMoney(string caption, string message, string bottom_msg, MessageType type, MoneyType moneyType, uint money, MessageBox.OnButtonClicked onClick, string yes = "确定")
+        public static void MsgBoxWithMoney(string caption, string message, string bottom_msg, MessageType type, MoneyType moneyType, uint money, MessageBox.OnButtonClicked onClick = null, string yes = "确定")
         {
             MessageBox msgbox = GetMessageBox(type);
             if (msgbox == null)

@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Algorithm;
-using LuaInterface;
 using Beltefen;
-using Beltefen.Gladiatus;
-using Beltefen.Item;
-using Beltefen.Network;
-using Beltefen.XLua;
+using static Beltefen.Gladiatus;
+using static Beltefen.Item;
 
 namespace Game 
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Beltefen.Gladiatus;
 
 namespace Game {
     public class GladiatorProperty : MonoBehaviour {

@@ -428,7 +428,7 @@ namespace Game
             weaponTrail.sortingLayerID = 5;
             weaponTrail.gameObject.SetActive(false);
             // Default skill used by AttackUnit when it is given no skill.
-            m_SkillDefault = skillmgr.GetSkill(0);
+            m_SkillDefault = Game.skillmgr.GetSkill(0);
 
         }
 
@@ -595,7 +595,7 @@ namespace Game
         private void SetFace (int iFaceId) {
             GameObject faceGameObject = this.transform.Find("body").gameObject.transform.Find("face").gameObject;
             string strFaceName = "face_" + m_strSex + "_" + iFaceId;
-            resource.AssignSprite(strFaceName, "face", faceGameObject.GetComponent<SpriteRenderer>());
+            Game.resource.AssignSprite(strFaceName, "face", faceGameObject.GetComponent<SpriteRenderer>());
         }
 
         private void SetHair(int iHairId)
@@ -604,7 +604,7 @@ namespace Game
             if (iHairId != 0)
             {
                 string strHairName = "hair_" + m_strSex + "_" + iHairId;
-                resource.AssignSprite(strHairName, "hair", hairGameObject.GetComponent<SpriteRenderer>());
+                Game.resource.AssignSprite(strHairName, "hair", hairGameObject.GetComponent<SpriteRenderer>());
             }
             else
             {
@@ -618,7 +618,7 @@ namespace Game
             if (iBeardId != 0)
             {
                 string strBeardName = "beard_" + m_strSex + "_" + iBeardId;
-                resource.AssignSprite(strBeardName, "beard", beardGameObject.GetComponent<SpriteRenderer>());
+                Game.resource.AssignSprite(strBeardName, "beard", beardGameObject.GetComponent<SpriteRenderer>());
             }
             else
             {
@@ -688,7 +688,7 @@ namespace Game
             }
             // If the sheet is missing, every weapon sprite is cleared. If the sheet exists,
             // renderers with no matching sprite name are cleared one by one.
-            Sprite[] lstSprite = resource.LoadAllSprite(strWeaponName);
+            Sprite[] lstSprite = Game.resource.LoadAllSprite(strWeaponName);
             if (lstSprite == null)
             {
                 for (int i = 0; i < livingrenders.Length; i++)
@@ -770,10 +770,10 @@ namespace Game
                 Debug.LogWarning("glad " + this.gameObject.GetHashCode() + " part " + ePart + " may not initialize");
                 return;
             }
-            Sprite[] lstSprite = resource.LoadAllSprite(m_EquipPathPrefix[(int)ePart] + m_strSex + "_" + iEquipmentSet);
+            Sprite[] lstSprite = Game.resource.LoadAllSprite(m_EquipPathPrefix[(int)ePart] + m_strSex + "_" + iEquipmentSet);
             if (lstSprite == null)
             {
-                lstSprite = resource.LoadAllSprite(m_EquipPathPrefix[(int)ePart] + m_strSex + "_" + 102);
+                lstSprite = Game.resource.LoadAllSprite(m_EquipPathPrefix[(int)ePart] + m_strSex + "_" + 102);
                 if (lstSprite == null)
                 {
                     for (int i = 0; i < livingrenders.Length; i++)
@@ -1655,7 +1655,7 @@ namespace Game
             }
             Debug.Log("show partical " + particle);
 
-            UnityEngine.Object o = resource.GetObject(particle);
+            UnityEngine.Object o = Game.resource.GetObject(particle);
             GameObject goParticle = Instantiate(o) as GameObject;
             particleHelper ph = goParticle.AddComponent(typeof(particleHelper)) as particleHelper;
             SpriteRenderer sr = tran.GetComponent<SpriteRenderer>();

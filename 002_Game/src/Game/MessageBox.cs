@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Guide;
 
 namespace Game
 {
@@ -321,20 +320,20 @@ namespace Game
 				mTextMoneyValue.text = value > 0 ? value.ToString () : string.Empty;
 			} }
 		
-		public MessageType type {
+		public Game.MessageType type {
 			set
 			{
-				if (value == MessageType.Info)
+				if (value == Game.MessageType.INFO)
 					Game.resource.AssignTexture ("Icon/SignInfo", mSpriteIcon);
 				else
 					Game.resource.AssignTexture ("Icon/SignAsk", mSpriteIcon);
 			}
 		}
 		
-		public MoneyType moneyType {
+		public Game.MoneyType moneyType {
 			set
 			{
-				if (value == MoneyType.Diamond)
+				if (value == Game.MoneyType.DIAMONDS)
 					Game.resource.AssignTexture ("Icon/IconDiamonds", mSpriteMoneyIcon);
 				else if (mTextMoneyValue.text != string.Empty)
 					Game.resource.AssignTexture ("Icon/IconCoin", mSpriteMoneyIcon);

@@ -229,11 +229,11 @@ namespace Game
 
         void log(LogLevel level, string msg)
         {
-            if (level == LogLevel.Error)
+            if (level == LogLevel.LL_ERROR)
                 Debug.LogError(msg);
-            else if (level == LogLevel.Warning)
+            else if (level == LogLevel.LL_WARNING)
                 Debug.LogWarning(msg);
-            else if (level != LogLevel.Debug)
+            else if (level != LogLevel.LL_DEBUG)
                 Debug.Log(level + " " + msg);
         }
 
@@ -375,7 +375,7 @@ namespace Game
             {
                 _conn = null;
             }
-            if (type == MessageBox.ButtonType.OK)
+            if (type == MessageBox.ButtonType.YES)
             {
                 if (Game.guide != null && Game.guide.IsGuiding)
                     Game.guide.Pause(false);

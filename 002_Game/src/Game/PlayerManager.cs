@@ -34,7 +34,7 @@ namespace Game
         private bool _show_making_result = false;
         public List<uint> _decorate;
         public float _mission_refresh_time = 0;
-        public List<Mission> _missions;
+        public List<Beltefen.Mission> _missions;
 
         PvpRankResult pvpRankResult;
         List<string> pvpRankResultNotify = new List<string>();
@@ -57,7 +57,7 @@ namespace Game
         public uint pvp_battle_count;
         public uint pvp_battle_success_count;
         public uint pvp_battle_streak_success_count;
-        public ArenaType lastBattleType = ArenaType.ARENA_TYPE_INVALID;
+        public Beltefen.ArenaType lastBattleType = Beltefen.ArenaType.ARENA_TYPE_INVALID;
         public uint pve_gold_rank;
         private List<uint> _pve_ranks;
 
@@ -415,7 +415,7 @@ namespace Game
             // Costs are reloaded first because the later steps and the UI read the sg_ values.
             InitCost();
 
-            lastBattleType = ArenaType.ARENA_TYPE_INVALID;
+            lastBattleType = Beltefen.ArenaType.ARENA_TYPE_INVALID;
 
             _guid = player.guid;
             // The team is rebuilt from each gladiator's BATTLE state, so the old slots must be
@@ -507,7 +507,7 @@ namespace Game
 
             //items
             Game.bag.Reset();
-            foreach (Item item in player.items)
+            foreach (Beltefen.Item item in player.items)
             {
                 Game.bag.AddItem(item, false);
             }
@@ -596,7 +596,7 @@ namespace Game
             {
                 for (int i = 0; i < _missions.Count; i++)
                 {
-                    Mission mission = _missions[i];
+                    Beltefen.Mission mission = _missions[i];
                     if (mission.finished && !mission.received)
                     {
                         ++reward;
@@ -1220,7 +1220,7 @@ namespace Game
 
             Game.bag.ProcessReward("mining", reply.reward);
 
-            foreach (Item item in reply.reward.items)
+            foreach (Beltefen.Item item in reply.reward.items)
             {
                 itemCount += item.count;
                 if (itemIDs.ContainsKey(item.cfgindex))
@@ -1313,7 +1313,7 @@ namespace Game
             return null;
         }
 
-        void ConsumeItems(List<Item> items)
+        void ConsumeItems(List<Beltefen.Item> items)
         {
             Game.bag.ConsumeItems(items);
         }
@@ -1409,7 +1409,7 @@ namespace Game
                 return;
             }
             GladiatorData glad = Game.player.FindGladiator(reply.guid);
-            Item item = reply.equipment;
+            Beltefen.Item item = reply.equipment;
             if (item != null)
             {
                 Debug.Log("create equipment " + item.guid + " of " + item.cfgindex + " on " + item.bagpos);
@@ -1538,7 +1538,7 @@ namespace Game
 
         void onGmAddEquipReply(dorvaVik.Network.Connection conn, GameMasterCommandAddEquipItemReply reply)
         {
-            Item item = reply.equipment;
+            Beltefen.Item item = reply.equipment;
             Debug.Log("gm add equipment " + item.guid + " of " + item.cfgindex + " on " + item.bagpos);
             Game.bag.AddItem(item);
         }
@@ -2050,7 +2050,7 @@ namespace Game
             Debug.Log("Change arena team " + reply.type + " of pos " + reply.pos + " by target guid " + reply.guid);
         }
 
-        public void ChangeArenaTeam(ArenaType type, int pos, ulong guid)
+        public void ChangeArenaTeam(Beltefen.ArenaType type, int pos, ulong guid)
         {
             ArenaBattleChangeMemberRequest req = new ArenaBattleChangeMemberRequest();
             req.type = type;
@@ -2263,9 +2263,9 @@ namespace Game
         /// state is subtracted and the new one is added. A mission_id of uint.MaxValue, or a
         /// received mission, removes the entry.
         /// </summary>
-        void UpdateMission(Mission m, bool single = true)
+        void UpdateMission(Beltefen.Mission m, bool single = true)
         {
-            Mission mission = null;
+            Beltefen.Mission mission = null;
             for (int i = 0; i < _missions.Count; ++i)
             {
                 if (_missions[i].group_id == m.group_id)
@@ -2278,7 +2278,7 @@ namespace Game
             if (mission == null && m.mission_id != uint.MaxValue)
             {
                 //add mission
-                mission = new Mission();
+                mission = new Beltefen.Mission();
                 mission.group_id = m.group_id;
                 mission.mission_id = m.mission_id;
                 mission.received = m.received;
@@ -2459,13 +2459,13 @@ namespace Game
         public delegate void MiningPointUpdateHandler(uint point);
         public event MiningPointUpdateHandler onMiningPointUpdated;
 
-        public delegate void ArenaTeamChangeHandler(ArenaType type, int pos, GladiatorData gd, GladiatorData oldgd);
+        public delegate void ArenaTeamChangeHandler(Beltefen.ArenaType type, int pos, GladiatorData gd, GladiatorData oldgd);
         public event ArenaTeamChangeHandler OnArenaTeamChanged;
 
         public delegate void MailUpdateHandler(Mail m);
         public event MailUpdateHandler onMailUpdate;
 
-        public delegate void MissionUpdateHandler(Mission m, bool del, bool single);
+        public delegate void MissionUpdateHandler(Beltefen.Mission m, bool del, bool single);
         public event MissionUpdateHandler onMissionUpdate;
 
         public delegate void RewardUpdateHandler();

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Game;
 using Beltefen;
-using lorviDor.Debug;
-using dorvaVik.Network.Manager;
 using dorvaVik.Network;
 
 namespace Game
@@ -14,24 +12,24 @@ namespace Game
 	{
 		public ProcedureBattle() : base("battle", false)
 		{
-			network.RegisterRequestReply(typeof(ArenaOperations), typeof(ArenaResult));
+			Game.network.RegisterRequestReply(typeof(ArenaOperations), typeof(ArenaResult));
 		}
 
 		void onArenaResult(Connection conn, ArenaResult arenaResult) {
-			arena.onArenaResult(conn, arenaResult);
+			Game.arena.onArenaResult(conn, arenaResult);
 		}
 
 		internal override void OnEnter()
 		{
 			base.OnEnter();
-			arena.BuildArena();
+			Game.arena.BuildArena();
 			// Registered after the arena is built, so results always find it ready.
-			network.Register<ArenaResult>(onArenaResult);
+			Game.network.Register<ArenaResult>(onArenaResult);
 		}
 
 		internal override void OnUpdate()
 		{
-			arena.Update();
+			Game.arena.Update();
 		}
 
 		internal override void OnLeave()
@@ -39,7 +37,7 @@ namespace Game
 			base.OnLeave();
 
 			// Unregistered on leave so a late result does not reach a torn-down arena.
-			network.UnRegister<ArenaResult>(onArenaResult);
+			Game.network.UnRegister<ArenaResult>(onArenaResult);
 		}
 	}
 }

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Game;
 using Beltefen;
-using lorviDor.Debug;
-using dorvaVik.Network.Manager;
 using dorvaVik.Network;
 
 namespace Game
@@ -14,8 +12,8 @@ namespace Game
 		public ProcedureHome() : base("home", false)
 		{
 			// Both reply types are registered for the same request type.
-			network.RegisterRequestReply(typeof(ArenaRequest3), typeof(Arena));
-			network.RegisterRequestReply(typeof(ArenaRequest3), typeof(ArenaReply3));
+			Game.network.RegisterRequestReply(typeof(ArenaRequest3), typeof(Arena));
+			Game.network.RegisterRequestReply(typeof(ArenaRequest3), typeof(ArenaReply3));
 		}
 
 		/// <summary>
@@ -34,34 +32,34 @@ namespace Game
 
             Debug.Log("enter home");
 
-			network.Register<Arena>(onArena);
+			Game.network.Register<Arena>(onArena);
 
 			freeTime = 0.0f;
 
 			// The idle timer runs only for players at level 5 or below.
-			if (player.level <= 5) {
-                framework.onPostUpdate += OnPostUpdate;
+			if (Game.player.level <= 5) {
+                Game.framework.onPostUpdate += OnPostUpdate;
 			}
 			// Only one home popup is shown: a notice first, then the PvP rank result, then a
 			// guide, and only then a follow-up screen for the last battle.
-			if (!notice.CheckShowHomeNotice()) {
-				if (player.ProcessPvpRankResult()) {
+			if (!Game.notice.CheckShowHomeNotice()) {
+				if (Game.player.ProcessPvpRankResult()) {
 				}
 				else {
-					if (guide != null && guide.IsGuiding) {
+					if (Game.guide != null && Game.guide.IsGuiding) {
 						// This return also skips channelInterface.OnHomeEnter.
 						return;
 					}
 					else {
-						switch (player.lastBattleType) {
-							case ArenaType.ARENA_TYPE_BLACK:
-								switch (player.battleEndOp) {
+						switch (Game.player.lastBattleType) {
+							case Beltefen.ArenaType.ARENA_TYPE_BLACK:
+								switch (Game.player.battleEndOp) {
 									case PlayerManager.BattleEndOp.BEO_RESTART:
-									arenaHandler.instance.ShowPvePrepare(player.lastBattleLocation, player.lastBattleLevel);
+									arenaHandler.instance.ShowPvePrepare(Game.player.lastBattleLocation, Game.player.lastBattleLevel);
 									break;
 									case PlayerManager.BattleEndOp.BEO_NEXT:
 									// "Next" opens the level after the last one played.
-									arenaHandler.instance.ShowPvePrepare(player.lastBattleLocation, player.lastBattleLevel + 1);
+									arenaHandler.instance.ShowPvePrepare(Game.player.lastBattleLocation, Game.player.lastBattleLevel + 1);
 									break;
 									default:
 									arenaHandler.instance.ShowPveLevel();
@@ -69,12 +67,12 @@ namespace Game
 								}
 								break;
 
-							case ArenaType.ARENA_TYPE_AREA_OF_DAY:
+							case Beltefen.ArenaType.ARENA_TYPE_AREA_OF_DAY:
 								arenaHandler.instance.ShowPvpRank();
 								break;
 
-							case ArenaType.ARENA_TYPE_BOSS:
-								switch (player.battleEndOp) {
+							case Beltefen.ArenaType.ARENA_TYPE_BOSS:
+								switch (Game.player.battleEndOp) {
 									case PlayerManager.BattleEndOp.BEO_RESTART:
 										arenaHandler.instance.ShowBossPrepare();
 									break;
@@ -95,11 +93,11 @@ namespace Game
 		{
 			freeTime = 0.0f;
 			base.OnLeave();
-			network.UnRegister<Arena>(onArena);
+			Game.network.UnRegister<Arena>(onArena);
 			// Uses the same level check as OnEnter. If the level changes while at home, the
 			// handler removal no longer matches the add.
-			if (player.level <= 5) {
-                framework.onPostUpdate -= OnPostUpdate;
+			if (Game.player.level <= 5) {
+                Game.framework.onPostUpdate -= OnPostUpdate;
 			}
 			channelInterface.OnHomeLeave();
 		}
@@ -116,8 +114,8 @@ namespace Game
 				freeTime += Time.deltaTime;
 				if (freeTime >= 20.0f) {
 				Debug.Log("free time now is " + freeTime);
-					if (guide != null) {
-                    	guide.OnGuideEvent(GuideEvent.GE_FREE_TIMEOUT);
+					if (Game.guide != null) {
+                    	Game.guide.OnGuideEvent(GuideEvent.GE_FREE_TIMEOUT);
 					}
 				}
 			}

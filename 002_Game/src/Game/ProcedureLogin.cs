@@ -1,7 +1,5 @@
 using UnityEngine;
 using Game;
-using lorviDor.Debug;
-using dorvaVik.Network.Manager;
 using dorvaVik.Network;
 
 namespace Game
@@ -19,21 +17,21 @@ namespace Game
 
 			// The login stage resets session state: it clears notices, the guide and friends,
 			// signs out of analytics and shuts down the network.
-			resource.StartGps();
-			if (notice != null) {
-				notice.Clear();
+			Game.resource.StartGps();
+			if (Game.notice != null) {
+				Game.notice.Clear();
 			}
-			resource.CheckVersion();
-			if (guide != null) {
-				guide.Destroy();
+			Game.resource.CheckVersion();
+			if (Game.guide != null) {
+				Game.guide.Destroy();
 			}
-			if (player != null) {
-				player.friends = null;
+			if (Game.player != null) {
+				Game.player.friends = null;
 			}
 			Umeng.GA.ProfileSignOff();
-			network.Shutdown();
+			Game.network.Shutdown();
 			// Set after Shutdown so no user handling carries into the next session.
-			network.user_handling = false;
+			Game.network.user_handling = false;
 		}
 	}
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Game;
-using lorviDor.Debug;
-using dorvaVik.Network.Manager;
+using Beltefen;
 using dorvaVik.Network;
 
 namespace Game
@@ -28,7 +27,7 @@ namespace Game
 
 			UnityEngine.Debug.Log("进入Main流程");
 
-			network.Register<Arena>(onArena);
+			Game.network.Register<Arena>(onArena);
 		}
 
 		internal override void OnLeave()
@@ -36,7 +35,7 @@ namespace Game
 			base.OnLeave();
 
 			// Unregistered so the handler does not trigger a second switch to battle.
-			network.UnRegister<Arena>(onArena);
+			Game.network.UnRegister<Arena>(onArena);
 		}
 	}
 }

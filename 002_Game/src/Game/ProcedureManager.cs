@@ -30,6 +30,7 @@ namespace Game
             RegisterProcedure(new ProcedureMain());
             RegisterProcedure(new ProcedureShow());
             RegisterProcedure(new ProcedureHome());
+            RegisterProcedure(new FlashRedirectProcedure());
             // Registration picks the initial stage, so OnEnter runs only after every stage is in
             // the dictionary.
             if (_currentProcedure != null)

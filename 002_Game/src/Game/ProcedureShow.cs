@@ -1,7 +1,5 @@
 using UnityEngine;
 using Game;
-using lorviDor.Debug;
-using dorvaVik.Network.Manager;
 using dorvaVik.Network;
 
 namespace Game

@@ -5,14 +5,6 @@ using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
 
-using ICSharpCode.SharpZipLib.BZip2;
-using ICSharpCode.SharpZipLib.Core;
-using ICSharpCode.SharpZipLib.GZip;
-using ICSharpCode.SharpZipLib.Tar;
-using ICSharpCode.SharpZipLib.Checksums;
-using ICSharpCode.SharpZipLib.Zip.Compression;
-using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
-
 namespace Game
 {
     public class ResManager : MonoBehaviour
@@ -113,7 +105,7 @@ namespace Game
             {
                 showInstallNotify = false;
 
-                Game.MsgBox("更新", "更新程序可能没有正确安装，是否尝试再次安装？", MessageType.ASK, delegate(MessageBox.ButtonType type)
+                Game.MsgBox("更新", "更新程序可能没有正确安装，是否尝试再次安装？", Game.MessageType.ASK, delegate(MessageBox.ButtonType type)
                 {
                     app_install_quit = (type == MessageBox.ButtonType.NO);
                     app_installing = false;
@@ -239,7 +231,7 @@ namespace Game
             {
                 debug = "检查版本失败:" + www.error;
                 Debug.LogError("check version failed:" + www.error);
-                Game.MsgBox("更新失败", "暂时无法获取版本信息，请稍后重试", MessageType.INFO, null, "确定");
+                Game.MsgBox("更新失败", "暂时无法获取版本信息，请稍后重试", Game.MessageType.INFO, null, "确定");
 
                 check_version = false;
                 show_debug = false;
@@ -262,7 +254,7 @@ namespace Game
 
                     Debug.LogError("version query failed");
 
-                    Game.MsgBox("更新失败", "获取版本信息失败，请稍后重试", MessageType.INFO, null, "确定");
+                    Game.MsgBox("更新失败", "获取版本信息失败，请稍后重试", Game.MessageType.INFO, null, "确定");
 
                     check_version = false;
                     show_debug = false;
@@ -285,7 +277,7 @@ namespace Game
                 debug = "版本信息解析失败";
 
                 Debug.LogError("version parse failed:" + e + "\n" + e.StackTrace);
-                Game.MsgBox("更新失败", "获取版本信息失败，请稍后重试", MessageType.INFO, null, "确定");
+                Game.MsgBox("更新失败", "获取版本信息失败，请稍后重试", Game.MessageType.INFO, null, "确定");
 
                 check_version = false;
                 show_debug = false;
@@ -303,7 +295,7 @@ namespace Game
         {
             if (!Game.IsNetworkConnected())
             {
-                Game.MsgBox("检查更新", "网络连接不可用，请检查是否开启了无线网络", MessageType.INFO, delegate(MessageBox.ButtonType type)
+                Game.MsgBox("检查更新", "网络连接不可用，请检查是否开启了无线网络", Game.MessageType.INFO, delegate(MessageBox.ButtonType type)
                 {
                     check_version = false;
                     show_debug = false;
@@ -372,7 +364,7 @@ namespace Game
                     {
                         debug = "检查版本失败:" + www.error;
                         Debug.LogError("check version failed:" + www.error);
-                        Game.MsgBox("更新失败", "暂时无法获取版本信息，请稍后重试。", MessageType.INFO, null, "确定");
+                        Game.MsgBox("更新失败", "暂时无法获取版本信息，请稍后重试。", Game.MessageType.INFO, null, "确定");
 
                         check_version = false;
                         show_debug = false;
@@ -409,7 +401,7 @@ namespace Game
 
                         Debug.LogError("version query failed :" + www.text);
 
-                        Game.MsgBox("更新失败", "暂时无法获取当前版本信息，请稍后重试", MessageType.INFO, null, "确定");
+                        Game.MsgBox("更新失败", "暂时无法获取当前版本信息，请稍后重试", Game.MessageType.INFO, null, "确定");
 
                         check_version = false;
                         show_debug = false;
@@ -460,7 +452,7 @@ namespace Game
                     debug = "版本信息解析失败";
 
                     Debug.LogError("version parse failed:" + www.text + "\n" + e);
-                    Game.MsgBox("更新失败", "暂时无法获取当前版本信息，请稍后重试", MessageType.INFO, null, "确定");
+                    Game.MsgBox("更新失败", "暂时无法获取当前版本信息，请稍后重试", Game.MessageType.INFO, null, "确定");
 
                     check_version = false;
                     show_debug = false;
@@ -476,7 +468,7 @@ namespace Game
                 if (Game.GetNetworkType().ToLower() != "wifi")
                 {
                     user_setup = false;
-                    Game.MsgBox("检查更新", "推荐使用WLAN下载，检测到您当前的WLAN还未打开或连接，是否继续下载", MessageType.ASK, delegate(MessageBox.ButtonType type)
+                    Game.MsgBox("检查更新", "推荐使用WLAN下载，检测到您当前的WLAN还未打开或连接，是否继续下载", Game.MessageType.ASK, delegate(MessageBox.ButtonType type)
                     {
                         if (type == MessageBox.ButtonType.NO)
                             continue_download = false;
@@ -510,7 +502,7 @@ namespace Game
                 {
                     debug = "下载游戏更新包失败：" + download.error;
                     Debug.LogError("download new package failed: " + download.url + "," + download.error);
-                    Game.MsgBox("更新失败", "游戏更新包暂时无法下载，请稍后重试", MessageType.INFO, null, "确定");
+                    Game.MsgBox("更新失败", "游戏更新包暂时无法下载，请稍后重试", Game.MessageType.INFO, null, "确定");
 
                     download_progress = null;
                     download.Dispose();
@@ -536,7 +528,7 @@ namespace Game
                     debug = "游戏更新包本地保存失败：" + e.Message;
 
                     Debug.LogError("save new package failed: " + e);
-                    Game.MsgBox("更新失败", "游戏更新包保存失败，请稍后重试", MessageType.INFO, null, "确定");
+                    Game.MsgBox("更新失败", "游戏更新包保存失败，请稍后重试", Game.MessageType.INFO, null, "确定");
 
                     download_progress = null;
                     download.Dispose();
@@ -599,7 +591,7 @@ namespace Game
                 {
                     debug = "获取安装资源版本失败：" + e.Message;
                     Debug.LogError("load full version failed: " + e);
-                    Game.MsgBox("更新失败", "游戏安装资源版本获取失败，请稍后重试", MessageType.INFO, null, "确定");
+                    Game.MsgBox("更新失败", "游戏安装资源版本获取失败，请稍后重试", Game.MessageType.INFO, null, "确定");
 
                     check_version = false;
                     show_debug = false;
@@ -635,7 +627,7 @@ namespace Game
                             else
                             {
                                 debug = "本地资源版本文件加载失败：" + www.error;
-                                Game.MsgBox("更新失败", "本地资源版本文件加载失败，请稍后重试", MessageType.INFO, null, "确定");
+                                Game.MsgBox("更新失败", "本地资源版本文件加载失败，请稍后重试", Game.MessageType.INFO, null, "确定");
 
                                 Debug.LogError("local version file exact load failed:" + www.error);
                                 www.Dispose();
@@ -656,7 +648,7 @@ namespace Game
                     byte[] data;
                     if (!GetVersionList(www.bytes, out data, apkVersionFile, true))
                     {
-                        Game.MsgBox("更新失败", "本地资源版本文件列表加载失败，请稍后重试", MessageType.INFO, null, "确定");
+                        Game.MsgBox("更新失败", "本地资源版本文件列表加载失败，请稍后重试", Game.MessageType.INFO, null, "确定");
 
                         www.Dispose();
                         www = null;
@@ -698,7 +690,7 @@ namespace Game
                                 {
                                     debug = "本地版本资源文件获取失败：" + download.error;
                                     Debug.LogError("download apk resource file " + newFile[i] + " failed:" + download.error);
-                                    Game.MsgBox("更新失败", "本地版本资源文件获取失败，请稍后重试", MessageType.INFO, null, "确定");
+                                    Game.MsgBox("更新失败", "本地版本资源文件获取失败，请稍后重试", Game.MessageType.INFO, null, "确定");
                                 
                                     download_progress = null;
                                     download.Dispose();
@@ -723,7 +715,7 @@ namespace Game
                                 {
                                     debug = "本地版本资源文件头部读取错误";
                                     Debug.LogError("read apk file header failed:" + newFile[i]);
-                                    Game.MsgBox("更新失败", "本地版本资源文件头部读取错误，请稍后重试", MessageType.INFO, null, "确定");
+                                    Game.MsgBox("更新失败", "本地版本资源文件头部读取错误，请稍后重试", Game.MessageType.INFO, null, "确定");
                                 
                                     download_progress = null;
                                     download.Dispose();
@@ -745,7 +737,7 @@ namespace Game
                         {
                             debug = "本地版本资源文件读取错误：" + e.Message;
                             Debug.LogError("read apk file failed:" + newFile[i] + "," + e);
-                            Game.MsgBox("更新失败", "本地版本资源文件读取错误，请稍后重试", MessageType.INFO, null, "确定");
+                            Game.MsgBox("更新失败", "本地版本资源文件读取错误，请稍后重试", Game.MessageType.INFO, null, "确定");
                         
                             download_progress = null;
                             download.Dispose();
@@ -791,7 +783,7 @@ namespace Game
                     {
                         debug = "本地版本资源文件保存失败：" + e.Message;
                         Debug.LogError("save apk version file failed:" + e);
-                        Game.MsgBox("更新失败", "本地版本文件列表保存失败，请稍后重试", MessageType.INFO, null, "确定");
+                        Game.MsgBox("更新失败", "本地版本文件列表保存失败，请稍后重试", Game.MessageType.INFO, null, "确定");
                         check_version = false;
                         show_debug = false;
                         yield break;
@@ -830,7 +822,7 @@ namespace Game
                         {
                             debug = "新版本文件下载失败：" + www.error;
                             Debug.LogError("new version failed download failed:" + www.error);
-                            Game.MsgBox("更新失败", "无法获取新版本文件，请稍后重试", MessageType.INFO, null, "确定");
+                            Game.MsgBox("更新失败", "无法获取新版本文件，请稍后重试", Game.MessageType.INFO, null, "确定");
 
                             www.Dispose();
                             www = null;
@@ -848,7 +840,7 @@ namespace Game
                 byte[] data;
                 if (!GetVersionList(www.bytes, out data, newVersionFile, false))
                 {
-                    Game.MsgBox("更新失败", "新版本文件读取发生错误，请稍后重试", MessageType.INFO, null, "确定");
+                    Game.MsgBox("更新失败", "新版本文件读取发生错误，请稍后重试", Game.MessageType.INFO, null, "确定");
 
                     www.Dispose();
                     www = null;
@@ -889,7 +881,7 @@ namespace Game
                             {
                                 debug = "新版本资源文件下载失败：" + download.error;
                                 Debug.LogError("download resource file " + newFile[i] + " failed:" + download.error);
-                                Game.MsgBox("更新失败", "资源文件下载失败，请稍后重试", MessageType.INFO, null, "确定");
+                                Game.MsgBox("更新失败", "资源文件下载失败，请稍后重试", Game.MessageType.INFO, null, "确定");
 
                                 download_progress = null;
                                 download.Dispose();
@@ -915,7 +907,7 @@ namespace Game
                             {
                                 debug = "资源文件下载错误";
                                 Debug.LogError("download file header failed:" + newFile[i]);
-                                Game.MsgBox("更新失败", "资源文件头部读取错误，请稍后重试", MessageType.INFO, null, "确定");
+                                Game.MsgBox("更新失败", "资源文件头部读取错误，请稍后重试", Game.MessageType.INFO, null, "确定");
 
                                 download_progress = null;
                                 download.Dispose();
@@ -936,7 +928,7 @@ namespace Game
                     {
                         debug = "资源文件下载错误：" + e.Message;
                         Debug.LogError("download file failed:" + newFile[i] + "," + e);
-                        Game.MsgBox("更新失败", "资源文件头部读取错误，请稍后重试", MessageType.INFO, null, "确定");
+                        Game.MsgBox("更新失败", "资源文件头部读取错误，请稍后重试", Game.MessageType.INFO, null, "确定");
                         
                         download_progress = null;
                         download.Dispose();
@@ -975,7 +967,7 @@ namespace Game
                 {
                     debug = "资源文件保存错误：" + e.Message;
                     Debug.LogError("download version file save failed:" + e);
-                    Game.MsgBox("更新失败", "资源文件列表保存错误，请稍后重试", MessageType.INFO, null, "确定");
+                    Game.MsgBox("更新失败", "资源文件列表保存错误，请稍后重试", Game.MessageType.INFO, null, "确定");
                     check_version = false;
                     show_debug = false;
                     yield break;

@@ -147,7 +147,7 @@ public class skillPanel : MonoBehaviour {
 		// Gladiators of artifact quality cannot forget skills; only a message is shown.
 		if(_gd.quality == Quality.QUALITY_ARTIFACT)
 		{
-			Game.MsgBox("技能遗忘","好友角斗士不能遗忘技能，他会自我成长",MessageType.INFO,null,"确定");
+			Game.MsgBox("技能遗忘","好友角斗士不能遗忘技能，他会自我成长",Game.MessageType.INFO,null,"确定");
 			return;
 		}
 		skillItemHandler sih = btn.GetComponentInParent<skillItemHandler>();
@@ -156,8 +156,8 @@ public class skillPanel : MonoBehaviour {
 		{
 			// Levels are stored from zero and shown from one.
 			string msg = "您确定遗忘 "+_gd.name+"  等级"+(sih.data.level+1)+" "+sih.data.skill.name + " 吗？";
-			Game.MsgBox("技能遗忘",msg,MessageType.ASK,delegate(MessageBox.ButtonType type) {
-				if(type == MessageBox.ButtonType.BUTTON_OK)
+			Game.MsgBox("技能遗忘",msg,Game.MessageType.ASK,delegate(MessageBox.ButtonType type) {
+				if(type == MessageBox.ButtonType.YES)
 				{
 					Game.player.GladiatorDropSkill(_gd,sih.data);
 				}

@@ -257,7 +257,7 @@ namespace Game {
                                 gladiator.setEquipment((Beltefen.Gladiatus.EquipmentType)j, 0, 0);
                                 for (int k = 0; k < equip.props.Count; k++)
                                 {
-                                    gladiator.AddProp((Beltefen.Gladiatus.PropertyType)equip.props[k].type, -(int)equip.props[k].value);
+                                    gladiator.AddProp((Beltefen.GladiatusPropertyType)equip.props[k].type, -(int)equip.props[k].value);
                                 }
                                 Game.bag.DelItem(equip.guid);
                             }

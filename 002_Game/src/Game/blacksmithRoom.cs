@@ -169,12 +169,12 @@ namespace Game
         }
 
         /// <summary>
-        /// Any state other than IDLE is treated as forging and restarts the timer from the
+        /// Any state other than REST is treated as forging and restarts the timer from the
         /// gladiator's current progress times.
         /// </summary>
         void OnStateChanged(GladiatorData gd, Beltefen.Gladiatus.State newState, Beltefen.Gladiatus.State oldState)
         {
-            if (newState == Beltefen.Gladiatus.State.IDLE)
+            if (newState == Beltefen.Gladiatus.State.REST)
             {
                 currentGs.transform.rotation = Quaternion.Euler(0, 0, 0);
                 Animator anim = currentGs.GetComponent<Animator>();

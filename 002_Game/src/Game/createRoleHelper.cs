@@ -1,5 +1,4 @@
 using UnityEngine;
-using dorvaVik.Network.Manager;
 using Game;
 using Beltefen;
 

@@ -126,7 +126,7 @@ namespace Game
                 {
                     // The guide can veto the confirmation; a false return stops the dialog from
                     // opening.
-                    if (!Game.guide.OnGuideEvent(ci.money_type == Game.MoneyType.DIAMONDS ? GuideEvent.GE_MAKING_CONFIRM_DIAMONDS : GuideEvent.GE_MAKING_CONFIRM_COIN, ci.money.ToString()))
+                    if (!Game.guide.OnGuideEvent(ci.money_type == Game.MoneyType.DIAMONDS ? GuideEvent.GE_DIAMONDS_COST : GuideEvent.GE_COIN_COST, ci.money.ToString()))
                     {
                         return;
                     }
@@ -147,7 +147,7 @@ namespace Game
 
                 Game.MsgBoxWithItem("装备打造", cost, "是否确认打造？             ", Game.MessageType.ASK, ci.money_type, ci.money, items, (MessageBox.ButtonType type) =>
                 {
-                    if (type == MessageBox.ButtonType.OK)
+                    if (type == MessageBox.ButtonType.YES)
                     {
                         // The request goes through the shop root only after OK, so cancelling
                         // sends nothing.

@@ -51,7 +51,7 @@ namespace Game
             }
             else
             {
-                spriteMoneyType.texPath = (data.money_type != Game.MoneyType.COIN) ? "Icon/IconDiamonds" : "Icon/IconCoin";
+                spriteMoneyType.texPath = (data.money_type != (int)Game.MoneyType.COIN) ? "Icon/IconDiamonds" : "Icon/IconCoin";
                 textMoney.text = data.money.ToString();
             }
 

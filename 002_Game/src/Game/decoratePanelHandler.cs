@@ -277,27 +277,27 @@ namespace Game
 					prices.Add(totalCoin.ToString());
 					Game.MsgBoxWithItem("购买装饰", "购买当前装饰需要花费", "是否购买？", Game.MessageType.ASK, Game.MoneyType.COIN, 0, prices, 
 					delegate(MessageBox.ButtonType type) {
-						if(type == MessageBox.ButtonType.OK)
+						if(type == MessageBox.ButtonType.YES)
 						{
-							Game.network.Send(drsp,(int)CommandID.COMMAND_DECORATE);
+							Game.network.Send(drsp);
 						}},"确定");
 				}
 				else if(totalCoin > 0)
 				{
 					Game.MsgBoxWithMoney("购买装饰", "购买当前装饰需要花费", "是否购买？", Game.MessageType.ASK, Game.MoneyType.COIN, totalCoin, 
 						delegate(MessageBox.ButtonType type) {
-						if(type == MessageBox.ButtonType.OK)
+						if(type == MessageBox.ButtonType.YES)
 						{
-							Game.network.Send(drsp,(int)CommandID.COMMAND_DECORATE);
+							Game.network.Send(drsp);
 						}},"确定");
 				}
 				else
 				{
 					Game.MsgBoxWithMoney("购买装饰", "购买当前装饰需要花费", "是否购买？", Game.MessageType.ASK, Game.MoneyType.DIAMONDS, totalDiamond, 
 						delegate(MessageBox.ButtonType type) {
-						if(type == MessageBox.ButtonType.OK)
+						if(type == MessageBox.ButtonType.YES)
 						{
-							Game.network.Send(drsp,(int)CommandID.COMMAND_DECORATE);
+							Game.network.Send(drsp);
 						}},"确定");
 				}
 				return;
@@ -305,7 +305,7 @@ namespace Game
 			// Nothing changed and nothing to pay: saving just closes the panel.
 			if(drsp.items.Count > 0)
 			{
-				Game.network.Send(drsp,(int)CommandID.COMMAND_DECORATE);
+				Game.network.Send(drsp);
 			}
 			else
 			{
@@ -325,9 +325,9 @@ namespace Game
 			// iterating.
 			for(int i=0;i<listRoot.transform.childCount;i++)
 				GameObject.Destroy(listRoot.transform.GetChild(i).gameObject);
-			// TYPE_HOME lists the full catalogue for the group; the other container lists only
+			// SHOP lists the full catalogue for the group; the other container lists only
 			// owned bag items.
-			if(currentContainer.type == StorageType.TYPE_HOME)
+			if(currentContainer.type == decorateContainerButton.Type.SHOP)
 			{
 				List<DecorateData> ld = Game.itemmgr.GetDecorateList(currentButton.type);
 				for(int i=0;i<ld.Count;i++)

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Beltefen.Gladiatus;
+using static Beltefen.Gladiatus;
 
 namespace Game
 {

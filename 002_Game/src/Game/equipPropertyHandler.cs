@@ -87,7 +87,7 @@ namespace Game
                 Destroy(listRoot.transform.GetChild(i1).gameObject);
             }
 
-            // Weapons feature ATTACK. Other slots map to EQUIP_HEAD plus the slot's enum value,
+            // Weapons feature ATTACK. Other slots map to PART_ARMOR_HP_0 plus the slot's enum value,
             // which relies on both enums sharing the same order.
             if (e != null)
             {
@@ -98,7 +98,7 @@ namespace Game
                 }
                 else
                 {
-                    specProp = GladiatusPropertyType.EQUIP_HEAD + (int)e.equipData.type;
+                    specProp = GladiatusPropertyType.PART_ARMOR_HP_0 + (int)e.equipData.type;
                 }
                 // gs数值
                 float sum_value = 0.0f;
@@ -206,7 +206,7 @@ namespace Game
                 }
                 else
                 {
-                    specProp = GladiatusPropertyType.EQUIP_HEAD + (int)r.equipData.type;
+                    specProp = GladiatusPropertyType.PART_ARMOR_HP_0 + (int)r.equipData.type;
                 }
             }
             else

@@ -1,7 +1,7 @@
 using UnityEngine;
 using dorvaVik.Network;
 using Beltefen;
-using Beltefen.Gladiatus;
+using static Beltefen.Gladiatus;
 
 namespace Game
 {

@@ -41,11 +41,11 @@ namespace Game
 			if (py.friends != null && py.friends.ContainsKey(f.guid))
 			{
 				Friend pf = py.friends[f.guid];
-				if (pf.state == FriendState.FS_FRIEND || pf.state == FriendState.FS_REQUEST || pf.state == FriendState.FS_REQUESTED)
+				if (pf.state == FriendState.FS_INFO || pf.state == FriendState.FS_REQUEST || pf.state == FriendState.FS_REQUESTED)
 				{
 					btnAdd.SetActive(false);
 					textAdd.SetActive(true);
-					textAdd.GetComponent<UILabel>().text = pf.state == FriendState.FS_FRIEND ? "好友" : pf.state == FriendState.FS_REQUEST ? "已请求" : "待通过";
+					textAdd.GetComponent<UILabel>().text = pf.state == FriendState.FS_INFO ? "好友" : pf.state == FriendState.FS_REQUEST ? "已请求" : "待通过";
 				}
 				else
 				{

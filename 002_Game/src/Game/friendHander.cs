@@ -1,5 +1,4 @@
 using UnityEngine;
-using dorvaVik.Network.Manager;
 using Beltefen;
 
 namespace Game
@@ -565,7 +564,7 @@ namespace Game
             {
                 Game.MsgBox("好友删除", "您是否要删除好友[00ff00]" + t.name + "[-]，这将解除双方的好友关系", Game.MessageType.ASK, (type) =>
                 {
-                    if (type == MessageBox.ButtonType.OK)
+                    if (type == MessageBox.ButtonType.YES)
                     {
                         FriendDeleteRequest request = new FriendDeleteRequest();
                         request.guid = target;
@@ -668,7 +667,7 @@ namespace Game
 
             Game.MsgBoxWithMoney(title, message, sub_message, Game.MessageType.ASK, Game.MoneyType.COIN, (uint)total_cost, (type) =>
             {
-                if (type == MessageBox.ButtonType.OK)
+                if (type == MessageBox.ButtonType.YES)
                 {
                     FriendBuyRequest request = new FriendBuyRequest();
                     request.guid = target;
@@ -690,7 +689,7 @@ namespace Game
             }
             Game.MsgBox("好友释放", "您要免费释放[00ff00]" + t.name + "[-]？\n您将无法获得购买该好友时支付的金币", Game.MessageType.ASK, (type) =>
             {
-                if (type == MessageBox.ButtonType.OK)
+                if (type == MessageBox.ButtonType.YES)
                 {
                     FriendFreeRequest request = new FriendFreeRequest();
                     request.guid = target;

@@ -215,7 +215,7 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Rebuilds the list from scratch with only the FS_FRIEND entries and scrolls back to the
+		/// Rebuilds the list from scratch with only the FS_INFO entries and scrolls back to the
 		/// top.
 		/// </summary>
 		public void SetOrderType(OrderType type)
@@ -231,7 +231,7 @@ namespace Game
 				{
 					if (v.Value != null)
 					{
-						if (v.Value.state == FriendState.FS_FRIEND)
+						if (v.Value.state == FriendState.FS_INFO)
 						{
 							list.Add(v.Value);
 						}
@@ -262,7 +262,7 @@ namespace Game
 				{
 					if (v.Value != null)
 					{
-						if (v.Value.state == FriendState.FS_FRIEND)
+						if (v.Value.state == FriendState.FS_INFO)
 						{
 							list.Add(v.Value);
 						}

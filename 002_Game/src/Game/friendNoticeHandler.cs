@@ -62,7 +62,7 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The friend state changes only on RESULT_OK; every failure shows a message and returns
+		/// The friend state changes only on S_OK; every failure shows a message and returns
 		/// first.
 		/// </summary>
 		private void OnFriendConfirm(dorvaVik.Network.Connection conn, FriendConfirmReply reply)
@@ -70,15 +70,15 @@ namespace Game
 			Debug.Log("friend confirm of " + reply.guid + " confirm " + reply.confirm + " got result " + reply.result);
 			switch (reply.result)
 			{
-			case (int)ReplyResult.RESULT_OK:
+			case (int)Beltefen.Result.S_OK:
 				break ;
-			case (int)ReplyResult.RESULT_FRIEND_CONFIRM_FAIL:
+			case (int)Beltefen.Result.E_FRIEND_OP_FAILED:
 				Game.MsgBox("好友确认", "好友确认失败，请稍后重试", Game.MessageType.INFO, null, "确定");
 				return;
-			case (int)ReplyResult.RESULT_FRIEND_SELF_OVER:
+			case (int)Beltefen.Result.E_FRIEND_LIST_FULL:
 				Game.MsgBox("好友确认", "好友确认失败，您的好友列表已满", Game.MessageType.INFO, null, "确定");
 				return;
-			case (int)ReplyResult.RESULT_FRIEND_OTHER_OVER:
+			case (int)Beltefen.Result.E_FRIEND_LIST_TARGET_FULL:
 				Game.MsgBox("好友确认", "好友确认失败，对方的好友列表已满", Game.MessageType.INFO, null, "确定");
 				return;
 			default:
@@ -87,7 +87,7 @@ namespace Game
 			}
 			// Accepting turns the entry into a friend; declining deletes it. Either way,
 			// OnFriendUpdate removes the row.
-			Game.player.UpdateFriend(reply.guid, reply.confirm ? FriendState.FS_FRIEND : FriendState.FS_DELETE, null);
+			Game.player.UpdateFriend(reply.guid, reply.confirm ? FriendState.FS_CONSTRUCT : FriendState.FS_DELETE, null);
 			Umeng.Analytics.Event(reply.confirm ? "FriendAccept" : "FriendDenine");
 		}
 

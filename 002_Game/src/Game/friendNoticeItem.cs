@@ -67,7 +67,7 @@ namespace Game
 			request.guid = _data.guid;
 			request.confirm = confirm;
 
-			Game.network.Send(request, NetMsgCode.friend_confirm_request, null);
+			Game.network.Send(request, 20, null);
 		}
 
 		private void OnSelfClicked(GameObject btn)

@@ -102,9 +102,9 @@ namespace Game
             {
                 for (int i = 0; i < this.items.Length; i++)
                 {
-                    // Guide indices are assumed contiguous from GOI_HOME_GLADIATOR_2No1, one per
+                    // Guide indices are assumed contiguous from GOI_HOME_GLADIATOR_LIST, one per
                     // row item.
-                    Game.guide.RegisterNoticeObject((GuideObjectIndex)(GuideObjectIndex.GOI_HOME_GLADIATOR_2No1 + i), this.items[i].transform);
+                    Game.guide.RegisterNoticeObject((GuideObjectIndex)(GuideObjectIndex.GOI_HOME_GLADIATOR_LIST + i), this.items[i].transform);
                 }
             }
         }
@@ -115,7 +115,7 @@ namespace Game
             {
                 for (int i = 0; i < this.items.Length; i++)
                 {
-                    Game.guide.UnRegisterNoticeObject((GuideObjectIndex)(GuideObjectIndex.GOI_HOME_GLADIATOR_2No1 + i));
+                    Game.guide.UnRegisterNoticeObject((GuideObjectIndex)(GuideObjectIndex.GOI_HOME_GLADIATOR_LIST + i));
                 }
             }
         }
@@ -334,7 +334,7 @@ namespace Game
         /// Group 0 returns every fighter; 1 to 3 map to a role; other values fall back to
         /// MAINTENANCE.
         /// </summary>
-        List<Game.GladiatorData> GetGladiator(int group)
+        List<GladiatorData> GetGladiator(int group)
         {
             Beltefen.Gladiatus.Type type = Beltefen.Gladiatus.Type.MAINTENANCE;
             switch (group)
@@ -351,7 +351,7 @@ namespace Game
                 default:
                     break;
             }
-            List<Game.GladiatorData> gladiators = null;
+            List<GladiatorData> gladiators = null;
             if (group == 0)
             {
                 gladiators = Game.player.getAllGladiators();

@@ -256,7 +256,7 @@ namespace Game
             for (int i = 0; i < this._selected_data.Count && artifact_count < 5; ++i)
             {
                 var gd = this._selected_data[i];
-                if (gd.state != Beltefen.Gladiatus.State.NONE)
+                if (gd.state != Beltefen.Gladiatus.State.REST)
                 {
                     artifact_message += "\n" + Game.creative.GetQualityColor(gd.quality) +
                         gladiatorShowPanel.GetTypeName(gd.type) + " " +

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using ProtoBuf;
-using ClientServiceCommon;
 using Beltefen;
-using Proto;
 
 namespace Game
 {
@@ -63,21 +61,21 @@ namespace Game
 
         static public PartName[] sgPropertyNames = new PartName[]{
             new PartName{ name = " 速度", idx = (int)GladiatusPropertyType.SPEED},
-            new PartName{ name = " 攻击", idx = (int)GladiatusPropertyType.AD_MIN},
-            new PartName{ name = " 防御", idx = (int)GladiatusPropertyType.ARMOR},
-            new PartName{ name = " 命中", idx = (int)GladiatusPropertyType.ABILITY},
+            new PartName{ name = " 攻击", idx = (int)GladiatusPropertyType.ATTACK},
+            new PartName{ name = " 防御", idx = (int)GladiatusPropertyType.DEFENCE},
+            new PartName{ name = " 命中", idx = (int)GladiatusPropertyType.HIT},
             new PartName{ name = " 闪避", idx = (int)GladiatusPropertyType.DODGE},
             new PartName{ name = " 格挡", idx = (int)GladiatusPropertyType.BLOCK},
-            new PartName{ name = " 暴击", idx = (int)GladiatusPropertyType.CRITICAL},
+            new PartName{ name = " 暴击", idx = (int)GladiatusPropertyType.CRIT},
             new PartName{ name = " 格挡率", idx = (int)GladiatusPropertyType.BLOCK_RATE},
-            new PartName{ name = " 暴击率", idx = (int)GladiatusPropertyType.CRITICAL_RATE}
+            new PartName{ name = " 暴击率", idx = (int)GladiatusPropertyType.CRIT_RATE}
             };
 
         static public PartName[] sgPartNames = new PartName[]{
-            new PartName{ name = " 身体血量", idx = (int)GladiatusPropertyType.HP},
-            new PartName{ name = " 头部血量", idx = (int)GladiatusPropertyType.HP_HEAD},
-            new PartName{ name = " 手部血量", idx = (int)GladiatusPropertyType.HP_HANDS},
-            new PartName{ name = " 腿部血量", idx = (int)GladiatusPropertyType.HP_LEGS}
+            new PartName{ name = " 身体血量", idx = (int)GladiatusPropertyType.PART_HP_0},
+            new PartName{ name = " 头部血量", idx = (int)GladiatusPropertyType.PART_HP_1},
+            new PartName{ name = " 手部血量", idx = (int)GladiatusPropertyType.PART_HP_2},
+            new PartName{ name = " 腿部血量", idx = (int)GladiatusPropertyType.PART_HP_3}
             };
 
 		void Start ()

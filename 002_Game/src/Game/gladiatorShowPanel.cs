@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using ProtoBuf;
-using ClientServiceCommon;
 using Beltefen;
-using Proto;
 using State = Beltefen.Gladiatus.State;
 using EquipmentType = Beltefen.Gladiatus.EquipmentType;
 

@@ -57,7 +57,7 @@ public class gladiatorsHandler : MonoBehaviour {
 			offset = 15,
 		},
 		new GroupData {
-			type = (int)Beltefen.Gladiatus.Type.WORKER,
+			type = (int)Beltefen.Gladiatus.Type.SLAVE,
 			groupIcon = "Icon/IconWorker",
 			groupName = "矿工",
 			groupDesc = "矿工是一群被奴隶主遗弃的人，他们不擅长战斗，也不擅长打造，唯一能做的就是没日没夜地劳作，去采矿！去证明自己的价值。",

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using ProtoBuf;
-using ClientServiceCommon;
 using Beltefen;
-using Proto;
 
 namespace Game
 {
@@ -47,22 +45,22 @@ namespace Game
 
             // Ids below MIN_MALL_ITEM are resources handled by type; an id in that range that
             // matches none of the three leaves the labels unchanged.
-            if (goods.item < (int)Item.ITEM_TYPE.MIN_MALL_ITEM)
+            if (goods.item < (int)Beltefen.Item.ITEM_TYPE.MIN_MALL_ITEM)
             {
-                if (goods.item == (int)Item.ITEM_TYPE.ITEM_TYPE_COIN)
+                if (goods.item == (int)Beltefen.Item.ITEM_TYPE.ITEM_TYPE_COIN)
                 {
                     textName.text = "金币" + (_goods.item_count > 1 ? " x" + _goods.item_count : string.Empty);
                     // The coin icon depends on the amount sold.
                     spriteIcon.texPath = "Item/" + Game.itemmgr.GetCoinItemIcon((uint)_goods.item_count);
                     textHave.text = "已拥有" + Game.player.coin;
                 }
-                else if (goods.item == (int)Item.ITEM_TYPE.ITEM_TYPE_SLAVE)
+                else if (goods.item == (int)Beltefen.Item.ITEM_TYPE.ITEM_TYPE_SLAVE)
                 {
                     textName.text = "矿工" + (_goods.item_count > 1 ? " x" + _goods.item_count : string.Empty);
                     spriteIcon.texPath = "Item/" + 777;
                     textHave.text = "已拥有" + Game.player.slave_count;
                 }
-                else if (goods.item == (int)Item.ITEM_TYPE.ITEM_TYPE_DIAMOND)
+                else if (goods.item == (int)Beltefen.Item.ITEM_TYPE.ITEM_TYPE_DIAMOND)
                 {
                     textName.text = "蓝钻" + (_goods.item_count > 1 ? " x" + _goods.item_count : string.Empty);
                     spriteIcon.texPath = "Item/" + 888;
@@ -80,9 +78,9 @@ namespace Game
 
             // For non-RMB prices the icon is coin only for COIN and diamonds for any other type;
             // RMB shows no icon and a currency sign in the text.
-            if (goods.money_type != (int)Resource.Type.RMB)
+            if (goods.money_type != (int)Game.MoneyType.RMB)
             {
-                spriteMoneyType.texPath = goods.money_type == (int)Resource.Type.COIN ? "Icon/IconCoin" : "Icon/IconDiamonds";
+                spriteMoneyType.texPath = goods.money_type == (int)Game.MoneyType.COIN ? "Icon/IconCoin" : "Icon/IconDiamonds";
                 textCoin.text = goods.money.ToString();
             }
             else

@@ -1,8 +1,6 @@
 using UnityEngine;
 using ProtoBuf;
-using ClientServiceCommon;
 using Beltefen;
-using Proto;
 
 namespace Game
 {

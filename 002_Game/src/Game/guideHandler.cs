@@ -1,6 +1,6 @@
 using UnityEngine;
 using Beltefen;
-using Beltefen.Gladiatus;
+using static Beltefen.Gladiatus;
 namespace Game
 {
 	public class guideHandler : MonoBehaviour

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Beltefen;
-using Beltefen.Gladiatus;
+using static Beltefen.Gladiatus;
 
 namespace Game
 {
@@ -58,14 +58,14 @@ namespace Game
 				Game.procedure.ChangeProcedure("home", "home");
 			}
 
-			Game.framework.onPreUpdate += new EventNotify(OnUpdate);
+			Game.framework.onPreUpdate += new Game.EventNotify(OnUpdate);
 		}
 		
 		public void Destroy()
 		{
 			// Removing a freshly built delegate works because delegate equality compares target
 			// and method, so this undoes the subscription made in Init.
-			Game.framework.onPreUpdate -= new EventNotify(OnUpdate);
+			Game.framework.onPreUpdate -= new Game.EventNotify(OnUpdate);
 			Game.guide = null;
 		}
 		
@@ -176,7 +176,7 @@ namespace Game
 			}
 		}
 		
-		public void ShowNotice(GuideObjectIndex id, String notice, guideHandler.ShowDirection sd = guideHandler.ShowDirection.SD_INVALID, Single moff = 10)
+		public void ShowNotice(GuideObjectIndex id, String notice = null, guideHandler.ShowDirection sd = guideHandler.ShowDirection.SD_INVALID, Single moff = 10)
 		{
 			if( guide == null ) return;
 			
@@ -244,7 +244,7 @@ namespace Game
 			pvp_over_time = DateTime.Now + new TimeSpan(0,0,(Int32)overtime);
 		}
 
-		public Boolean OnGuideEvent( GuideEvent evt, String param )
+		public Boolean OnGuideEvent( GuideEvent evt, String param = null )
 		{
 			// While the overlay exists but is inactive every event is accepted and no lesson
 			// reacts.
@@ -340,7 +340,7 @@ namespace Game
 			// starts.
 			if( need_boss && can_boss && _current_stage == null )
 			{
-				if( evt == GuideEvent.GE_PANEL_CLOSE_ALL && (Game.procedure.CurrentProcedure == "home" && (Game.player.lastBattleType == ArenaType.ARENA_TYPE_BOSS || !Game.procedure.ChangingProcedure)) || evt == GuideEvent.GE_PRUCEDURE_ENTER && param == "home" )
+				if( evt == GuideEvent.GE_PANEL_CLOSE_ALL && (Game.procedure.CurrentProcedure == "home" && (Game.player.lastBattleType == Beltefen.ArenaType.ARENA_TYPE_BOSS || !Game.procedure.ChangingProcedure)) || evt == GuideEvent.GE_PRUCEDURE_ENTER && param == "home" )
 				{
 					channelInterface.OnGuideStart();
 					_current_stage = new stage_boss();
@@ -564,7 +564,7 @@ namespace Game
 			for (Int32 i = 0; i < slaves.Count && i <= 10; i++ )
 			{
 				GladiatorData data = slaves[i];
-				if (data.state != State.READY)
+				if (data.state != State.REST)
 				{
 					continue;
 				}
@@ -593,7 +593,7 @@ namespace Game
 		/// </summary>
 		public Boolean has_pve_pos()
 		{
-			team_unlock tu = Game.arena.GetTeamUnlock(ArenaType.ARENA_TYPE_BLACK);
+			team_unlock tu = Game.arena.GetTeamUnlock(Beltefen.ArenaType.ARENA_TYPE_BLACK);
 			for (Int32 i = 0; i < 5; i++)
 			{
 				if (Game.player.level >= tu.unlock_level[i] && Game.player.team_member[0, i] == null)
@@ -611,7 +611,7 @@ namespace Game
 			for (Int32 i = 0; i < slaves.Count && i <= 8; i++)
 			{
 				GladiatorData data = slaves[i];
-				if (data.state == State.READY)
+				if (data.state == State.REST)
 				{
 					return true;
 				}
@@ -632,7 +632,7 @@ namespace Game
 			for (Int32 i = 0; i < slaves.Count && i <= 10; i++ )
 			{
 				GladiatorData data = slaves[i];
-				if (data.state != State.READY &&
+				if (data.state != State.REST &&
 					data.state != State.BATTLE) //此种情况允许：当前角斗士正在做pvp
 				{
 					continue;
@@ -668,7 +668,7 @@ namespace Game
 		/// </summary>
 		public Boolean has_pvp_pos()
 		{
-			team_unlock tu = Game.arena.GetTeamUnlock(ArenaType.ARENA_TYPE_AREA_OF_DAY);
+			team_unlock tu = Game.arena.GetTeamUnlock(Beltefen.ArenaType.ARENA_TYPE_AREA_OF_DAY);
 			for (Int32 i = 0; i < 5; i++)
 			{
 				if (Game.player.level >= tu.unlock_level[i] && Game.player.team_member[1, i] == null)

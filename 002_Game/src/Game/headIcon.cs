@@ -71,8 +71,8 @@ namespace Game
 
         public void SetData(GladiatorData g)
         {
-            // The helmet slot reads the EQUIPMENT_CHEST_FULL equipment entry.
-            Set(g.sex == 0 ? "f" : "m", (uint)g.outline[(int)Beltefen.Gladiatus.OutlineData.OutLineType.FACE], (uint)g.outline[(int)Beltefen.Gladiatus.OutlineData.OutLineType.HAIR], (uint)g.outline[(int)Beltefen.Gladiatus.OutlineData.OutLineType.BEARD], (uint)g.equipment[(int)Beltefen.Gladiatus.EquipmentType.EQUIPMENT_CHEST_FULL]);
+            // The helmet slot reads the EQUIPMENT_HEAD equipment entry.
+            Set(g.sex == 0 ? "f" : "m", (uint)g.outline[(int)GladiatorShow.Outline.Face], (uint)g.outline[(int)GladiatorShow.Outline.Hair], (uint)g.outline[(int)GladiatorShow.Outline.Beard], (uint)g.equipment[(int)Beltefen.Gladiatus.EquipmentType.EQUIPMENT_HEAD]);
         }
 
         void Set(string sex, uint face, uint hair, uint beard, uint helmet)

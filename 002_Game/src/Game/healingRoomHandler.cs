@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Beltefen;
-using Beltefen.Gladiatus;
+using static Beltefen.Gladiatus;
 
 namespace Game
 {
@@ -296,7 +296,7 @@ namespace Game
 					}
 				}
 			}
-			else if (_specGladiatorData.state != State.HIRED)
+			else if (_specGladiatorData.state != State.REST)
 			{
 				_listGd.Add(_specGladiatorData);
 			}

@@ -83,7 +83,7 @@ namespace Game
 			string txt = "当前训练还有[-][ff0000]" + gladiatorShowPanel.GetProgressTimeString((uint)(secs < 0.0f ? 0 : secs))
 				+ "[-]" + MessageBox.DefaultColor + "完成，终止训练角斗士将得不到提升，训练花费也无法退回，是否终止？";
 			Game.MsgBox("终止训练", txt, Game.MessageType.ASK, delegate(MessageBox.ButtonType type) {
-				if (type == MessageBox.ButtonType.OK) {
+				if (type == MessageBox.ButtonType.YES) {
 					Game.player.CancelTrainGladiatus(gd.guid);
 				}
 				}, "确定");
@@ -104,7 +104,7 @@ namespace Game
 			string txt = "当前训练还有[-][ff0000]" + gladiatorShowPanel.GetProgressTimeString((uint)(secs < 0.0f ? 0 : secs))
 				+ "[-]" + MessageBox.DefaultColor + "完成，立即完成将花费";
 			Game.MsgBoxWithMoney("加速训练", txt, "是否立即完成", Game.MessageType.ASK, (Game.MoneyType)ct, cost, delegate(MessageBox.ButtonType type) {
-				if (type == MessageBox.ButtonType.OK) {
+				if (type == MessageBox.ButtonType.YES) {
 					Game.player.FinishTrainGladiatus(gd.guid);
 				}
 			}, "确定");
@@ -125,7 +125,7 @@ namespace Game
 			string txt = "当前打造还有[-][ff0000]" + gladiatorShowPanel.GetProgressTimeString((uint)(secs < 0.0f ? 0 : secs))
 				+ "[-]" + MessageBox.DefaultColor + "完成，终止打造不会获得装备，打造耗费的资源也无法退回，是否终止？";
 			Game.MsgBox("终止打造", txt, Game.MessageType.ASK, delegate(MessageBox.ButtonType type) {
-				if (type == MessageBox.ButtonType.OK) {
+				if (type == MessageBox.ButtonType.YES) {
 					Game.player.MakingCancel(gd.guid);
 				}
 				}, "确定");
@@ -142,7 +142,7 @@ namespace Game
             ulong money = Game.player.GetMoney(Game.player.sg_speedup_cost_type);
             if (Game.guide != null) {
                 // The guide can veto the purchase; when it returns false nothing else happens.
-                if (!Game.guide.OnGuideEvent(Game.player.sg_speedup_cost_type == 1 ? GuideEvent.GE_MONEY_BUY : GuideEvent.GE_CASH_BUY, cost.ToString())) {
+                if (!Game.guide.OnGuideEvent(Game.player.sg_speedup_cost_type == 1 ? GuideEvent.GE_DIAMONDS_COST : GuideEvent.GE_COIN_COST, cost.ToString())) {
                     return;
                 }
             }
@@ -169,7 +169,7 @@ namespace Game
 			}
 			txt += "[-]" + MessageBox.DefaultColor + "完成打造，立即完成将花费";
 			Game.MsgBoxWithMoney("装备打造", txt, "是否立即完成？", Game.MessageType.ASK, (Game.MoneyType)Game.player.sg_speedup_cost_type, cost, delegate(MessageBox.ButtonType type) {
-				if (type == MessageBox.ButtonType.OK) {
+				if (type == MessageBox.ButtonType.YES) {
 					Game.player.MakingFinish(gd.guid);
 				}
 			}, "确定");

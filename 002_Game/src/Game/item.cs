@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
 using Beltefen;
-using Beltefen.Gladiatus;
 
 namespace Game
 {

@@ -150,19 +150,19 @@ namespace Game
 					switch (networkEvent)
 					{
 						case NetworkEvent.Connected:
-							Game.MsgBox("进入游戏", "连接成功", MessageType.NONE);
+							Game.MsgBox("进入游戏", "连接成功", Game.MessageType.NONE);
 							break;
 						case NetworkEvent.ConnectError:
-							Game.MsgBox("进入游戏", "无法连接服务器", MessageType.INFO, null, "确定");
+							Game.MsgBox("进入游戏", "无法连接服务器", Game.MessageType.INFO, null, "确定");
 							break;
 						case NetworkEvent.Connecting:
-							Game.MsgBox("进入游戏", "连接中", MessageType.NONE);
+							Game.MsgBox("进入游戏", "连接中", Game.MessageType.NONE);
 							break;
 						case NetworkEvent.Disconnected:
 							if (false == login_failed_)
 							{
 								Game.MsgBox("进入游戏", "与服务器断开连接，请重试"
-									, MessageType.INFO, null, "确定");
+									, Game.MessageType.INFO, null, "确定");
 							}
 							break;
 					}
@@ -174,7 +174,7 @@ namespace Game
 						case NetworkEvent.ConnectError:
 						case NetworkEvent.Disconnected:
 							Game.MsgBox("进入游戏", "与服务器断开连接，请重新登陆"
-								, MessageType.INFO, (MessageBox.ButtonType type) =>
+								, Game.MessageType.INFO, (MessageBox.ButtonType type) =>
 								{
 									Game.network.SetPubKey(0);
 									panelCreatePlayer.SetActive(false);
@@ -369,21 +369,21 @@ namespace Game
 		{
 			if (false == Game.IsNetworkConnected())
 			{
-				Game.MsgBox("进入游戏", "网络连接不可用，请检查是否开启了无线网络", MessageType.INFO, null, "确定");
+				Game.MsgBox("进入游戏", "网络连接不可用，请检查是否开启了无线网络", Game.MessageType.INFO, null, "确定");
 				return;
 			}
 			if (false == Game.resource.IsVaildResource())
 			{
-				Game.MsgBox("进入游戏", "游戏有新内容，需更新后才能开始游戏，是否更新？", MessageType.ASK, (MessageBox.ButtonType type) =>
+				Game.MsgBox("进入游戏", "游戏有新内容，需更新后才能开始游戏，是否更新？", Game.MessageType.ASK, (MessageBox.ButtonType type) =>
 				{
-					if(type == MessageBox.ButtonType.FIRST)
+					if(type == MessageBox.ButtonType.YES)
 					{
 						Game.resource.CheckVersion();
 					}
 				}, "确定");
 				return;
 			}
-			Game.MsgBox("进入游戏", "登陆验证中", MessageType.NONE);
+			Game.MsgBox("进入游戏", "登陆验证中", Game.MessageType.NONE);
 
 			if (channelInterface.isChannel)
 			{
@@ -431,7 +431,7 @@ namespace Game
 			yield return www;
 			if (null != www.error)
 			{
-				Game.MsgBox("进入游戏", "登陆错误，请稍后重试", MessageType.INFO, null, "确定");
+				Game.MsgBox("进入游戏", "登陆错误，请稍后重试", Game.MessageType.INFO, null, "确定");
 				Debug.LogWarning("login game failed: " + www.error);
 				yield break;
 			}
@@ -443,7 +443,7 @@ namespace Game
 				case "0":
 					if (string.IsNullOrEmpty(vars[1]) || string.IsNullOrEmpty(vars[2]))
 					{
-						Game.MsgBox("进入游戏", "登陆信息有误，请稍后重试", MessageType.INFO, null, "确定");
+						Game.MsgBox("进入游戏", "登陆信息有误，请稍后重试", Game.MessageType.INFO, null, "确定");
 						Debug.LogWarning("login result failed: " + result);
 						yield break;
 					}
@@ -461,7 +461,7 @@ namespace Game
 						SaveCacheAuth(nameInput.value, vars[4]);
 					}
 
-					Game.MsgBox("进入游戏", "登陆游戏服务器中", MessageType.NONE);
+					Game.MsgBox("进入游戏", "登陆游戏服务器中", Game.MessageType.NONE);
 					serverMode = 3;
 					while (Game.resource.queryLocation)
 					{
@@ -471,7 +471,7 @@ namespace Game
 					serverMode = 0;
 					break;
 				case "1":
-					Game.MsgBox("进入游戏", "密码错误，请验证后重新输入", MessageType.INFO, null, "确定");
+					Game.MsgBox("进入游戏", "密码错误，请验证后重新输入", Game.MessageType.INFO, null, "确定");
 					if(useCacheAuth)
 					{
 						passwordInput.value = null;
@@ -480,10 +480,10 @@ namespace Game
 					}
 					break;
 				case "2":
-					Game.MsgBox("进入游戏", "账号不存在，请验证后重新输入，或注册新账号", MessageType.INFO, null, "确定");
+					Game.MsgBox("进入游戏", "账号不存在，请验证后重新输入，或注册新账号", Game.MessageType.INFO, null, "确定");
 					break;
 				case "3":
-					Game.MsgBox("进入游戏", "服务器暂时无法连接，请稍后重试", MessageType.INFO, null, "确定");
+					Game.MsgBox("进入游戏", "服务器暂时无法连接，请稍后重试", Game.MessageType.INFO, null, "确定");
 					break;
 				default: {
 						string def_msg = "账号验证失败，请稍后重试。错误码：" + vars[0];
@@ -491,7 +491,7 @@ namespace Game
 						{
 							def_msg = vars[1];
 						}
-						Game.MsgBox("进入游戏", def_msg, MessageType.INFO, null, "确定");
+						Game.MsgBox("进入游戏", def_msg, Game.MessageType.INFO, null, "确定");
 						Debug.LogWarning(result);
 					}
 					break;
@@ -559,7 +559,7 @@ namespace Game
 				{
 					def_msg += ":" + error_msg[reply.result];
 				}
-				Game.MsgBox("进入游戏", def_msg, MessageType.INFO, null, "确定");
+				Game.MsgBox("进入游戏", def_msg, Game.MessageType.INFO, null, "确定");
 
 				login_failed_ = true;
 			}
@@ -585,7 +585,7 @@ namespace Game
 				{
 					def_msg += ":" + error_msg[reply.result];
 				}
-				Game.MsgBox("创建角色", def_msg, MessageType.INFO, null, "确定");
+				Game.MsgBox("创建角色", def_msg, Game.MessageType.INFO, null, "确定");
 				return;
 			}
         }

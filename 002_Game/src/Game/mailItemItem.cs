@@ -10,7 +10,7 @@ namespace Game
 	    public UITextureDynamic spriteIcon;
 	    public UILabel textCount;
 
-        public Item item;
+        public Beltefen.Item item;
 
 	    // Use this for initialization
 	    void Start ()
@@ -24,7 +24,7 @@ namespace Game
 	    
 	    }
 
-        public void SetData(Item i)
+        public void SetData(Beltefen.Item i)
         {
             item = i;
             spriteIcon.texPath = "Item/" + i.cfgindex.ToString();

@@ -124,7 +124,7 @@ namespace Game {
                 if (Game.guide != null)
                 {
                     // A false result from the guide stops the purchase.
-                    if (!Game.guide.OnGuideEvent(Game.player.sg_speedup_cost_type == 1 ? GuideEvent.GE_FIRE_COST53 : GuideEvent.GE_FIRE_COST52, costMoney.ToString()))
+                    if (!Game.guide.OnGuideEvent(Game.player.sg_speedup_cost_type == 1 ? GuideEvent.GE_DIAMONDS_COST : GuideEvent.GE_COIN_COST, costMoney.ToString()))
                     {
                         return;
                     }
@@ -175,7 +175,7 @@ namespace Game {
                         (Game.MoneyType)Game.player.sg_speedup_cost_type,
                         costMoney,
                         delegate(MessageBox.ButtonType type) {
-                            if (type == MessageBox.ButtonType.BT_OK) {
+                            if (type == MessageBox.ButtonType.YES) {
                                 // Runs only on OK, with the _gd of when the box was opened.
                                 Game.player.MakingFinish(_gd.guid);
                                 if (_root != null) _root.ShowGladiator(_gd);

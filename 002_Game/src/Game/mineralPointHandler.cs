@@ -318,7 +318,7 @@ namespace Game
                         {
                             // When the guide rejects the event, the action is cancelled and no
                             // dialog is shown.
-                            if (!Game.guide.OnGuideEvent((dep.moneyType == 1) ? GuideEvent.GE_MINING_START_GEM : GuideEvent.GE_MINING_START_COIN, dep.money.ToString()))
+                            if (!Game.guide.OnGuideEvent((dep.moneyType == 1) ? GuideEvent.GE_DIAMONDS_COST : GuideEvent.GE_COIN_COST, dep.money.ToString()))
                             {
                                 break;
                             }
@@ -358,7 +358,7 @@ namespace Game
                         ulong used = Game.player.GetMoney(Game.player.sg_speedup_cost_type);
                         if (Game.guide != null)
                         {
-                            if (!Game.guide.OnGuideEvent((Game.player.sg_speedup_cost_type == 1) ? GuideEvent.GE_MINING_START_GEM : GuideEvent.GE_MINING_START_COIN, cost.ToString()))
+                            if (!Game.guide.OnGuideEvent((Game.player.sg_speedup_cost_type == 1) ? GuideEvent.GE_DIAMONDS_COST : GuideEvent.GE_COIN_COST, cost.ToString()))
                             {
                                 break;
                             }
@@ -381,7 +381,7 @@ namespace Game
 
         void OnMiningClicked(MessageBox.ButtonType t)
         {
-            if (t == MessageBox.ButtonType.OK)
+            if (t == MessageBox.ButtonType.YES)
             {
                 // _type was stored when the dialog opened, since the confirm callback receives
                 // only the pressed button.
@@ -396,7 +396,7 @@ namespace Game
 
         void OnMiningFinishClicked(MessageBox.ButtonType t)
         {
-            if (t == MessageBox.ButtonType.OK)
+            if (t == MessageBox.ButtonType.YES)
             {
                 Game.player.MiningFinish((uint)(currentPoint + 1));
                 if (Game.guide != null)

@@ -71,7 +71,7 @@ namespace Game
                 GameObject.Destroy(listRoot.transform.GetChild(i).gameObject);
 
                 if (Game.guide != null)
-                    Game.guide.UnRegisterNoticeObject(GuideObjectIndex.GOI_MISSION_ITEM_BEGIN + i);
+                    Game.guide.UnRegisterNoticeObject(GuideObjectIndex.GOI_HOME_MISSION_REWARD + i);
             }
 
             // The map has to be emptied before the rebuild, because Add throws on a group_id that
@@ -89,7 +89,7 @@ namespace Game
 
                 // regist guide object
                 if (Game.guide != null)
-                    Game.guide.RegisterNoticeObject(GuideObjectIndex.GOI_MISSION_ITEM_BEGIN + i, h.btnReceive.transform);
+                    Game.guide.RegisterNoticeObject(GuideObjectIndex.GOI_HOME_MISSION_REWARD + i, h.btnReceive.transform);
             }
 
             // OnReposition resets the scroll and fires the panel-open guide event once the grid
@@ -122,7 +122,7 @@ namespace Game
                 for (int i = 0; i < listRoot.transform.childCount; ++i)
                 {
                     GameObject.Destroy(listRoot.transform.GetChild(i).gameObject);
-                    Game.guide.UnRegisterNoticeObject(GuideObjectIndex.GOI_MISSION_ITEM_BEGIN + i);
+                    Game.guide.UnRegisterNoticeObject(GuideObjectIndex.GOI_HOME_MISSION_REWARD + i);
                 }
 
                 Game.guide.UnRegisterNoticeObject(GuideObjectIndex.GOI_HOME_PANEL_CLOSE);

@@ -629,7 +629,7 @@ namespace Game
 			{
 				if (Game.guide != null && unit_price_type < 2)
 				{
-					if (!Game.guide.OnGuideEvent((GuideEvent)((int)GuideEvent.GE_SHOP_BUY_COIN + unit_price_type), (unit_price * buy_count).ToString()))
+					if (!Game.guide.OnGuideEvent((GuideEvent)((int)GuideEvent.GE_COIN_COST + unit_price_type), (unit_price * buy_count).ToString()))
 					{
 						return;
 					}
@@ -746,22 +746,22 @@ namespace Game
 		bool buy_use_rmb = false;
 		void OnBuy(Beltefen.ShopReply.Goods goods)
 		{
-			if (!Config.payment && goods.item == (int)PayType.RMoney)
+			if (!Config.payment && goods.item == (int)Beltefen.Item.ITEM_TYPE.ITEM_TYPE_DIAMOND)
 			{
 				Game.MsgBox("充值", Config.payment_notify, Game.MessageType.INFO, null, "确定");
 				return;
 			}
 			panelCount.gameObject.SetActive(true);
 			buy_use_rmb = false;
-			if (goods.item == (int)PayType.Coin)
+			if (goods.item == (int)Beltefen.Item.ITEM_TYPE.ITEM_TYPE_COIN)
 			{
 				textBuyDesc.text = "您确认要购买 [c35c27]金币x" + goods.item_count + "[-] 吗？";
 			}
-			else if (goods.item == (int)PayType.Ore)
+			else if (goods.item == (int)Beltefen.Item.ITEM_TYPE.ITEM_TYPE_SLAVE)
 			{
 				textBuyDesc.text = "您确认要购买 [c35c27]矿工x" + goods.item_count + "[-] 吗？";
 			}
-			else if (goods.item == (int)PayType.RMoney)
+			else if (goods.item == (int)Beltefen.Item.ITEM_TYPE.ITEM_TYPE_DIAMOND)
 			{
 				textBuyDesc.text = "您确认要购买 [c35c27]蓝钻x" + goods.item_count + "[-] 吗？";
 				buy_use_rmb = true;
@@ -778,7 +778,7 @@ namespace Game
 			unit_price_type = (uint)goods.money_type;
 			if (!buy_use_rmb)
 			{
-				spriteBuyCostType.texPath = goods.money_type == (int)Beltefen.ShopReply.Type.TYPE_MONEY_NORMAL ? "Icon/IconCoin" : "Icon/IconDiamonds";
+				spriteBuyCostType.texPath = goods.money_type == (int)Game.MoneyType.COIN ? "Icon/IconCoin" : "Icon/IconDiamonds";
 			}
 			else
 			{
@@ -792,7 +792,7 @@ namespace Game
 		{
 			panelCount.gameObject.SetActive(true);
 			Beltefen.ShopReply.Goods goods = _goods[promotion._p.item - 1];
-			if (goods.item == (int)PayType.Coin)
+			if (goods.item == (int)Beltefen.Item.ITEM_TYPE.ITEM_TYPE_COIN)
 			{
 				textBuyDesc.text = "您确认要购买 [c35c27]金币x" + goods.item_count + "[-] 吗？";
 			}

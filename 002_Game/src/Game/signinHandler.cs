@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Beltefen;
-using dorvaVik.Network.Manager;
 using Game;
 using Umeng;
 
@@ -192,9 +191,9 @@ public class signinHandler : MonoBehaviour {
 
 	void OnSigninReply(dorvaVik.Network.Connection conn, SigninReply reply)
 	{
-		// Signin_Completed still plays the spin, just like a success.
-		if(reply.result != (int)ErrorCode.Succeed &&
-		   reply.result != (int)ErrorCode.Signin_Completed) {
+		// E_SIGNIN_COMPLETED still plays the spin, just like a success.
+		if(reply.result != (int)Beltefen.Result.S_OK &&
+		   reply.result != (int)Beltefen.Result.E_SIGNIN_COMPLETED) {
 			Debug.Log("signin failed:" + reply.result);
 			return;
 		}
@@ -207,7 +206,7 @@ public class signinHandler : MonoBehaviour {
 
 	void OnSigninOptionReply(dorvaVik.Network.Connection conn, SigninOptionReply reply)
 	{
-		if(reply.result != (int)ErrorCode.Succeed) {
+		if(reply.result != (int)Beltefen.Result.S_OK) {
 			Debug.Log("signin option " + reply.pos + " change failed:" + reply.result);
 			return;
 		}

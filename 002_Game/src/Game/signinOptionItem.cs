@@ -39,12 +39,12 @@ public class signinOptionItem : signinRewardItemBase {
 			// reported as coins.
 			if( Game.player.sg_signin_opt_cost_type == 1 ) {
 				// The guide can block the action by returning false.
-				if(!Game.guide.OnGuideEvent( GuideEvent.GE_PAY_DIAMOND_FROM_UI, Game.player.sg_signin_opt_cost.ToString() )) {
+				if(!Game.guide.OnGuideEvent( GuideEvent.GE_DIAMONDS_COST, Game.player.sg_signin_opt_cost.ToString() )) {
 					return;
 				}
 			}
 			else {
-				if(!Game.guide.OnGuideEvent( GuideEvent.GE_PAY_COIN_FROM_UI, Game.player.sg_signin_opt_cost.ToString() )) {
+				if(!Game.guide.OnGuideEvent( GuideEvent.GE_COIN_COST, Game.player.sg_signin_opt_cost.ToString() )) {
 					return;
 				}
 			}
@@ -55,7 +55,7 @@ public class signinOptionItem : signinRewardItemBase {
 		                     delegate(MessageBox.ButtonType type) {
 			// Only the left (confirm) button sends the request; idx picks which option slot to
 			// exchange.
-			if( type == MessageBox.ButtonType.MBB_LEFT ) {
+			if( type == MessageBox.ButtonType.YES ) {
 				SigninOptionRequest r = new SigninOptionRequest();
 				r.pos = idx;
 				Game.network.Send( r, 20, null );

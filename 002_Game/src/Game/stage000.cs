@@ -27,7 +27,7 @@ namespace Game
 		}
 		public bool OnStageEvent(GuideEvent evt, string param)
 		{
-			if(evt == GuideEvent.GE_ENTER && param == "battle")
+			if(evt == GuideEvent.GE_PRUCEDURE_ENTER && param == "battle")
 			{
 				Game.guide.ShowTalk(0, "主人！欢迎来到斯巴达克斯，这里是地下竞技场，在您的角斗士上场前，先欣赏一场高水平的战斗吧！");
 			}

@@ -1,6 +1,6 @@
 using dorvaVik.Network;
 using Beltefen;
-using Beltefen.Gladiatus;
+using static Beltefen.Gladiatus;
 namespace Game
 {
 	public class stage001 : GuideStage
@@ -11,7 +11,7 @@ namespace Game
 		{
 			Game.network.Register<Arena>(OnArena);
 			var ar = new ArenaRequest3();
-			ar.type = ArenaType.ARENA_TYPE_BLACK;
+			ar.type = Beltefen.ArenaType.ARENA_TYPE_BLACK;
 			ar.location = 1;
 			ar.level = 1;
 			Game.arena.levelName = "pve_1_1";
@@ -20,7 +20,7 @@ namespace Game
 		}
 		public bool OnStageEvent(GuideEvent evt, string param)
 		{
-			if(evt == GuideEvent.GE_TIMEOUT || evt == GuideEvent.GE_ENTER)
+			if(evt == GuideEvent.GE_TIMEOUT || evt == GuideEvent.GE_PRUCEDURE_ENTER)
 			{
 				// talk_idx 0 means the intro has not played yet; after that, entering or a timeout
 				// just clears the notice and resumes the paused fight.

@@ -12,7 +12,7 @@ namespace Game
 		}
 		public bool OnStageEvent(GuideEvent evt, string param)
 		{
-			if(evt == GuideEvent.GE_ENTER)
+			if(evt == GuideEvent.GE_PRUCEDURE_ENTER)
 			{ 
 				if(!Game.player.IsIconOpened(PlayerManager.IconId.II_SLAVE))
 				{

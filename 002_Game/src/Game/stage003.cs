@@ -14,7 +14,7 @@ namespace Game
 		public bool OnStageEvent(GuideEvent evt, string param)
 		{
 			// && binds tighter than ||: either the slave market closes, or the stage is entered.
-			if(evt == GuideEvent.GE_PANEL_CLOSE && param == "slave_market" || evt == GuideEvent.GE_ENTER)
+			if(evt == GuideEvent.GE_PANEL_CLOSE && param == "slave_market" || evt == GuideEvent.GE_PRUCEDURE_ENTER)
 			{
 				Game.guide.ShowNotice(GuideObjectIndex.GOI_INVALID, null);
 				Game.guide.ShowTalk(0, "主人，您刚才购买的奴隶已经送到了，我们去看看吧。");
@@ -38,7 +38,7 @@ namespace Game
 					break;
 				case 4:
 					Game.guide.ShowTalk(0, null);
-					Game.guide.ShowNotice(GuideObjectIndex.GOI_HOME_GLADIATOR_LIST_ITEM, "选择一个奴隶");
+					Game.guide.ShowNotice(GuideObjectIndex.GOI_HOME_GLADIATOR_LIST, "选择一个奴隶");
 					break;
 				}
 				++talk_idx;

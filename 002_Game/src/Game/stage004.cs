@@ -3,10 +3,6 @@ using System;
 using System.Collections.Generic;
 
 using Beltefen;
-using Beltefen.Gladiatus;
-using Beltefen.Item;
-using Beltefen.Player;
-using Game.UI;
 
 namespace Game
 {
@@ -39,7 +35,7 @@ namespace Game
 		
 		public bool OnStageEvent(GuideEvent evt, string param)
 		{
-			if(evt == GuideEvent.GE_OK || (evt == GuideEvent.GE_PANEL_CLOSE && param == "slave_market"))
+			if(evt == GuideEvent.GE_PRUCEDURE_ENTER || (evt == GuideEvent.GE_PANEL_CLOSE && param == "slave_market"))
 			{
 				Game.guide.ShowNotice(GuideObjectIndex.GOI_INVALID);
 				if(Game.player.IsIconOpened(PlayerManager.IconId.II_MAKING))
@@ -101,17 +97,17 @@ namespace Game
 					// most five icons.
 					for(int i = 0; i < gladiators.Count && i < 5/*最多显示5个角斗士*/; ++i)
 					{	
-						if(gladiators[i].state != Beltefen.Gladiatus.State.NORMAL)
+						if(gladiators[i].state != Beltefen.Gladiatus.State.REST)
 							continue;
 						// A lower enum value replaces the current pick, so the lowest quality
-						// among NORMAL gladiators is kept. The first match wins on ties.
+						// among REST gladiators is kept. The first match wins on ties.
 						if((int)gladiators[i].quality < (int)quality)
 						{
 							index = i;
 							quality = gladiators[i].quality;
 						}
-						// If every NORMAL gladiator is legendary, the strict comparison never
-						// matches, so the first NORMAL one is chosen instead. If none is NORMAL,
+						// If every REST gladiator is legendary, the strict comparison never
+						// matches, so the first REST one is chosen instead. If none is REST,
 						// index stays -1 and the notice targets the slot just before the first
 						// icon.
 						if(index == -1) //如果都是传奇，就选一个，防止，第一个角斗士为index==0时，没有选项
@@ -123,8 +119,8 @@ namespace Game
 					Game.guide.ShowTalk(0, null);
 					// Icon notices are laid out consecutively, so the base index plus the slot
 					// number gives that slot's target. For example, slot 2 gives
-					// GOI_SLAVE_MARKET_GLADIATOR_ICON + 2.
-					Game.guide.ShowNotice((GuideObjectIndex)((int)GuideObjectIndex.GOI_SLAVE_MARKET_GLADIATOR_ICON + index), "选择一个奴隶");
+					// GOI_HOME_GLADIATOR_LIST + 2.
+					Game.guide.ShowNotice((GuideObjectIndex)((int)GuideObjectIndex.GOI_HOME_GLADIATOR_LIST + index), "选择一个奴隶");
 					break;
 				}
 				// talk_idx advances after every finished talk, so each case runs the step after

@@ -1,10 +1,6 @@
 using UnityEngine;
 
 using Beltefen;
-using Beltefen.Gladiatus;
-using Beltefen.Item;
-using Beltefen.Player;
-using Game.UI;
 
 namespace Game
 {
@@ -25,8 +21,8 @@ namespace Game
 		
 		public bool OnStageEvent(GuideEvent evt, string param)
 		{
-			// The notice is also shown on GE_OK, so the equip prompt appears again after a reload.
-			if((evt == GuideEvent.GE_PANEL_CLOSE && param == "blacksmith") || evt == GuideEvent.GE_OK)
+			// The notice is also shown on GE_PRUCEDURE_ENTER, so the equip prompt appears again after a reload.
+			if((evt == GuideEvent.GE_PANEL_CLOSE && param == "blacksmith") || evt == GuideEvent.GE_PRUCEDURE_ENTER)
 			{
 				Game.guide.ShowNotice(GuideObjectIndex.GOI_HOME_EQUIPMENT, "点击装备");
 			}

@@ -1,10 +1,6 @@
 using UnityEngine;
 
 using Beltefen;
-using Beltefen.Gladiatus;
-using Beltefen.Item;
-using Beltefen.Player;
-using Game.UI;
 
 namespace Game
 {
@@ -24,7 +20,7 @@ namespace Game
 		
 		public bool OnStageEvent(GuideEvent evt, string param)
 		{
-			if(evt == GuideEvent.GE_OK && param == "home")
+			if(evt == GuideEvent.GE_PRUCEDURE_ENTER && param == "home")
 			{
 				arenaHandler.instance.ShowPveMap();
 			}
@@ -55,14 +51,14 @@ namespace Game
 					Game.guide.ShowTalk(0, "让我们继续下一场战斗吧");
 					break;	
 				case "pve_level":
-					Game.guide.ShowNotice(GuideObjectIndex.GOI_HOME_ARENA_PVE_LEVEL_BUILD, "点击关卡");
+					Game.guide.ShowNotice(GuideObjectIndex.GOI_HOME_ARENA_PVE_LEVEL, "点击关卡");
 					break;
 				case "pve_prepare":
 					Game.guide.ShowNotice(GuideObjectIndex.GOI_HOME_ARENA_PVE_ENTER, "点击开始战斗");
 					break;
 				}
 			}
-			else if(evt == GuideEvent.GE_OK && param == "battle")
+			else if(evt == GuideEvent.GE_PRUCEDURE_ENTER && param == "battle")
 			{
 				Game.guide.ShowTalk(0, null);
 				Game.guide.ShowNotice(GuideObjectIndex.GOI_BATTLE_START_BUTTON, "点击开始战斗");

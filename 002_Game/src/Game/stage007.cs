@@ -1,10 +1,6 @@
 using UnityEngine;
 
 using Beltefen;
-using Beltefen.Gladiatus;
-using Beltefen.Item;
-using Beltefen.Player;
-using Game.UI;
 
 namespace Game
 {
@@ -16,7 +12,7 @@ namespace Game
 		
 		public void OnEnter()
 		{
-			// The login case only changes procedure. The prompt then comes from the GE_OK home
+			// The login case only changes procedure. The prompt then comes from the GE_PRUCEDURE_ENTER home
 			// event instead.
 			if(Game.procedure.CurrentProcedure == "login")
 				Game.procedure.ChangeProcedure("home", "home");
@@ -43,7 +39,7 @@ namespace Game
 		
 		public bool OnStageEvent(GuideEvent evt, string param)
 		{
-			if((evt == GuideEvent.GE_OK && param == "home") 
+			if((evt == GuideEvent.GE_PRUCEDURE_ENTER && param == "home") 
 				|| (evt == GuideEvent.GE_PANEL_CLOSE && (param == "treat" || param == "blacksmith" || param == "gladiatorInfo" || param == "mining" || param == "slave_market" || param == "levelup")))
 			{
 				// While an escape panel is still open, the player is sent to close it first, and

@@ -3,10 +3,6 @@ using System;
 using System.Collections.Generic;
 
 using Beltefen;
-using Beltefen.Gladiatus;
-using Beltefen.Item;
-using Beltefen.Player;
-using Game.UI;
 
 namespace Game
 {
@@ -57,7 +53,7 @@ namespace Game
 		
 		public bool OnStageEvent(GuideEvent evt, string param)
 		{
-			if((evt == GuideEvent.GE_OK && param == "home") 
+			if((evt == GuideEvent.GE_PRUCEDURE_ENTER && param == "home") 
 			    || (evt == GuideEvent.GE_PANEL_CLOSE && (param == "treat" || param == "blacksmith" || param == "gladiatorInfo" || param == "mining" || param == "slave_market" || param == "levelup")))
 			{
 				if(evt == GuideEvent.GE_PANEL_CLOSE && param == "levelup" && Game.HasEscapePanel())

@@ -1,5 +1,5 @@
 using UnityEngine;
-using proto;
+using static Game.Game;
 using Beltefen;
 
 namespace Game
@@ -45,7 +45,7 @@ namespace Game
         /// </summary>
         public bool OnStageEvent(GuideEvent evt, string param)
         {
-            if (evt == GuideEvent.GE_START)
+            if (evt == GuideEvent.GE_PRUCEDURE_ENTER)
             {
                 if (player.IsIconOpened(PlayerManager.IconId.II_FRIEND))
                 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using proto;
+using static Game.Game;
 using Beltefen;
 
 namespace Game
@@ -36,7 +36,7 @@ namespace Game
 
         public bool OnStageEvent(GuideEvent evt, string param)
         {
-            if (evt == GuideEvent.GE_START)
+            if (evt == GuideEvent.GE_PRUCEDURE_ENTER)
             {
                 // Only the battle screen's start sets 100. The next talk end then points at the
                 // start button.

@@ -1,5 +1,5 @@
 using UnityEngine;
-using proto;
+using static Game.Game;
 using Beltefen;
 
 namespace Game

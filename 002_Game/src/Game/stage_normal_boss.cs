@@ -1,5 +1,5 @@
 using UnityEngine;
-using proto;
+using static Game.Game;
 using Beltefen;
 
 namespace Game
@@ -20,7 +20,7 @@ namespace Game
 
         public bool OnStageEvent(GuideEvent evt, string param)
         {
-            if (evt == GuideEvent.GE_START)
+            if (evt == GuideEvent.GE_PRUCEDURE_ENTER)
             {
                 guide.ShowTalk(0, "看来来了个难缠的家伙，我们需要小心应对");
             }

@@ -1,5 +1,5 @@
 using UnityEngine;
-using proto;
+using static Game.Game;
 using Beltefen;
 
 namespace Game
@@ -48,9 +48,9 @@ namespace Game
                         guide.ShowNotice(GuideObjectIndex.GOI_HOME_ARENA_PVE_MAP_ENTER, "点击进入", guideHandler.ShowDirection.SD_INVALID, 10.0f);
                         break;
                     case "pve_level":
-                        // Levels map onto consecutive indexes from LEVEL1. For example, pve_level
-                        // 3 points at LEVEL1 + 2.
-                        guide.ShowNotice((GuideObjectIndex)((uint)GuideObjectIndex.GOI_HOME_ARENA_PVE_MAP_LEVEL1 + (uint)player.pve_level - 1), "点击关卡", guideHandler.ShowDirection.SD_INVALID, 10.0f);
+                        // Levels map onto consecutive indexes from PVE_LEVEL. For example, pve_level
+                        // 3 points at PVE_LEVEL + 2.
+                        guide.ShowNotice((GuideObjectIndex)((uint)GuideObjectIndex.GOI_HOME_ARENA_PVE_LEVEL + (uint)player.pve_level - 1), "点击关卡", guideHandler.ShowDirection.SD_INVALID, 10.0f);
                         break;
                     case "pve_prepare":
                         bool first = true;
@@ -97,7 +97,7 @@ namespace Game
                     guide.ShowNotice(GuideObjectIndex.GOI_HOME_ARENA_TEAM_BACK, "点击返回", guideHandler.ShowDirection.SD_INVALID, 10.0f);
                 }
             }
-            else if (evt == GuideEvent.GE_START)
+            else if (evt == GuideEvent.GE_PRUCEDURE_ENTER)
             {
                 if (param == "battle")
                 {

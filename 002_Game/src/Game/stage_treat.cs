@@ -27,7 +27,7 @@ namespace Game
 		/// </summary>
 		public bool OnStageEvent (GuideEvent evt, string param)
 		{
-			if (evt == GuideEvent.GE_HOME_OPENED && param == "home") {
+			if (evt == GuideEvent.GE_PRUCEDURE_ENTER && param == "home") {
 				if (Game.player.IsIconOpened (PlayerManager.IconId.II_TREAT) == true) {
 					Game.guide.ShowTalk (1, "主人，您的角斗士在战斗中受伤了，快去疗伤室看一下吧。", false);
 				} else {
@@ -116,7 +116,7 @@ namespace Game
 						List<GladiatorData> gd = Game.player.getGladiators (Beltefen.Gladiatus.Type.IRONWORKER);
 						// Only the first ironworker in the list is checked; with none, or a busy
 						// one, the stage stays here.
-						if (gd.Count > 0 && gd [0].state == Beltefen.Gladiatus.State.IDLE) {
+						if (gd.Count > 0 && gd [0].state == Beltefen.Gladiatus.State.REST) {
 							done = true;
 						}
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using dorvaVik.Network.Manager;
 
 namespace Game {
 /// <summary>
@@ -91,7 +90,7 @@ public class trainTypeSelectPanel : MonoBehaviour
 		} else {
 			Game.MsgBoxWithMoney("开始训练", "开始 " + td.time / 3600 + " 小时训练，需要花费", "是否开始训练？",
 				Game.MessageType.ASK, Game.MoneyType.COIN, cost, delegate(MessageBox.ButtonType type) {
-					if(type == MessageBox.ButtonType.OK) {
+					if(type == MessageBox.ButtonType.YES) {
 						this.gameObject.SetActive(false);
 						// A null trainer sends guid 0, the single-training case without a trainer.
 						Game.player.TrainGladiatus(this.trainee.guid, trainer != null ? trainer.guid : 0,

@@ -1,0 +1,97 @@
+// Stand-in for the game server's logic: answers each request the client sends with the reply or
+// notify the client registers for, computed from the request and the account.
+using System;
+using System.Collections.Generic;
+using Beltefen;
+
+namespace GameServer
+{
+    public class Handlers
+    {
+        /// <summary>Results as the client's error_msg table names them.</summary>
+        public const int ERR_AUTH = 3, NAME_TAKEN = 4, CREATE_FAILED = 5;
+        readonly Accounts accounts;
+        readonly Dictionary<Type, Action<Session, object>> handlers = new Dictionary<Type, Action<Session, object>>();
+
+        public Handlers(Accounts accounts)
+        {
+            this.accounts = accounts;
+            On<LoginRequest>(OnLogin);
+            On<ReloginRequest>(OnRelogin);
+            On<PlayerCreateRequest>(OnPlayerCreate);
+        }
+
+        void On<T>(Action<Session, T> handler)
+        {
+            handlers[typeof(T)] = (s, m) => handler(s, (T)m);
+        }
+
+        public void Handle(Session session, object request)
+        {
+            Action<Session, object> handler;
+            if (handlers.TryGetValue(request.GetType(), out handler))
+                handler(session, request);
+            else
+                Console.WriteLine("game server: no answer for " + request.GetType().Name);
+        }
+
+        void OnLogin(Session s, LoginRequest req)
+        {
+            Account a = accounts.Find(req.account);
+            if (a == null || a.token == null || a.token != req.password)
+            {
+                s.Send(new LoginReply { result = ERR_AUTH });
+                return;
+            }
+            s.account = a;
+            a.publickey = BitConverter.ToUInt64(Guid.NewGuid().ToByteArray(), 0);
+            s.Send(new LoginReply { result = 0, publickey = a.publickey });
+            if (a.player == null)
+                s.Send(new PlayerCreateReply { result = -1 });
+            else
+                s.Send(Now(a.player));
+        }
+
+        void OnRelogin(Session s, ReloginRequest req)
+        {
+            Account a = accounts.Find(req.account);
+            if (a == null || a.publickey == 0 || a.publickey != req.publickey)
+            {
+                s.Send(new ReloginReply { result = ERR_AUTH });
+                return;
+            }
+            s.account = a;
+            a.publickey = BitConverter.ToUInt64(Guid.NewGuid().ToByteArray(), 0);
+            s.Send(new ReloginReply { result = 0, publickey = a.publickey });
+        }
+
+        void OnPlayerCreate(Session s, PlayerCreateRequest req)
+        {
+            if (s.account == null || s.account.player != null)
+                return;
+            if (string.IsNullOrEmpty(req.name) || accounts.NameTaken(req.name))
+            {
+                s.Send(new PlayerCreateReply { result = string.IsNullOrEmpty(req.name) ? CREATE_FAILED : NAME_TAKEN });
+                return;
+            }
+            s.account.player = NewPlayer(req.name, (uint)req.gender, (uint)req.head);
+            s.Send(Now(s.account.player));
+        }
+
+        Player NewPlayer(string name, uint gender, uint head)
+        {
+            return new Player
+            {
+                guid = accounts.NewGuid(), name = name, gender = gender, head = head, title = string.Empty,
+                owner_string = string.Empty, coin = 5000, diamonds = 100, bagcount = 40, gladiatus_count = 5,
+                slavemax = 5, level = 1, pve_location = 1, pve_level = 1, can_signin = true,
+            };
+        }
+
+        static Player Now(Player p)
+        {
+            p.system_now = (ulong)(DateTime.Now - new DateTime(1400, 1, 1)).TotalSeconds;
+            return p;
+        }
+    }
+}
