@@ -1,3 +1,5 @@
+using LitJson;
+
 #region Delegates
 /// <summary>
 /// Writes an object of any type to a JsonWriter.

@@ -86,12 +86,6 @@ namespace UnityEngine
 
         public Material(Shader shader) { this.shader = shader; }
 
-        public Material(Material source)
-        {
-            shader = source.shader;
-            color = source.color;
-            mainTexture = source.mainTexture;
-        }
     }
 
     public class Font : Object { }
@@ -114,14 +108,6 @@ namespace UnityEngine
                     return new TextAsset(Path.GetFileName(file), File.ReadAllBytes(f));
             return null;
         }
-
-        public static Object Load(string path, Type systemTypeInstance)
-        {
-            Object o = Load(path);
-            return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
-        }
-
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
         public static AsyncOperation UnloadUnusedAssets()
         {
@@ -162,14 +148,9 @@ namespace UnityEngine
         public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
         {
             AssetBundleCreateRequest req = new AssetBundleCreateRequest();
-            req.assetBundle = CreateFromMemoryImmediate(binary);
+            req.assetBundle = binary == null ? null : Wrap(new TextAsset("", binary));
             req.m_done = true;
             return req;
-        }
-
-        public static AssetBundle CreateFromMemoryImmediate(byte[] binary)
-        {
-            return binary == null ? null : Wrap(new TextAsset("", binary));
         }
 
         private static AssetBundle Wrap(Object asset)
@@ -186,8 +167,6 @@ namespace UnityEngine
         {
             return type.IsInstanceOfType(m_mainAsset) ? new Object[] { m_mainAsset } : new Object[0];
         }
-
-        public Object Load(string name) { return m_mainAsset != null && m_mainAsset.name == name ? m_mainAsset : null; }
 
         public void Unload(bool unloadAllLoadedObjects) { }
     }

@@ -7,11 +7,8 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
-        public float depth;
         public int cullingMask = -1;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
 
         public static Camera main
         {
@@ -60,7 +57,7 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 position)
         {
             Vector3 origin = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            return new Ray(origin, transform.forward);
+            return new Ray(origin, transform.rotation * Vector3.forward);
         }
     }
 
@@ -78,7 +75,6 @@ namespace UnityEngine
             set { m_material = value; }
         }
 
-        public Material sharedMaterial { get { return material; } set { material = value; } }
     }
 
     public class SpriteRenderer : Renderer
@@ -89,21 +85,11 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer
     {
-        public float time = 5f;
-        public float startWidth = 1f;
-        public float endWidth;
     }
 
     // No particles are simulated: a system is never alive.
     public class ParticleSystem : Component
     {
-        public bool loop = true;
-        public float duration = 5f;
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Clear() { }
         public bool IsAlive() { return false; }
     }
 
@@ -117,41 +103,28 @@ namespace UnityEngine
         public bool GetBool(string name) { object v; return m_params.TryGetValue(name, out v) && v is bool && (bool)v; }
         public void SetInteger(string name, int value) { m_params[name] = value; }
         public int GetInteger(string name) { object v; return m_params.TryGetValue(name, out v) && v is int ? (int)v : 0; }
-        public void SetFloat(string name, float value) { m_params[name] = value; }
-        public float GetFloat(string name) { object v; return m_params.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
         public void SetTrigger(string name) { m_params[name] = true; }
-        public void ResetTrigger(string name) { m_params.Remove(name); }
         public void Play(string stateName) { m_state = stateName; }
-        public void Play(string stateName, int layer) { m_state = stateName; }
     }
 
     public class AudioClip : Object
     {
-        public float length { get { return 0f; } }
     }
 
     // No sound device: a clip started with Play plays until Stop; a one-shot ends at once.
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
-        public float pitch = 1f;
-        public bool loop;
-        public bool mute;
-        public bool playOnAwake = true;
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
         public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
@@ -169,8 +142,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
@@ -179,8 +150,6 @@ namespace UnityEngine
     public static class Physics
     {
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(ray, out hitInfo); }
     }
 
     public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
@@ -189,8 +158,6 @@ namespace UnityEngine
 
     public class GUIText : Behaviour
     {
-        public string text = "";
-        public Color color = Color.white;
         private Material m_material;
 
         public Material material
@@ -204,15 +171,11 @@ namespace UnityEngine
     {
         public TextAnchor alignment;
         public int fontSize;
-        public FontStyle fontStyle;
-        public bool wordWrap;
     }
 
     public class GUISkin : Object
     {
         public GUIStyle label = new GUIStyle();
-        public GUIStyle button = new GUIStyle();
-        public GUIStyle box = new GUIStyle();
     }
 
     // Immediate-mode GUI: nothing is drawn; the skin and colour hold their values.
@@ -223,6 +186,5 @@ namespace UnityEngine
         public static Color color = Color.white;
 
         public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
     }
 }

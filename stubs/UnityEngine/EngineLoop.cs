@@ -381,7 +381,7 @@ namespace UnityEngine
             if (routine == null) return null;
             if (!mb.gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
                 return null;
             }
             Coroutine co = new Coroutine();

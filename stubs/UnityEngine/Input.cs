@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input (no keys unless a test presses one; no touches; no location fix).
+// Stand-in for the Unity engine: Input (no keys unless a test presses one; no location fix).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,18 +12,6 @@ namespace UnityEngine
         UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
         Menu = 319, AndroidBack = Escape,
         Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
-    }
-
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-
-    public struct Touch
-    {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
     }
 
     public enum LocationServiceStatus { Stopped = 0, Initializing = 1, Running = 2, Failed = 3 }
@@ -45,9 +33,8 @@ namespace UnityEngine
         public LocationServiceStatus status { get; private set; }
         public LocationInfo lastData { get { return new LocationInfo(); } }
 
-        public void Start() { status = LocationServiceStatus.Failed; }
-        public void Start(float desiredAccuracyInMeters) { Start(); }
-        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { Start(); }
+        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { status = LocationServiceStatus.Failed; }
+
         public void Stop() { status = LocationServiceStatus.Stopped; }
     }
 
@@ -77,19 +64,13 @@ namespace UnityEngine
         }
 
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return s_down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
         public static bool anyKeyDown { get { return s_down.Count > 0; } }
-        public static bool anyKey { get { return s_down.Count > 0; } }
 
         public static bool GetMouseButtonDown(int button) { return s_down.Contains(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButton(int button) { return s_down.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return s_up.Contains(KeyCode.Mouse0 + button); }
         public static Vector3 mousePosition { get { return Vector3.zero; } }
 
-        public static int touchCount { get { return 0; } }
-        public static Touch[] touches { get { return new Touch[0]; } }
-        public static Touch GetTouch(int index) { return touches[index]; }
 
         public static LocationService location { get { return s_location; } }
     }

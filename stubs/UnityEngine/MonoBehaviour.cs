@@ -53,6 +53,8 @@ namespace UnityEngine
         public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
         public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
         public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
+
+        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }

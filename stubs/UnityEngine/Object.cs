@@ -222,16 +222,18 @@ namespace UnityEngine
             }
             if (t.IsDefined(typeof(SerializableAttribute), false) && !(v is IEnumerable))
             {
-                object obj = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+                object obj = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                    ? Activator.CreateInstance(t, true)
+                    : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
                 map[v] = obj;
                 for (Type b = t; b != null && b != typeof(object); b = b.BaseType)
                 {
                     foreach (FieldInfo f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        object fv = f.GetValue(v);
-                        bool c = false;
-                        object nv = f.IsDefined(typeof(NonSerializedAttribute), false) ? null : CopyValue(fv, map, out c);
-                        f.SetValue(obj, c ? nv : fv);
+                        if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+                        bool c;
+                        object nv = CopyValue(f.GetValue(v), map, out c);
+                        if (c) f.SetValue(obj, nv);
                     }
                 }
                 return obj;

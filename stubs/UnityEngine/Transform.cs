@@ -52,29 +52,23 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
+        // Setting the parent keeps the world position, rotation and scale.
         public Transform parent
         {
             get { return m_parent; }
-            set { SetParent(value, true); }
-        }
-
-        public void SetParent(Transform p) { SetParent(p, true); }
-
-        public void SetParent(Transform p, bool worldPositionStays)
-        {
-            if (p == this) return;
-            Vector3 pos = position;
-            Quaternion rot = rotation;
-            Vector3 scale = lossyScale;
-            SetParentRaw(p);
-            if (worldPositionStays)
+            set
             {
+                if (value == this) return;
+                Vector3 pos = position;
+                Quaternion rot = rotation;
+                Vector3 scale = lossyScale;
+                SetParentRaw(value);
                 position = pos;
                 rotation = rot;
                 Vector3 ps = m_parent != null ? m_parent.lossyScale : Vector3.one;
                 localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+                EngineLoop.RefreshTree(gameObject);
             }
-            EngineLoop.RefreshTree(gameObject);
         }
 
         internal void SetParentRaw(Transform p)
@@ -157,20 +151,6 @@ namespace UnityEngine
             return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
         }
 
-        public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
-
-        public void Rotate(Vector3 eulerAngles, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulerAngles);
-            if (relativeTo == Space.Self) localRotation = localRotation * q;
-            else rotation = q * rotation;
-        }
-
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-        public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-        public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
-
+        public void Rotate(Vector3 eulerAngles) { localRotation = localRotation * Quaternion.Euler(eulerAngles); }
     }
-
-    public enum Space { World = 0, Self = 1 }
 }

@@ -38,18 +38,6 @@ namespace UnityEngine
             }
             return content;
         }
-
-        public Dictionary<string, string> headers
-        {
-            get
-            {
-                Dictionary<string, string> h = new Dictionary<string, string>();
-                h["Content-Type"] = ToContent().Headers.ContentType.ToString();
-                return h;
-            }
-        }
-
-        public byte[] data { get { return ToContent().ReadAsByteArrayAsync().Result; } }
     }
 
     // Starts at once; isDone turns true when the answer (or the failure) is in. A coroutine can yield it.
@@ -126,8 +114,5 @@ namespace UnityEngine
         }
 
         public void Dispose() { m_cancel.Cancel(); }
-
-        public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-        public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
     }
 }

@@ -893,7 +893,7 @@ namespace Game
 					case 54:
 						Game.MsgBox("购买失败", "无法购买促销品，已过促销时间", Game.MessageType.INFO, null, "确定");
 						break;
-					case (uint)Beltefen.ShopItemReply.ErrorCode.ERR_COIN_NOT_ENOUGH:
+					case (int)Beltefen.ShopItemReply.ErrorCode.ERR_COIN_NOT_ENOUGH:
 						Game.MsgBox("购买失败", "金币不足，无法购买商品", Game.MessageType.INFO, null, "确定");
 						break;
 					default:

@@ -7,6 +7,7 @@ public class SplineTrailRenderer : MonoBehaviour
     /// <summary>
     /// The points of the trail, in the order they were reached.
     /// </summary>
+    [System.Serializable]
     public class Spline
     {
         public List<Vector3> points = new List<Vector3>();
