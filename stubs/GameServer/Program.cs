@@ -9,10 +9,8 @@ namespace GameServer
     {
         public static void Main(string[] args)
         {
-            // The ports default to those that the game's Config names.
             string res = args.Length > 0 ? args[0] : Path.Combine("002_Game", "res");
-            int login = args.Length > 1 ? int.Parse(args[1]) : 18080, resources = args.Length > 2 ? int.Parse(args[2]) : 18081, game = args.Length > 3 ? int.Parse(args[3]) : 18082;
-            using (Servers s = new Servers(res, login, resources, game))
+            using (Servers s = new Servers(res, Game.Config.loginPort, Game.Config.resPort, Game.Config.serverPortNumber))
             {
                 Console.WriteLine("login " + s.loginUrl + ", resources " + s.resUrl + ", game 127.0.0.1:" + s.game.port);
                 Thread.Sleep(Timeout.Infinite);

@@ -49,18 +49,11 @@ namespace me.dorvavik
             return false;
         }
 
-        // "WIFI" for a wireless link, "ETHERNET" for another one that is up, "" when there is none.
+        // This machine has no mobile radio: a connection it has is an unmetered one, reported as WIFI.
         public static string GetNetworkTypeName()
         {
             if (networkTypeOverride != null) return networkTypeOverride;
-            string type = "";
-            foreach (NetworkInterface n in NetworkInterface.GetAllNetworkInterfaces())
-            {
-                if (n.OperationalStatus != OperationalStatus.Up || n.NetworkInterfaceType == NetworkInterfaceType.Loopback) continue;
-                if (n.NetworkInterfaceType == NetworkInterfaceType.Wireless80211) return "WIFI";
-                type = "ETHERNET";
-            }
-            return type;
+            return IsNetworkConnected() ? "WIFI" : "";
         }
 
         private static string Capacity(string path)

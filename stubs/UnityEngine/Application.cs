@@ -105,7 +105,7 @@ namespace UnityEngine
             lock (s_lock)
             {
                 if (type == LogType.Log) Console.WriteLine(message);
-                else Console.WriteLine("[" + type + "] " + message);
+                else Console.WriteLine("[" + type + "] " + (type == LogType.Exception ? stackTrace : message));
             }
             Application.CallLogCallbacks(message, stackTrace, type);
         }

@@ -32,7 +32,7 @@ namespace Game
         public static string isFullPackage = "false";
 
         /// <summary>Folder of the game's files, under the persistent data path and under /sdcard/.</summary>
-        public static string externalDirectory = "spartacus";
+        public static string externalDirectory = "gladiator";
 
         public static string umeng_appkey = "UMENG_APPKEY_PLACEHOLDER";
 

@@ -1056,7 +1056,7 @@ namespace Game
                     return false;
                 }
 
-                outData = rs.GetBuffer();
+                outData = rs.ToArray();
                 rs.Position = 0;
                 using (StreamReader sr = new StreamReader(rs))
                 {
@@ -1119,13 +1119,13 @@ namespace Game
         public UnityEngine.Object GetObject(string name)
         {
             string path = "objects/" + name + ".dat";
-            return LoadData(path).mainAsset;
+            return LoadData(path)?.mainAsset;
         }
 
         public TextAsset GetConfig(string name)
         {
             string path = "config/" + name + ".dat";
-            return LoadData(path).mainAsset as TextAsset;
+            return LoadData(path)?.mainAsset as TextAsset;
         }
 
         public void LoadLevel(string name)

@@ -9,7 +9,7 @@ namespace Game
         [SerializeField]
         private string mNormalTex;
 
-        public new string normalSprite
+        public override string normalSprite
         {
             get { return mNormalTex; }
             set
