@@ -17,23 +17,29 @@ namespace Game.Tests
         readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         readonly Manager manager = Manager.Instance;
         readonly List<(Connection, Beltefen.LoginRequest)> received = new List<(Connection, Beltefen.LoginRequest)>();
-        bool connected;
+        // The game's Network owns the manager's delegates: each test puts them back.
+        readonly Manager._GetPacketType oldGetPacketType;
+        readonly Manager._GetPacketTypeName oldGetPacketTypeName;
+        readonly Manager._MessageFilter oldFilter;
 
         public NetworkTests()
         {
             listener.Start();
+            oldGetPacketType = manager.GetPacketType;
+            oldGetPacketTypeName = manager.GetPacketTypeName;
+            oldFilter = manager.MessageFilter;
             manager.GetPacketType = name => typeof(Beltefen.LoginRequest).Assembly.GetType(name);
             manager.GetPacketTypeName = type => type.FullName;
             manager.MessageFilter = null;
-            manager.OnConnected = conn => connected = true;
             manager.RegisterHandler<Beltefen.LoginRequest>(OnLogin);
         }
 
         public void Dispose()
         {
             manager.UnregisterHandler<Beltefen.LoginRequest>(OnLogin);
-            manager.MessageFilter = null;
-            manager.OnConnected = null;
+            manager.GetPacketType = oldGetPacketType;
+            manager.GetPacketTypeName = oldGetPacketTypeName;
+            manager.MessageFilter = oldFilter;
             listener.Stop();
         }
 
@@ -54,24 +60,26 @@ namespace Game.Tests
             }
         }
 
+        static Beltefen.LoginRequest Request(string account)
+        {
+            return new Beltefen.LoginRequest { account = account, password = "secret", version = "1.0", device = "dev" };
+        }
+
         [Fact]
         public void ContractSentThroughConnectionReachesItsHandler()
         {
             Connection client = manager.OpenConnection("127.0.0.1", Port, 5000, 5000);
             Connection server = new Connection(listener.AcceptSocket());
-            Assert.True(server.Start());
-            var sent = new Beltefen.LoginRequest { account = "fighter01", password = "secret", version = "1.0", device = "dev" };
-            PumpUntil(() => connected);
-            client.Send(sent);
+            server.Send(Request("fighter01"));
             PumpUntil(() => received.Count > 0);
 
             Assert.Single(received);
-            Assert.Same(server, received[0].Item1);
+            Assert.Same(client, received[0].Item1);
             Assert.Equal("fighter01", received[0].Item2.account);
             Assert.Equal("secret", received[0].Item2.password);
             Assert.Equal("dev", received[0].Item2.device);
-            client.Disconnect(0);
-            server.Disconnect(0);
+            client.Disconnect();
+            server.Disconnect();
         }
 
         [Fact]
@@ -80,13 +88,11 @@ namespace Game.Tests
             Connection client = manager.OpenConnection("127.0.0.1", Port, 5000, 5000);
             using (Socket peer = listener.AcceptSocket())
             {
-                PumpUntil(() => connected);
-                string account = new string('a', 70000);
                 var body = new MemoryStream();
                 byte[] name = Encoding.UTF8.GetBytes(typeof(Beltefen.LoginRequest).FullName);
                 body.WriteByte((byte)name.Length);
                 body.Write(name, 0, name.Length);
-                ProtoBuf.Serializer.Serialize(body, new Beltefen.LoginRequest { account = account, password = "p", version = "v", device = "d" });
+                ProtoBuf.Serializer.Serialize(body, Request(new string('a', 70000)));
                 var packet = new MemoryStream();
                 packet.Write(BitConverter.GetBytes((ushort)0), 0, 2);
                 packet.Write(BitConverter.GetBytes((uint)body.Length), 0, 4);
@@ -98,7 +104,7 @@ namespace Game.Tests
             Assert.Single(received);
             Assert.Same(client, received[0].Item1);
             Assert.Equal(70000, received[0].Item2.account.Length);
-            client.Disconnect(0);
+            client.Disconnect();
         }
 
         [Fact]
@@ -108,18 +114,16 @@ namespace Game.Tests
             manager.MessageFilter = (conn, msg) => { filtered.Add(msg); return ((Beltefen.LoginRequest)msg).account == "drop"; };
             Connection client = manager.OpenConnection("127.0.0.1", Port, 5000, 5000);
             Connection server = new Connection(listener.AcceptSocket());
-            server.Start();
-            PumpUntil(() => connected);
-            client.Send(new Beltefen.LoginRequest { account = "drop", password = "p", version = "v", device = "d" });
+            server.Send(Request("drop"));
             PumpUntil(() => filtered.Count > 0);
-            client.Send(new Beltefen.LoginRequest { account = "keep", password = "p", version = "v", device = "d" });
+            server.Send(Request("keep"));
             PumpUntil(() => received.Count > 0);
 
             Assert.Equal(2, filtered.Count);
             Assert.Single(received);
             Assert.Equal("keep", received[0].Item2.account);
-            client.Disconnect(0);
-            server.Disconnect(0);
+            client.Disconnect();
+            server.Disconnect();
         }
     }
 }

@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The game runs once in the test process, as on a device: the servers' stand-in starts
+    /// in-process on free loopback ports, Config points at it, and the host boots the game.
+    /// </summary>
+    public class GameFixture : IDisposable
+    {
+        public readonly GameServer.Servers servers;
+
+        public GameFixture()
+        {
+            string root = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "Game.sln")))
+                root = Path.GetDirectoryName(root);
+            EngineLoop.Reset();
+            Application.dataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            servers = new GameServer.Servers(Path.Combine(root, "002_Game", "res"));
+            Config.loginServer = servers.loginUrl;
+            Config.resServer = servers.resUrl;
+            Config.serverPort = servers.game.port.ToString();
+            MessageBox box = Prefab<MessageBox>("MessageBox");
+            box.gameObject.AddComponent<UIPanel>();
+            foreach (UIButton button in new[] { box.mButtonYes, box.mButtonNo })
+            {
+                button.gameObject.AddComponent<UIAnchor>();
+                GameObject label = new GameObject("Label");
+                label.transform.parent = button.transform;
+                label.AddComponent<UILabel>();
+            }
+            Host.Program.Boot();
+        }
+
+        public void Dispose()
+        {
+            servers.Dispose();
+        }
+
+        /// <summary>
+        /// Builds a handler as its prefab would: each public widget field gets a fresh object of
+        /// its type under the handler's object; registered under the name the code loads.
+        /// </summary>
+        public static T Prefab<T>(string name) where T : Component
+        {
+            GameObject root = EngineLoop.CreatePrefab(name);
+            T handler = root.AddComponent<T>();
+            foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+                if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
+                    continue;
+                Func<int, object> make = i =>
+                {
+                    GameObject go = new GameObject(f.Name + i);
+                    go.transform.parent = root.transform;
+                    return type == typeof(GameObject) ? go : go.AddComponent(type);
+                };
+                if (!f.FieldType.IsArray)
+                    f.SetValue(handler, make(0));
+                else
+                {
+                    Array old = (Array)f.GetValue(handler);
+                    Array items = Array.CreateInstance(type, old == null ? 0 : old.Length);
+                    for (int i = 0; i < items.Length; i++)
+                        items.SetValue(make(i), i);
+                    f.SetValue(handler, items);
+                }
+            }
+            return handler;
+        }
+
+        /// <summary>The message box on screen, or null.</summary>
+        public static MessageBox ShownBox()
+        {
+            GameObject ui = GameObject.Find("UI Root (2D)");
+            return ui == null ? null : ui.GetComponentsInChildren<MessageBox>().FirstOrDefault(b => b.gameObject.activeInHierarchy);
+        }
+    }
+
+    [CollectionDefinition("game")]
+    public class GameCollection : ICollectionFixture<GameFixture>
+    {
+    }
+}
