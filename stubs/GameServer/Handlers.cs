@@ -6,7 +6,7 @@ using Beltefen;
 
 namespace GameServer
 {
-    public class Handlers
+    public partial class Handlers
     {
         /// <summary>Results as the client's error_msg table names them.</summary>
         public const int ERR_AUTH = 3, NAME_TAKEN = 4, CREATE_FAILED = 5;
@@ -19,6 +19,10 @@ namespace GameServer
             On<LoginRequest>(OnLogin);
             On<ReloginRequest>(OnRelogin);
             On<PlayerCreateRequest>(OnPlayerCreate);
+            RegisterGladiators();
+            RegisterItems();
+            RegisterSocial();
+            RegisterArena();
         }
 
         void On<T>(Action<Session, T> handler)
@@ -74,18 +78,7 @@ namespace GameServer
                 s.Send(new PlayerCreateReply { result = string.IsNullOrEmpty(req.name) ? CREATE_FAILED : NAME_TAKEN });
                 return;
             }
-            s.account.player = NewPlayer(req.name, (uint)req.gender, (uint)req.head);
-            s.Send(Now(s.account.player));
-        }
-
-        Player NewPlayer(string name, uint gender, uint head)
-        {
-            return new Player
-            {
-                guid = accounts.NewGuid(), name = name, gender = gender, head = head, title = string.Empty,
-                owner_string = string.Empty, coin = 5000, diamonds = 100, bagcount = 40, gladiatus_count = 5,
-                slavemax = 5, level = 1, pve_location = 1, pve_level = 1, can_signin = true,
-            };
+            s.Send(Now(accounts.CreateCharacter(s.account, req.name, (uint)req.gender, (uint)req.head)));
         }
 
         static Player Now(Player p)

@@ -8,7 +8,7 @@ namespace GameServer
 {
     public class Servers : IDisposable
     {
-        public readonly Accounts accounts = new Accounts();
+        public readonly Accounts accounts;
         public readonly LoginServer login;
         public readonly ResourceServer resource;
         public readonly GameSocketServer game;
@@ -16,6 +16,7 @@ namespace GameServer
         /// <summary>Port 0 takes a free port; resDir is the folder of the game's data (002_Game/res).</summary>
         public Servers(string resDir, int loginPort = 0, int resPort = 0, int gamePort = 0)
         {
+            accounts = new Accounts(new GameData(resDir));
             game = new GameSocketServer(accounts, gamePort);
             login = new LoginServer(accounts, FreePort(loginPort), game.port);
             resource = new ResourceServer(resDir, FreePort(resPort));

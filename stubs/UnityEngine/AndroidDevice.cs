@@ -49,7 +49,7 @@ namespace me.dorvavik
             return false;
         }
 
-        // This machine has no mobile radio: a connection it has is an unmetered one, reported as WIFI.
+        // "WIFI" while the network is connected (the downloads need no mobile-data prompt), "" when it is not.
         public static string GetNetworkTypeName()
         {
             if (networkTypeOverride != null) return networkTypeOverride;

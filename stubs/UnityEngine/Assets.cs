@@ -85,7 +85,6 @@ namespace UnityEngine
         public Texture mainTexture;
 
         public Material(Shader shader) { this.shader = shader; }
-
     }
 
     public class Font : Object { }

@@ -74,7 +74,6 @@ namespace UnityEngine
             get { if (m_material == null) m_material = new Material((Shader)null); return m_material; }
             set { m_material = value; }
         }
-
     }
 
     public class SpriteRenderer : Renderer
@@ -111,14 +110,13 @@ namespace UnityEngine
     {
     }
 
-    // No sound device: a clip started with Play plays until Stop; a one-shot ends at once.
+    // No sound device: after Play the source counts as playing its clip; a one-shot ends at once.
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = clip != null; }
-        public void Stop() { isPlaying = false; }
         public void PlayOneShot(AudioClip clip) { }
     }
 
@@ -141,7 +139,6 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
         public Collider collider { get; set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }

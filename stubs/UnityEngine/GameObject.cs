@@ -18,10 +18,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
-        public GameObject(string name) : this(name, new Type[0]) { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -114,8 +110,6 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
 
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             List<Component> list = new List<Component>();
@@ -162,7 +156,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -200,6 +193,5 @@ namespace UnityEngine
                 if (go.activeInHierarchy && go.tag == tag) return go;
             return null;
         }
-
     }
 }

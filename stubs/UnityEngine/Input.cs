@@ -22,7 +22,6 @@ namespace UnityEngine
         public float longitude { get; internal set; }
         public float altitude { get; internal set; }
         public float horizontalAccuracy { get; internal set; }
-        public float verticalAccuracy { get; internal set; }
         public double timestamp { get; internal set; }
     }
 
@@ -70,7 +69,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return s_down.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return s_up.Contains(KeyCode.Mouse0 + button); }
         public static Vector3 mousePosition { get { return Vector3.zero; } }
-
 
         public static LocationService location { get { return s_location; } }
     }

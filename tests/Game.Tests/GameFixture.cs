@@ -49,7 +49,22 @@ namespace Game.Tests
         /// </summary>
         public static T Prefab<T>(string name) where T : Component
         {
-            GameObject root = EngineLoop.CreatePrefab(name);
+            return Build<T>(EngineLoop.CreatePrefab(name));
+        }
+
+        /// <summary>A screen that the scene holds, built the same way under the UI root.</summary>
+        public static T Screen<T>() where T : Component
+        {
+            GameObject root = new GameObject(typeof(T).Name);
+            root.transform.parent = GameObject.Find("UI Root (2D)").transform;
+            root.SetActive(false);
+            T screen = Build<T>(root);
+            root.SetActive(true);
+            return screen;
+        }
+
+        static T Build<T>(GameObject root) where T : Component
+        {
             T handler = root.AddComponent<T>();
             foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
@@ -74,6 +89,40 @@ namespace Game.Tests
                 }
             }
             return handler;
+        }
+
+        public const string Password = "password1";
+
+        /// <summary>
+        /// Makes an account with a character on the stand-in (seed fills the character; the guide
+        /// is off unless seed turns it on), logs in through the login screen as the player would,
+        /// and waits until the home procedure is entered.
+        /// </summary>
+        public Beltefen.Player EnterHome(string account, Action<Beltefen.Player> seed = null)
+        {
+            servers.accounts.Register(account, Password);
+            GameServer.Account a = servers.accounts.Find(account);
+            servers.accounts.CreateCharacter(a, account, 1, 1).guide_stage = -1;
+            if (seed != null)
+                seed(a.player);
+            loginUiHandler login = ToLogin();
+            login.nameInput.value = account;
+            login.passwordInput.value = Password;
+            UICamera.Notify(login.enterGame.gameObject, "OnClick", null);
+            Assert.True(EngineLoop.RunUntil(() => Game.procedure.CurrentProcedure == "home", 30), "home not entered");
+            return a.player;
+        }
+
+        /// <summary>Goes back to the login procedure and shows the login screen, ready for input.</summary>
+        public loginUiHandler ToLogin()
+        {
+            if (Game.procedure.CurrentProcedure != "login")
+                Game.procedure.ChangeProcedure("login", "login");
+            Assert.True(EngineLoop.RunUntil(() => Game.procedure.CurrentProcedure == "login" && !Game.procedure.ChangingProcedure && !Game.resource.IsCheckVersion, 60));
+            loginUiHandler login = Screen<loginUiHandler>();
+            login.enterGame.onClick.Add(new EventDelegate(login.onEnterClicked));
+            EngineLoop.RunUntil(() => login.enterGame.isEnabled, 5);
+            return login;
         }
 
         /// <summary>The message box on screen, or null.</summary>
