@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -17,12 +18,9 @@ namespace Game.Tests
 
         public GameFixture()
         {
-            string root = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "Game.sln")))
-                root = Path.GetDirectoryName(root);
             EngineLoop.Reset();
             Application.dataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-            servers = new GameServer.Servers(Path.Combine(root, "002_Game", "res"));
+            servers = new GameServer.Servers(Path.Combine(RepositoryRoot(), "002_Game", "res"));
             Config.loginServer = servers.loginUrl;
             Config.resServer = servers.resUrl;
             Config.serverPort = servers.game.port.ToString();
@@ -41,6 +39,14 @@ namespace Game.Tests
         public void Dispose()
         {
             servers.Dispose();
+        }
+
+        static string RepositoryRoot([CallerFilePath] string source = "")
+        {
+            string root = Path.GetDirectoryName(source);
+            while (!File.Exists(Path.Combine(root, "Game.sln")))
+                root = Path.GetDirectoryName(root);
+            return root;
         }
 
         /// <summary>
