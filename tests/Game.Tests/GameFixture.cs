@@ -21,6 +21,8 @@ namespace Game.Tests
             EngineLoop.Reset();
             Application.dataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             servers = new GameServer.Servers(Path.Combine(RepositoryRoot(), "002_Game", "res"));
+            // The game keeps its log and login cache under /sdcard/<externalDirectory>.
+            Config.externalDirectory = "gladiator-tests-" + Guid.NewGuid().ToString("N");
             Config.loginServer = servers.loginUrl;
             Config.resServer = servers.resUrl;
             Config.serverPort = servers.game.port.ToString();
@@ -39,6 +41,9 @@ namespace Game.Tests
         public void Dispose()
         {
             servers.Dispose();
+            Game.framework.OnApplicationQuit();
+            if (Directory.Exists("/sdcard/" + Config.externalDirectory))
+                Directory.Delete("/sdcard/" + Config.externalDirectory, true);
         }
 
         static string RepositoryRoot([CallerFilePath] string source = "")
@@ -127,6 +132,8 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(() => Game.procedure.CurrentProcedure == "login" && !Game.procedure.ChangingProcedure && !Game.resource.IsCheckVersion, 60));
             loginUiHandler login = Screen<loginUiHandler>();
             login.enterGame.onClick.Add(new EventDelegate(login.onEnterClicked));
+            login.nameInput.onChange.Add(new EventDelegate(login.onInputChanged));
+            login.passwordInput.onChange.Add(new EventDelegate(login.onInputChanged));
             EngineLoop.RunUntil(() => login.enterGame.isEnabled, 5);
             return login;
         }
