@@ -45,5 +45,22 @@ namespace Game.Tests
             Assert.NotNull(box);
             Assert.Equal("更新失败", box.mTextCaption.text);
         }
+
+        [Fact]
+        public void OnlyErrorsAreReportedToTheServer()
+        {
+            Assert.True(EngineLoop.RunUntil(() => Game.procedure.CurrentProcedure == "login" && !Game.resource.IsCheckVersion, 60));
+            var reports = game.servers.login.clientReports;
+            EngineLoop.RunFor(0.2);
+            int before = reports.Count;
+
+            Debug.Log("an ordinary line");
+            EngineLoop.RunFor(0.5);
+            Assert.Equal(before, reports.Count);
+
+            Debug.LogError("a failure");
+            Assert.True(EngineLoop.RunUntil(() => reports.Count > before, 10));
+            Assert.Contains("a+failure", reports[reports.Count - 1]);
+        }
     }
 }

@@ -471,7 +471,7 @@ namespace Game
             // opens successfully.
             logfile_.Write(info, 0, info.Length);
             logfile_.Flush();
-            if (type != LogType.Assert && type != LogType.Warning)
+            if (type == LogType.Error || type == LogType.Exception)
             {
                 PostClientReport(log, type);
             }
