@@ -44,6 +44,12 @@ namespace GameServer
             }
         }
 
+        public Account FindByGuid(ulong characterGuid)
+        {
+            lock (byName)
+                return byName.Values.FirstOrDefault(a => a.player != null && a.player.guid == characterGuid);
+        }
+
         public Account Find(string name)
         {
             lock (byName)
@@ -76,7 +82,26 @@ namespace GameServer
                 a.player.pve_ranks.Add(0);
             for (int i = 0; i < 8; i++)
                 a.player.signin_rewards.Add(data.signinRewards[i % data.signinRewards.Count]);
+            // No decoration on each of the five places of the home.
+            for (int i = 0; i < 5; i++)
+                a.player.decorate.Add(0);
+            // A count for each mission stat (Stat's 19 values), the first mission of each group,
+            // and the three options that wait to enter the sign-in draw.
+            for (int i = 0; i < 19; i++)
+                a.player.stat_data.Add(0);
+            foreach (XElement m in XDocument.Load(System.IO.Path.Combine(data.configDir, "mission.xml")).Descendants("mission")
+                .GroupBy(m => (uint)m.Attribute("group")).Select(g => g.First()))
+                a.player.missions.Add(new Beltefen.Mission { mission_id = (uint)m.Attribute("id"), group_id = (uint)m.Attribute("group") });
+            for (int i = 0; i < 3; i++)
+                a.player.signin_options.Add(data.signinRewards[(8 + i) % data.signinRewards.Count]);
             return a.player;
+        }
+
+        /// <summary>The accounts that have a character.</summary>
+        public List<Account> Characters()
+        {
+            lock (byName)
+                return byName.Values.Where(a => a.player != null).ToList();
         }
 
         public ulong NewGuid()
@@ -98,13 +123,30 @@ namespace GameServer
     {
         public readonly int pveLevelCount;
         public readonly List<uint> signinRewards;
+        /// <summary>system.xml's settings by name; gladiator_train.xml's trains in TrainType order.</summary>
+        public readonly Dictionary<string, string> system;
+        public readonly List<XElement> trains;
+        /// <summary>skill.xml's skills.</summary>
+        public readonly List<XElement> skills;
+        /// <summary>The fights' configs: pve_map.xml, pve_gladiator.xml and boss.xml.</summary>
+        public readonly XDocument pveMap, pveGladiator, boss;
+        /// <summary>The folder of the config files (002_Game/res/config).</summary>
+        public readonly string configDir;
 
         public GameData(string resDir)
         {
             string config = System.IO.Path.Combine(resDir, "config");
+            configDir = config;
             pveLevelCount = XDocument.Load(System.IO.Path.Combine(config, "pve_map.xml")).Descendants("level").Count();
             signinRewards = XDocument.Load(System.IO.Path.Combine(config, "signin_reward.xml")).Descendants("reward")
                 .Select(r => (uint)r.Attribute("id")).ToList();
+            system = XDocument.Load(System.IO.Path.Combine(config, "system.xml")).Descendants("config")
+                .ToDictionary(c => (string)c.Attribute("name"), c => (string)c.Attribute("value"));
+            trains = XDocument.Load(System.IO.Path.Combine(config, "gladiator_train.xml")).Descendants("train").ToList();
+            skills = XDocument.Load(System.IO.Path.Combine(config, "skill.xml")).Descendants("skill").ToList();
+            pveMap = XDocument.Load(System.IO.Path.Combine(config, "pve_map.xml"));
+            pveGladiator = XDocument.Load(System.IO.Path.Combine(config, "pve_gladiator.xml"));
+            boss = XDocument.Load(System.IO.Path.Combine(config, "boss.xml"));
         }
     }
 }

@@ -82,10 +82,13 @@ namespace GameServer
         readonly List<Session> sessions = new List<Session>();
         /// <summary>Every request received, in order, for a test to read.</summary>
         public readonly List<object> received = new List<object>();
+        /// <summary>How many of the next requests are lost unanswered, as on a bad network (a test sets it).</summary>
+        public int loseRequests;
 
         public GameSocketServer(Accounts accounts, int port)
         {
             handlers = new Handlers(accounts);
+            handlers.notify = Notify;
             listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             this.port = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -116,7 +119,12 @@ namespace GameServer
                     lock (received)
                         received.Add(request);
                     lock (handlers)
-                        handlers.Handle(session, request);
+                    {
+                        if (loseRequests > 0)
+                            loseRequests--;
+                        else
+                            handlers.Handle(session, request);
+                    }
                 }
             }
             catch (Exception e)
@@ -127,6 +135,18 @@ namespace GameServer
             lock (sessions)
                 sessions.Remove(session);
             session.Close();
+        }
+
+        /// <summary>The answers' logic, for a test to raise the server's own events (a mail arrives, a day passes ...).</summary>
+        public Handlers logic { get { return handlers; } }
+
+        /// <summary>Sends a notify to the account's open connections, as the server does on its own events.</summary>
+        public void Notify(Account account, object message)
+        {
+            lock (sessions)
+                foreach (Session s in sessions)
+                    if (s.account == account)
+                        s.Send(message);
         }
 
         /// <summary>Drops every open connection, as a lost network would.</summary>

@@ -9,13 +9,18 @@ namespace GameServer
     public partial class Handlers
     {
         /// <summary>Results as the client's error_msg table names them.</summary>
-        public const int ERR_AUTH = 3, NAME_TAKEN = 4, CREATE_FAILED = 5;
+        public const int ERR_VERSION = 1, ERR_AUTH = 3, NAME_TAKEN = 4, CREATE_FAILED = 5;
+        /// <summary>The client version the server takes (app 1.0.35 and the data's config version); a login from another is refused.</summary>
+        public string clientVersion;
+        /// <summary>The session each account is logged in on: a login from another session kicks it.</summary>
+        readonly Dictionary<Account, Session> online = new Dictionary<Account, Session>();
         readonly Accounts accounts;
         readonly Dictionary<Type, Action<Session, object>> handlers = new Dictionary<Type, Action<Session, object>>();
 
         public Handlers(Accounts accounts)
         {
             this.accounts = accounts;
+            clientVersion = "1.0.35." + accounts.data.system["system_config_version"];
             On<LoginRequest>(OnLogin);
             On<ReloginRequest>(OnRelogin);
             On<PlayerCreateRequest>(OnPlayerCreate);
@@ -23,6 +28,7 @@ namespace GameServer
             RegisterItems();
             RegisterSocial();
             RegisterArena();
+            RegisterBattle();
         }
 
         void On<T>(Action<Session, T> handler)
@@ -42,18 +48,33 @@ namespace GameServer
         void OnLogin(Session s, LoginRequest req)
         {
             Account a = accounts.Find(req.account);
+            if (req.version != clientVersion)
+            {
+                s.Send(new LoginReply { result = ERR_VERSION });
+                return;
+            }
             if (a == null || a.token == null || a.token != req.password)
             {
                 s.Send(new LoginReply { result = ERR_AUTH });
                 return;
             }
+            Session old;
+            if (online.TryGetValue(a, out old) && old != s)
+            {
+                // The old session may be gone already (a lost connection): nothing to tell it then.
+                try { old.Send(new KickNotify()); } catch (Exception) { }
+            }
+            online[a] = s;
             s.account = a;
             a.publickey = BitConverter.ToUInt64(Guid.NewGuid().ToByteArray(), 0);
             s.Send(new LoginReply { result = 0, publickey = a.publickey });
             if (a.player == null)
                 s.Send(new PlayerCreateReply { result = -1 });
             else
+            {
                 s.Send(Now(a.player));
+                s.Send(FriendListOf(a.player));
+            }
         }
 
         void OnRelogin(Session s, ReloginRequest req)
@@ -64,6 +85,7 @@ namespace GameServer
                 s.Send(new ReloginReply { result = ERR_AUTH });
                 return;
             }
+            online[a] = s;
             s.account = a;
             a.publickey = BitConverter.ToUInt64(Guid.NewGuid().ToByteArray(), 0);
             s.Send(new ReloginReply { result = 0, publickey = a.publickey });
@@ -79,6 +101,7 @@ namespace GameServer
                 return;
             }
             s.Send(Now(accounts.CreateCharacter(s.account, req.name, (uint)req.gender, (uint)req.head)));
+            s.Send(FriendListOf(s.account.player));
         }
 
         static Player Now(Player p)

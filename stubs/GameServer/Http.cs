@@ -36,6 +36,7 @@ namespace GameServer
                 try
                 {
                     NameValueCollection form = HttpUtility.ParseQueryString(new StreamReader(ctx.Request.InputStream).ReadToEnd());
+                    form.Add(HttpUtility.ParseQueryString(ctx.Request.Url.Query));
                     int status = 200;
                     byte[] body = Answer(ctx.Request.Url.AbsolutePath.TrimStart('/'), form, ref status);
                     ctx.Response.StatusCode = body == null ? 404 : status;
@@ -66,6 +67,8 @@ namespace GameServer
         readonly Accounts accounts;
         readonly int gamePort;
         public string resVersion = ResourceServer.version;
+        /// <summary>The notices the version check hands out, as its &lt;notice name title content/&gt; entries (none unless a test sets them).</summary>
+        public string notices = string.Empty;
         public readonly List<string> clientReports = new List<string>();
 
         public LoginServer(Accounts accounts, int port, int gamePort) : base(port)
@@ -88,11 +91,12 @@ namespace GameServer
                         break;
                     }
                     text = "<versions><version appVersion=\"" + SecurityElementEscape(form["appVersion"]) + "\" resVersion=\"" + resVersion
-                        + "\" appPath=\"\" forceUpdate=\"false\" payment=\"false\" paymentNotify=\"\"/>"
-                        + "<notice name=\"welcome\" title=\"Welcome\" content=\"The arena is open.\"/></versions>";
+                        + "\" appPath=\"\" forceUpdate=\"false\" payment=\"false\" paymentNotify=\"\"/>" + notices + "</versions>";
                     break;
                 case "syvilix/player/register":
-                    text = accounts.Register(form["username"], form["password"]).ToString();
+                    // A name of other than letters, digits and '_' is not made: 2, failed.
+                    text = (form["username"] ?? string.Empty).All(c => char.IsAsciiLetterOrDigit(c) || c == '_')
+                        ? accounts.Register(form["username"], form["password"]).ToString() : "2";
                     break;
                 case "syvilix/player/login":
                     text = Login(form);
@@ -117,13 +121,20 @@ namespace GameServer
             Account a = accounts.Find(form["username"]);
             if (a == null)
                 return "2";
+            // A cached login sends, for the cache key it was given, sha1(key + device) in hex with
+            // the device in cache_auth, as loginUiHandler.LoadCacheAuth computes it.
             bool cached = form["cache_auth"] != null;
-            if (cached ? a.cache == null || a.cache != form["password"] : a.password != form["password"])
+            if (cached ? a.cache == null || CacheAuth(a.cache, form["cache_auth"]) != form["password"] : a.password != form["password"])
                 return "1";
             a.token = Accounts.NewSecret();
             if (!cached)
                 a.cache = Accounts.NewSecret();
             return "0 127.0.0.1 " + gamePort + " " + a.token + " " + a.cache;
+        }
+
+        static string CacheAuth(string key, string device)
+        {
+            return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(key + device))).ToLowerInvariant();
         }
 
         static string SecurityElementEscape(string s)
@@ -171,6 +182,28 @@ namespace GameServer
                 lzma.Write(data, 0, data.Length);
             }
             return output.ToArray();
+        }
+    }
+
+    /// <summary>
+    /// The map web service that the main menu asks for the device's address: answers its geocoder
+    /// query on this machine with the address of the place it names, as "lat,lng".
+    /// </summary>
+    public class MapServer : HttpServer
+    {
+        public MapServer(int port) : base(port)
+        {
+        }
+
+        protected override byte[] Answer(string path, NameValueCollection form, ref int status)
+        {
+            if (path != "geocoder")
+                return null;
+            string[] at = (form["location"] ?? string.Empty).Split(',');
+            if (at.Length != 2)
+                return Encoding.UTF8.GetBytes("{\"status\":\"INVALID_PARAMETERS\"}");
+            return Encoding.UTF8.GetBytes("{\"status\":\"OK\",\"result\":{\"location\":{\"lat\":" + at[0] + ",\"lng\":" + at[1]
+                + "},\"formatted_address\":\"" + at[0] + "," + at[1] + " (127.0.0.1)\",\"addressComponent\":{\"city\":\"127.0.0.1\"}}}");
         }
     }
 }

@@ -12,14 +12,16 @@ namespace GameServer
         public readonly LoginServer login;
         public readonly ResourceServer resource;
         public readonly GameSocketServer game;
+        public readonly MapServer map;
 
         /// <summary>Port 0 takes a free port; resDir is the folder of the game's data (002_Game/res).</summary>
-        public Servers(string resDir, int loginPort = 0, int resPort = 0, int gamePort = 0)
+        public Servers(string resDir, int loginPort = 0, int resPort = 0, int gamePort = 0, int mapPort = 0)
         {
             accounts = new Accounts(new GameData(resDir));
             game = new GameSocketServer(accounts, gamePort);
             login = new LoginServer(accounts, FreePort(loginPort), game.port);
             resource = new ResourceServer(resDir, FreePort(resPort));
+            map = new MapServer(FreePort(mapPort));
         }
 
         public string loginUrl { get { return login.url; } }
@@ -30,6 +32,7 @@ namespace GameServer
             login.Dispose();
             resource.Dispose();
             game.Dispose();
+            map.Dispose();
         }
 
         static int FreePort(int port)

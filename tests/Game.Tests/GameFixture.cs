@@ -26,6 +26,7 @@ namespace Game.Tests
             Config.loginServer = servers.loginUrl;
             Config.resServer = servers.resUrl;
             Config.serverPort = servers.game.port.ToString();
+            Config.mapServer = servers.map.url;
             MessageBox box = Prefab<MessageBox>("MessageBox");
             box.gameObject.AddComponent<UIPanel>();
             foreach (UIButton button in new[] { box.mButtonYes, box.mButtonNo })
@@ -130,11 +131,18 @@ namespace Game.Tests
             if (Game.procedure.CurrentProcedure != "login")
                 Game.procedure.ChangeProcedure("login", "login");
             Assert.True(EngineLoop.RunUntil(() => Game.procedure.CurrentProcedure == "login" && !Game.procedure.ChangingProcedure && !Game.resource.IsCheckVersion, 60));
+            // A box left on screen is put away first, as the player would close it (the box's
+            // back-key binding follows its buttons, so it must not change type while shown).
+            Game.MsgBoxHide();
+            // The scene holds one login screen: one left from a test that stayed at login goes.
+            if (loginUiHandler.instance != null)
+                UnityEngine.Object.DestroyImmediate(loginUiHandler.instance.gameObject);
             loginUiHandler login = Screen<loginUiHandler>();
             login.enterGame.onClick.Add(new EventDelegate(login.onEnterClicked));
             login.nameInput.onChange.Add(new EventDelegate(login.onInputChanged));
             login.passwordInput.onChange.Add(new EventDelegate(login.onInputChanged));
-            EngineLoop.RunUntil(() => login.enterGame.isEnabled, 5);
+            // One frame runs the screen's Start: it disables the button and fills the cached account.
+            EngineLoop.Step();
             return login;
         }
 

@@ -803,11 +803,13 @@ namespace Game
         }
 
         /// <summary>
-        /// Locations are keyed by id, and ids are taken to start at 1, so idx 0 looks up id 1.
+        /// Locations are keyed by id, and ids are taken to start at 1, so idx 0 looks up id 1; null
+        /// past the last one.
         /// </summary>
         public map_location GetMapLocation(int idx)
         {
-            return pve_location[(uint)(idx + 1)];
+            map_location ml;
+            return pve_location.TryGetValue((uint)(idx + 1), out ml) ? ml : null;
         }
 
 

@@ -26,8 +26,7 @@ namespace Game {
 		}
 
 		public void SetPvpLevel(uint l) {
-            // The argument is ignored, so the level stays 0 and tier 0 is always listed.
-            pvp_level = 0;
+            pvp_level = l;
         }
 
 		void OnEnable() {

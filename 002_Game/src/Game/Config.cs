@@ -12,6 +12,7 @@ namespace Game
         public static int loginPort = 18080;
         public static int resPort = 18081;
         public static int serverPortNumber = 18082;
+        public static int mapPort = 18083;
 
         /// <summary>Login server (HTTP): version check, login, register, charge, client reports.</summary>
         public static string loginServer = "http://127.0.0.1:" + loginPort + "/";
@@ -20,6 +21,8 @@ namespace Game
         /// <summary>Game server (TCP) used until the login server names one.</summary>
         public static string serverIp = "127.0.0.1";
         public static string serverPort = serverPortNumber.ToString();
+        /// <summary>Map web service (HTTP): "geocoder?output=json&amp;location=&lt;lat&gt;,&lt;lng&gt;" gives the address.</summary>
+        public static string mapServer = "http://127.0.0.1:" + mapPort + "/";
 
         public static string channel = "local";
         public static string area = "1";

@@ -58,7 +58,7 @@ namespace Game
 
         public void onSendRequestClicked() {
             // The latitude comes before the longitude in the location parameter.
-            string str = "http://api.map.baidu.com/geocoder?output=json&location=" + latitude + "," + longitude + "&key=YOUR_BAIDU_API_KEY";
+            string str = Config.mapServer + "geocoder?output=json&location=" + latitude + "," + longitude + "&key=YOUR_BAIDU_API_KEY";
             WWW www = new WWW(str);
             StartCoroutine(WaitForRequest(www));
         }

@@ -346,11 +346,12 @@ namespace Game
         {
             bool changed = false;
             int j = 0;
-            // Expired auras are removed and the rest are compacted toward index 0. This keeps the
-            // no-gap order that add_aura and the removal loops rely on.
+            // Expired auras are undone and removed, and the rest are compacted toward index 0. This
+            // keeps the no-gap order that add_aura and the removal loops rely on.
             for (int i = 0; i < MaxAuraCount; i++) {
                 if (auras[i] != null) {
                     if (auras[i].UpdateTick(this)) {
+                        auras[i].Reset(null, this);
                         auras[i] = null;
                         changed = true;
                     } else {

@@ -120,7 +120,7 @@ namespace Game
         public void ShowWaiting(int waitTime, OnTimeoutHandler handler)
         {
             _OnTimeout = handler;
-            loadingHandler.loadingWaitTime = waitTime;
+            loadingHandler.currentWaitTime = waitTime;
             Game.ShowWaiting(true);
         }
 

@@ -1188,7 +1188,7 @@ namespace Game
                 Game.guide.OnGuideEvent(GuideEvent.GE_MINING_START);
             }
 
-            MineralData mineralData = Game.mineral.GetMineralData((int)m.id);
+            MineralData mineralData = Game.mineral.GetMineralData((int)m.id - 1);
             Game.RegisterAlarm("MM_" + reply.point, (int)reply.time, "采矿完成", mineralData.name + "的采矿工作已经完成。");
         }
 
@@ -2281,8 +2281,6 @@ namespace Game
                 mission = new Beltefen.Mission();
                 mission.group_id = m.group_id;
                 mission.mission_id = m.mission_id;
-                mission.received = m.received;
-                mission.finished = m.finished;
                 _missions.Add(mission);
             }
 

@@ -180,7 +180,7 @@ namespace Game
                         // level exists in this location.
                         if (ml.levels.Count > level.id)
                             Game.player.pve_level += 1;
-                        else if (Game.arena.GetMapLocationCount() >= ml.id)
+                        else if (Game.arena.GetMapLocationCount() > ml.id)
                         {
                             Game.player.pve_location += 1;
                             Game.player.pve_level = 1;

@@ -187,9 +187,9 @@ namespace Game
             bool self = (data.guid == Game.player.guid);
             string prenom = self ? "我" : data.gender == 0 ? "她" : "他";
             bool friend = false;
-            // Only a completed friendship (FS_CONSTRUCT) counts. Pending requests fall to the
+            // Only a completed friendship (stored as FS_INFO) counts. Pending requests fall to the
             // non-friend branch.
-            if (Game.player.friends.ContainsKey(data.guid) && Game.player.friends[data.guid].state == FriendState.FS_CONSTRUCT)
+            if (Game.player.friends.ContainsKey(data.guid) && Game.player.friends[data.guid].state == FriendState.FS_INFO)
             {
                 friend = true;
             }
@@ -372,7 +372,7 @@ namespace Game
         {
             bool self = (_data.guid == Game.player.guid);
             bool friend = false;
-            if (Game.player.friends.ContainsKey(_data.guid) && Game.player.friends[_data.guid].state == FriendState.FS_CONSTRUCT)
+            if (Game.player.friends.ContainsKey(_data.guid) && Game.player.friends[_data.guid].state == FriendState.FS_INFO)
             {
                 friend = true;
             }

@@ -41,6 +41,7 @@ namespace Game
 			if (wait_friend_list && Game.player.friends != null)
 			{
 				wait_friend_list = false;
+				Game.ShowWaiting(false);
 				InitFriendList();
 			}
 		}

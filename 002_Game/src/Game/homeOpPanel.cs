@@ -94,9 +94,7 @@ namespace Game
 			float secs = gd.progress_finish_time - Time.realtimeSinceStartup;
 			uint cost = Game.player.GetSpeedupCost(secs > 0 ? (uint)secs : 0);
 			uint ct = Game.player.sg_speedup_cost_type;
-			// Training speed-up compares against coin, while the crafting speed-up compares
-			// against the balance of the configured cost type.
-			if (Game.player.coin < cost) {
+			if (Game.player.GetMoney(ct) < cost) {
 				Game.MsgBoxWithMoney("加速训练", "加速训练需要花费", "当前" + Game.creative.GetCostTypeString(ct)
 					+ "不足，无法立即完成训练。", Game.MessageType.INFO, (Game.MoneyType)ct, cost, null, "确定");
 				return;

@@ -103,7 +103,7 @@ namespace Game
                     textOperaiton.text = (progress == 0) ? "提取" : "加速";
                     btnOperation.isEnabled = true;
                     spriteMoneyIcon.gameObject.SetActive(false);
-                    textProgress.text = GetProgressTimeString((uint)_progress);
+                    textProgress.text = GetProgressTimeString((uint)(_total - _progress));
                     textNeedWorker.gameObject.SetActive(false);
                     progressWork.gameObject.SetActive(true);
                     progressWork.value = _progress / _total;

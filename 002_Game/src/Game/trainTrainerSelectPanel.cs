@@ -65,8 +65,8 @@ public class trainTrainerSelectPanel : MonoBehaviour
 			UnityEngine.Object.Destroy(listRoot.transform.GetChild(i).gameObject);
 		}
 
-		// The first trainer in the list is preselected. If there are no trainers the alert is
-		// shown and OK is disabled.
+		// The first trainer in the list is preselected, and OK is enabled only if it is not
+		// training. If there are no trainers the alert is shown and OK is disabled.
 		current = null;
 		List<GladiatorData> trainers = Game.player.getGladiators(Gladiatus.Type.TRAINER);
 		for(int i = 0; i < trainers.Count; i++) {
@@ -82,6 +82,7 @@ public class trainTrainerSelectPanel : MonoBehaviour
 		alert.SetActive(current == null);
 		if(current != null) {
 			current.selected = true;
+			btnOk.isEnabled = current.gd.train_target == 0ul;
 		}
 		else {
 			btnOk.isEnabled = false;
