@@ -106,10 +106,13 @@ namespace dorvaVik.Network
             });
         }
 
+        /// <summary>A handler already registered for the type is not added again.</summary>
         public void RegisterHandler<T>(MessageHandler<T> handler)
         {
             Delegate old;
             _handlers.TryGetValue(typeof(T), out old);
+            if (old != null && Array.IndexOf(old.GetInvocationList(), handler) >= 0)
+                return;
             _handlers[typeof(T)] = Delegate.Combine(old, handler);
             _invokers[typeof(T)] = (d, c, m) => ((MessageHandler<T>)d)(c, (T)m);
         }

@@ -83,6 +83,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HandlerRegisteredAgainRunsOnce()
+        {
+            manager.RegisterHandler<Beltefen.LoginRequest>(OnLogin);
+            Connection client = manager.OpenConnection("127.0.0.1", Port, 5000, 5000);
+            Connection server = new Connection(listener.AcceptSocket());
+            server.Send(Request("once"));
+            PumpUntil(() => received.Count > 0);
+
+            Assert.Single(received);
+            client.Disconnect();
+            server.Disconnect();
+        }
+
+        [Fact]
         public void PacketWithBigHeaderIsReadWhole()
         {
             Connection client = manager.OpenConnection("127.0.0.1", Port, 5000, 5000);

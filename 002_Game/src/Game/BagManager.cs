@@ -84,14 +84,8 @@ namespace Game
 			}
 		}
 		
-		bool registered;
-
 		public void Init()
 		{
-			// Init runs after every version check (each return to login): the handlers are registered once.
-			if (registered)
-				return;
-			registered = true;
 			Game.network.Register<Beltefen.ItemMoveReply>(onItemMoveReply);
 			Game.network.Register<Beltefen.EquipReply>(onEqiupReply);
 			Game.network.Register<Beltefen.UnequipReply>(onUnequipReply);
