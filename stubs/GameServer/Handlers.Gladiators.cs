@@ -43,7 +43,7 @@ namespace GameServer
             DateTime end;
             if (!gladEnds.TryGetValue(g.guid, out end))
                 return (uint)(g.train_time_or_target & 0xffffffffUL);
-            return (uint)Math.Max(0, Math.Ceiling((end - DateTime.Now).TotalSeconds));
+            return SecondsUntil(end);
         }
 
         void GladStartTimer(Gladiatus g, uint seconds)
@@ -538,7 +538,7 @@ namespace GameServer
                 case GladiatusPropertyType.SPEED: return g.speed;
                 default:
                     int part = t - GladiatusPropertyType.PART_HP_0;
-                    return part < g.parts.Count ? g.parts[part].hp : 0;
+                    return part >= 0 && part < g.parts.Count ? g.parts[part].hp : 0;
             }
         }
 
@@ -557,7 +557,11 @@ namespace GameServer
                 case GladiatusPropertyType.PARRY: g.parry = v; break;
                 case GladiatusPropertyType.PARRY_RATE: g.parry_rate = v; break;
                 case GladiatusPropertyType.SPEED: g.speed = v; break;
-                default: g.parts[t - GladiatusPropertyType.PART_HP_0].hp = v; break;
+                default:
+                    int part = t - GladiatusPropertyType.PART_HP_0;
+                    if (part >= 0 && part < g.parts.Count)
+                        g.parts[part].hp = v;
+                    break;
             }
         }
 

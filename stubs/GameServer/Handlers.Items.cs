@@ -198,12 +198,18 @@ namespace GameServer
 
         // ---- crafting ----
 
+        /// <summary>The account's end times of one kind of timer, made on first use.</summary>
+        static Dictionary<K, DateTime> Ends<K>(Dictionary<Account, Dictionary<K, DateTime>> ends, Account a)
+        {
+            Dictionary<K, DateTime> m;
+            if (!ends.TryGetValue(a, out m))
+                ends[a] = m = new Dictionary<K, DateTime>();
+            return m;
+        }
+
         Dictionary<ulong, DateTime> Makings(Account a)
         {
-            Dictionary<ulong, DateTime> m;
-            if (!makingEnds.TryGetValue(a, out m))
-                makingEnds[a] = m = new Dictionary<ulong, DateTime>();
-            return m;
+            return Ends(makingEnds, a);
         }
 
         /// <summary>Seconds until the fighter's piece is done; what the character was sent with when this server didn't start it.</summary>
@@ -211,7 +217,7 @@ namespace GameServer
         {
             DateTime end;
             if (Makings(a).TryGetValue(g.guid, out end))
-                return end > DateTime.Now ? (uint)Math.Ceiling((end - DateTime.Now).TotalSeconds) : 0;
+                return SecondsUntil(end);
             return (uint)(g.train_time_or_target & 0xffffffffUL);
         }
 
@@ -318,17 +324,14 @@ namespace GameServer
 
         Dictionary<uint, DateTime> Minings(Account a)
         {
-            Dictionary<uint, DateTime> m;
-            if (!miningEnds.TryGetValue(a, out m))
-                miningEnds[a] = m = new Dictionary<uint, DateTime>();
-            return m;
+            return Ends(miningEnds, a);
         }
 
         uint MiningLeft(Account a, Mining m)
         {
             DateTime end;
             if (Minings(a).TryGetValue(m.point, out end))
-                return end > DateTime.Now ? (uint)Math.Ceiling((end - DateTime.Now).TotalSeconds) : 0;
+                return SecondsUntil(end);
             return m.left_time;
         }
 
@@ -927,7 +930,7 @@ namespace GameServer
                 if (slot >= 0 && slot < g.parts.Count)
                     g.parts[slot].armor_hp = (uint)Math.Max(0, g.parts[slot].armor_hp + sign * (long)ep.value);
                 else
-                    SetProp(g, ep.type, (uint)Math.Max(0, GetProp(g, ep.type) + sign * (long)ep.value));
+                    Glad.SetProp(g, ep.type, (uint)Math.Max(0, Glad.GetProp(g, ep.type) + sign * (long)ep.value));
             }
         }
 
@@ -948,46 +951,9 @@ namespace GameServer
                                 changes.Add(new PropertyChange { type = ep.type, value = g.parts[slot].armor_hp });
                         }
                         else
-                            changes.Add(new PropertyChange { type = ep.type, value = GetProp(g, ep.type) });
+                            changes.Add(new PropertyChange { type = ep.type, value = Glad.GetProp(g, ep.type) });
                     }
             return changes;
-        }
-
-        static uint GetProp(Gladiatus g, GladiatusPropertyType t)
-        {
-            switch (t)
-            {
-                case GladiatusPropertyType.ATTACK: return g.attack;
-                case GladiatusPropertyType.DEFENCE: return g.defence;
-                case GladiatusPropertyType.DODGE: return g.dodge;
-                case GladiatusPropertyType.HIT: return g.hit;
-                case GladiatusPropertyType.BLOCK: return g.block;
-                case GladiatusPropertyType.BLOCK_RATE: return g.block_rate;
-                case GladiatusPropertyType.CRIT: return g.crit;
-                case GladiatusPropertyType.CRIT_RATE: return g.crit_rate;
-                case GladiatusPropertyType.PARRY: return g.parry;
-                case GladiatusPropertyType.PARRY_RATE: return g.parry_rate;
-                case GladiatusPropertyType.SPEED: return g.speed;
-                default: return 0;
-            }
-        }
-
-        static void SetProp(Gladiatus g, GladiatusPropertyType t, uint v)
-        {
-            switch (t)
-            {
-                case GladiatusPropertyType.ATTACK: g.attack = v; break;
-                case GladiatusPropertyType.DEFENCE: g.defence = v; break;
-                case GladiatusPropertyType.DODGE: g.dodge = v; break;
-                case GladiatusPropertyType.HIT: g.hit = v; break;
-                case GladiatusPropertyType.BLOCK: g.block = v; break;
-                case GladiatusPropertyType.BLOCK_RATE: g.block_rate = v; break;
-                case GladiatusPropertyType.CRIT: g.crit = v; break;
-                case GladiatusPropertyType.CRIT_RATE: g.crit_rate = v; break;
-                case GladiatusPropertyType.PARRY: g.parry = v; break;
-                case GladiatusPropertyType.PARRY_RATE: g.parry_rate = v; break;
-                case GladiatusPropertyType.SPEED: g.speed = v; break;
-            }
         }
     }
 }

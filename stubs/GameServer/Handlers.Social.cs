@@ -116,7 +116,7 @@ namespace GameServer
             DateTime end;
             if (!friendLocks.TryGetValue(p.guid, out end))
                 return (uint)p.lock_time;
-            return (uint)Math.Max(0, Math.Ceiling((end - DateTime.Now).TotalSeconds));
+            return SecondsUntil(end);
         }
 
         Friend FriendOf(Player p, FriendState state)

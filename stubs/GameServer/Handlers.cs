@@ -109,5 +109,11 @@ namespace GameServer
             p.system_now = (ulong)(DateTime.Now - new DateTime(1400, 1, 1)).TotalSeconds;
             return p;
         }
+
+        /// <summary>Whole seconds until end (rounded up), 0 once it has passed.</summary>
+        static uint SecondsUntil(DateTime end)
+        {
+            return (uint)Math.Max(0, Math.Ceiling((end - DateTime.Now).TotalSeconds));
+        }
     }
 }

@@ -30,20 +30,6 @@ namespace Game.Tests
 
         // ---- helpers ----
 
-        /// <summary>Gives each public widget field of a component a fresh object under it, as its prefab would.</summary>
-        static T Fill<T>(T handler) where T : Component
-        {
-            foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                if (f.FieldType.IsArray || (!typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(GameObject)))
-                    continue;
-                GameObject go = new GameObject(f.Name);
-                go.transform.parent = handler.transform;
-                f.SetValue(handler, f.FieldType == typeof(GameObject) ? (object)go : go.AddComponent(f.FieldType));
-            }
-            return handler;
-        }
-
         static void Click(Component c)
         {
             EngineLoop.Step();
@@ -244,7 +230,6 @@ namespace Game.Tests
             createRoleHelper prefab = GameFixture.Prefab<createRoleHelper>("CreateRole");
             for (int i = 0; i < prefab.userHead.Length; i++)
             {
-                Fill(prefab.userHead[i]);
                 prefab.userHead[i].gender = i % 2;
                 prefab.userHead[i].face = i + 1;
             }
@@ -300,7 +285,7 @@ namespace Game.Tests
             GameObject bar = new GameObject("titleBar");
             bar.SetActive(false);
             bar.transform.parent = panel.transform;
-            titleBarHandler title = Fill(bar.AddComponent<titleBarHandler>());
+            titleBarHandler title = GameFixture.Build<titleBarHandler>(bar);
             bar.SetActive(true);
             homeUiHandler home = GameFixture.Screen<homeUiHandler>();
             EngineLoop.Step();
@@ -460,7 +445,7 @@ namespace Game.Tests
             GameObject bar = new GameObject("titleBar");
             bar.SetActive(false);
             bar.transform.parent = panel.transform;
-            Fill(bar.AddComponent<titleBarHandler>());
+            GameFixture.Build<titleBarHandler>(bar);
             bar.SetActive(true);
             Assert.True(Game.HasEscapePanel());
 
@@ -495,9 +480,7 @@ namespace Game.Tests
         public void NoticesOfTheVersionCheckShowOnTheLoginScreen()
         {
             game.EnterHome("account14");
-            noticeHandler board = GameFixture.Prefab<noticeHandler>("NoticePanel");
-            foreach (noticeButtonHandler b in board.notices)
-                Fill(b);
+            GameFixture.Prefab<noticeHandler>("NoticePanel");
             game.servers.login.notices = "<notice name=\"arena\" title=\"Arena\" content=\"The arena opens at noon.\"/>"
                 + "<notice name=\"shop\" title=\"Shop\" content=\"New goods.\"/>";
             try

@@ -18,47 +18,11 @@ namespace Game.Tests
         }
 
         #region helpers
-        /// <summary>
-        /// Builds a screen as its prefab would: each public widget field gets a fresh object under
-        /// the handler's object, and the game's own behaviours among them get theirs in turn.
-        /// </summary>
-        static Component Build(Type t, GameObject root, int depth)
-        {
-            Component handler = root.GetComponent(t) ?? root.AddComponent(t);
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
-                // The battle scene's manager is the scene's, not the screen's: its fighters find it there.
-                if ((!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject)) || type.IsAbstract || type == typeof(ArenaShowManager))
-                    continue;
-                Func<int, object> make = i =>
-                {
-                    GameObject go = new GameObject(f.Name + i);
-                    go.transform.parent = root.transform;
-                    if (type == typeof(GameObject))
-                        return go;
-                    bool own = type.Namespace == "Game" || char.IsLower(type.Name[0]);
-                    return own && depth < 6 ? Build(type, go, depth + 1) : go.AddComponent(type);
-                };
-                if (!f.FieldType.IsArray)
-                    f.SetValue(handler, make(0));
-                else
-                {
-                    Array old = (Array)f.GetValue(handler);
-                    Array items = Array.CreateInstance(type, old == null ? 0 : old.Length);
-                    for (int i = 0; i < items.Length; i++)
-                        items.SetValue(make(i), i);
-                    f.SetValue(handler, items);
-                }
-            }
-            return handler;
-        }
-
         /// <summary>A list entry's prefab, handed to the engine under its own name.</summary>
         static GameObject Item<T>() where T : Component
         {
             GameObject go = EngineLoop.CreatePrefab("arena-test/" + typeof(T).Name);
-            Build(typeof(T), go, 1);
+            GameFixture.Build<T>(go);
             return go;
         }
 
@@ -66,7 +30,7 @@ namespace Game.Tests
         static void ArenaPrefab()
         {
             GameObject root = EngineLoop.CreatePrefab("Arena");
-            arenaHandler a = (arenaHandler)Build(typeof(arenaHandler), root, 0);
+            arenaHandler a = GameFixture.Build<arenaHandler>(root);
             root.SetActive(false);
             foreach (Component panel in new Component[] { a.panelSelect, a.panelPveMap, a.panelPveLevel, a.panelPvePrepare, a.panelPvpRankList,
                 a.panelTeamManager, a.panelBossStatis, a.panelPvpRankList.arenaPvpRewardTips, a.panelBossStatis.damageRank })
@@ -82,8 +46,6 @@ namespace Game.Tests
             a.panelPvpRankList.arenaPvpRewardTips.listItem = Item<ArenaPvpRewardItem>();
             a.panelBossStatis.damageRank.listItme = Item<bossDamageRankItem>();
             a.panelPvePrepare.listItemPrefab = Item<propertyItem>();
-            foreach (GladiatorShow figure in new[] { a.panelPvePrepare.mMale, a.panelPvePrepare.mFemale })
-                figure.gameObject.AddComponent<Animator>();
             for (int i = 0; i < a.panelTeamManager.orderTypeButton.Length; i++)
                 a.panelTeamManager.orderTypeButton[i].type = (ArenaTeamManagerTable.OrderType)i;
         }
@@ -96,6 +58,13 @@ namespace Game.Tests
             Click(button(bar));
             UnityEngine.Object.Destroy(bar.gameObject);
             return arenaHandler.instance;
+        }
+
+        /// <summary>The PvP rank list, entered from the arena's choice of fights.</summary>
+        static ArenaPvpRankListHandler Ranks(arenaHandler arena)
+        {
+            Click(arena.panelSelect.panelPvp.btnEnter);
+            return arena.panelPvpRankList;
         }
 
         static void Close(arenaHandler arena)
@@ -377,8 +346,7 @@ namespace Game.Tests
             arenaHandler arena = Open(bar => bar.btnArena);
             try
             {
-                Click(arena.panelSelect.panelPvp.btnEnter);
-                ArenaPvpRankListHandler ranks = arena.panelPvpRankList;
+                ArenaPvpRankListHandler ranks = Ranks(arena);
                 Until(() => Entries<ArenaRankItemHandler>(ranks.listRoot).Any(x => x.roster.name == rival.name));
                 Assert.Equal("2名", ranks.textRank.text);
                 Assert.Equal("胜率66%", ranks.textBattleWinRate.text);
@@ -406,8 +374,7 @@ namespace Game.Tests
             arenaHandler arena = Open(bar => bar.btnArena);
             try
             {
-                Click(arena.panelSelect.panelPvp.btnEnter);
-                ArenaPvpRankListHandler ranks = arena.panelPvpRankList;
+                ArenaPvpRankListHandler ranks = Ranks(arena);
                 Until(() => arena.pvp_level == 1);
                 Click(ranks.btnPvpRewardTips);
                 EngineLoop.Step();
@@ -468,8 +435,7 @@ namespace Game.Tests
             arenaHandler arena = Open(bar => bar.btnArena);
             try
             {
-                Click(arena.panelSelect.panelPvp.btnEnter);
-                ArenaPvpRankListHandler ranks = arena.panelPvpRankList;
+                ArenaPvpRankListHandler ranks = Ranks(arena);
                 Until(() => ranks.textRewardBtn.text == "领取奖励");
                 Assert.Equal("50个蓝钻", ranks.rewardItem[0].tips);
                 Assert.Equal("3000枚金币", ranks.rewardItem[1].tips);
@@ -504,8 +470,7 @@ namespace Game.Tests
             arenaHandler arena = Open(bar => bar.btnArena);
             try
             {
-                Click(arena.panelSelect.panelPvp.btnEnter);
-                ArenaPvpRankListHandler ranks = arena.panelPvpRankList;
+                ArenaPvpRankListHandler ranks = Ranks(arena);
                 Until(() => ranks.textRewardBtn.text == "领取奖励");
                 Click(ranks.btnReward);
                 Until(() => Game.player.pvp_has_reward == 0);

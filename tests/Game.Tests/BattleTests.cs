@@ -24,58 +24,6 @@ namespace Game.Tests
         }
 
         #region helpers
-        /// <summary>
-        /// Builds a screen as its prefab would: each public widget field gets a fresh object under
-        /// the handler's object, the game's own behaviours among them get theirs in turn, and a
-        /// field of a screen's own type points back at it (its Inspector wiring).
-        /// </summary>
-        static T Build<T>(GameObject root) where T : Component
-        {
-            return (T)Build(typeof(T), root, new Component[0]);
-        }
-
-        static Component Build(Type t, GameObject root, Component[] owners)
-        {
-            Component handler = root.GetComponent(t) ?? root.AddComponent(t);
-            owners = owners.Concat(new[] { handler }).ToArray();
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
-                if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
-                    continue;
-                Component owner = owners.FirstOrDefault(o => type.IsInstanceOfType(o));
-                if (owner == null && type == typeof(ArenaShowManager))
-                    continue;
-                Func<int, object> make = i =>
-                {
-                    if (owner != null)
-                        return owner;
-                    GameObject go = new GameObject(f.Name + i);
-                    go.transform.parent = root.transform;
-                    if (type == typeof(GameObject))
-                        return go;
-                    bool own = type.Namespace == "Game" || char.IsLower(type.Name[0]);
-                    return own && owners.Length < 4 ? Build(type, go, owners) : go.AddComponent(type);
-                };
-                if (!f.FieldType.IsArray)
-                    f.SetValue(handler, make(0));
-                else
-                {
-                    Array old = (Array)f.GetValue(handler);
-                    Array items = Array.CreateInstance(type, old == null ? 0 : old.Length);
-                    for (int i = 0; i < items.Length; i++)
-                        items.SetValue(make(i), i);
-                    f.SetValue(handler, items);
-                }
-            }
-            return handler;
-        }
-
-        static T Panel<T>(string name) where T : Component
-        {
-            return Build<T>(EngineLoop.CreatePrefab(name));
-        }
-
         static GameObject Prefab(string name, params Type[] components)
         {
             GameObject go = EngineLoop.CreatePrefab(name);
@@ -126,27 +74,11 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>The sprites of a fighter's figure: its body (with the face's) and each part's equipment.</summary>
-        static readonly string[] sprites = {
-            "l_gloves", "r_gloves", "l_bracer", "r_bracer", "helmet", "armor", "plastron", "r_epaulettes", "l_epaulettes",
-            "l_tasses", "l_greaves", "l_shoe", "l_toeclips", "r_tasses", "r_greaves", "r_shoe", "r_toeclips", "skirt", "shorts",
-            "belt", "l_weapon", "r_weapon", "belly", "buttocks", "l_leg", "l_foreleg", "l_foot", "l_toe", "r_leg", "r_foreleg",
-            "r_foot", "r_toe", "l_arm", "l_forearm", "l_hand", "r_arm", "r_forearm", "r_hand" };
-
-        static void Body(GameObject go)
-        {
-            GameObject face = Child(Child(go, "body", typeof(SpriteRenderer)), "face", typeof(SpriteRenderer));
-            Child(face, "hair", typeof(SpriteRenderer));
-            Child(face, "beard", typeof(SpriteRenderer));
-            foreach (string name in sprites)
-                Child(go, name, typeof(SpriteRenderer));
-        }
-
         /// <summary>A fighter's figure as its prefab holds it: animator, sound, sprites, weapon trail, damage texts.</summary>
         static GladiatorShow Figure(string name)
         {
             GameObject go = Prefab(name, typeof(Animator), typeof(AudioSource), typeof(gladiatorSound), typeof(Clips));
-            Body(go);
+            GameFixture.Body(go);
             GladiatorShow gs = go.AddComponent<GladiatorShow>();
             gs.weaponTrail = Child(go, "trail", typeof(TrailRenderer)).GetComponent<TrailRenderer>();
             gs.damageText = gs.damageTextCrit = HudText();
@@ -184,7 +116,7 @@ namespace Game.Tests
             GameObject root = new GameObject("ArenaShowManager");
             root.SetActive(false);
             root.transform.parent = GameObject.Find("UI Root (2D)").transform;
-            battle = Build<ArenaShowManager>(root);
+            battle = GameFixture.Build<ArenaShowManager>(root);
             UnityEngine.Object.DestroyImmediate(battle.prefabGladiatorMale.gameObject);
             UnityEngine.Object.DestroyImmediate(battle.prefabGladiatorFemale.gameObject);
             battle.prefabGladiatorMale = Figure("male");
@@ -208,7 +140,7 @@ namespace Game.Tests
             GameObject root = new GameObject("MainUi");
             root.SetActive(false);
             root.transform.parent = GameObject.Find("UI Root (2D)").transform;
-            menu = Build<mainUiHandler>(root);
+            menu = GameFixture.Build<mainUiHandler>(root);
             menu.list.uiMamager = menu;
             GameObject row = menu.list.listItemPrefab = Prefab("gladiatorRow", typeof(UIEventTrigger));
             foreach (string label in new[] { "name", "speedValue", "damageValue", "headValue", "bodyValue", "armValue", "legValue" })
@@ -218,17 +150,17 @@ namespace Game.Tests
 
         static void EndPanels()
         {
-            battleStatis statis = Panel<battleStatis>("BattleStatis");
+            battleStatis statis = GameFixture.Prefab<battleStatis>("BattleStatis");
             statis.listItem = Prefab("wearlost", typeof(wearLostHandler));
-            Build<wearLostHandler>(statis.listItem);
+            GameFixture.Build<wearLostHandler>(statis.listItem);
             statis.listItemSkill = Prefab("skilladd", typeof(skillAddHandler));
-            Build<skillAddHandler>(statis.listItemSkill);
+            GameFixture.Build<skillAddHandler>(statis.listItemSkill);
             statis.pvpNotice.AddComponent<UILabel>();
-            Panel<flagPveSuccessHandler>("FlagPveSuccess");
-            Panel<flagPvpSuccessHandler>("FlagPvpSuccess");
-            Panel<flagBossDoneHandler>("FlagBossDone");
-            Panel<flagFailedHandler>("FlagFailed");
-            Panel<levelUpInfoPanel>("levelUpInfoPanel");
+            GameFixture.Prefab<flagPveSuccessHandler>("FlagPveSuccess");
+            GameFixture.Prefab<flagPvpSuccessHandler>("FlagPvpSuccess");
+            GameFixture.Prefab<flagBossDoneHandler>("FlagBossDone");
+            GameFixture.Prefab<flagFailedHandler>("FlagFailed");
+            GameFixture.Prefab<levelUpInfoPanel>("levelUpInfoPanel");
         }
 
         /// <summary>A fighter in the character's PvE team (slot pos), with one value for its fighting values.</summary>
@@ -250,27 +182,32 @@ namespace Game.Tests
             return g;
         }
 
+        /// <summary>The fighter wears the sword in its weapon slot, the sword's attack (+6) added to its own.</summary>
+        static Gladiatus Armed(Player p, Gladiatus fighter, Beltefen.Item sword)
+        {
+            sword.extend.Add(new Beltefen.Item.EquipProp { type = GladiatusPropertyType.ATTACK, value = 6 });
+            p.items.Add(sword);
+            fighter.equipments.AddRange(new ulong[] { 0, 0, 0, 0, sword.guid });
+            fighter.attack += 6;
+            return fighter;
+        }
+
         /// <summary>
         /// The arena screen as its prefab is (blank 002_Game/res/objects/Arena.prefab lists it),
         /// taken as the player does to a PvE level's preparation: PvE, the location, the level.
         /// </summary>
         static ArenaPvePrepareHandler Prepare(int location, int level)
         {
-            Panel<equipInfoPanel>("EquipInfo").panelEquipInfo.listItemPrefab = Prefab("propertyLine", typeof(UILabel));
-            GroupBag bag = Panel<GroupBag>("GroupBag");
+            GameFixture.Prefab<equipInfoPanel>("EquipInfo").panelEquipInfo.listItemPrefab = Prefab("propertyLine", typeof(UILabel));
+            GroupBag bag = GameFixture.Prefab<GroupBag>("GroupBag");
             bag.listItemPrefab = Prefab("bagSlot");
-            Build<bagSlot>(bag.listItemPrefab);
-            arenaHandler arena = Panel<arenaHandler>("Arena");
+            GameFixture.Build<bagSlot>(bag.listItemPrefab);
+            arenaHandler arena = GameFixture.Prefab<arenaHandler>("Arena");
             ArenaPvePrepareHandler prepare = arena.panelPvePrepare;
             prepare.listItemPrefab = Prefab("property", typeof(propertyItem));
-            Build<propertyItem>(prepare.listItemPrefab);
+            GameFixture.Build<propertyItem>(prepare.listItemPrefab);
             for (int i = 0; i < prepare.equipSlots.slots.Length; i++)
                 prepare.equipSlots.slots[i].type = (Gladiatus.EquipmentType)i;
-            foreach (GladiatorShow figure in new[] { prepare.mMale, prepare.mFemale })
-            {
-                figure.gameObject.AddComponent<Animator>();
-                Body(figure.gameObject);
-            }
             arena = arenaHandler.instance;
             arena.panelSelect.OnEnterClicked(ArenaType.Type.ARENA_PVE);
             map_location ml = Game.arena.GetMapLocation(location - 1);
@@ -363,14 +300,7 @@ namespace Game.Tests
         {
             Gladiatus fighter = null;
             Beltefen.Item sword = new Beltefen.Item { guid = 9001, cfgindex = 2001, count = 1, wear = 1, max_wear = 50, bagpos = -5 };
-            Player p = game.EnterHome("battle_win", x =>
-            {
-                fighter = Fighter(x, 0, 60);
-                sword.extend.Add(new Beltefen.Item.EquipProp { type = GladiatusPropertyType.ATTACK, value = 6 });
-                x.items.Add(sword);
-                fighter.equipments.AddRange(new ulong[] { 0, 0, 0, 0, sword.guid });
-                fighter.attack += 6;
-            });
+            Player p = game.EnterHome("battle_win", x => fighter = Armed(x, Fighter(x, 0, 60), sword));
             EndPanels();
             Click(Prepare(1, 1).btnStart);
             InBattle();
@@ -464,7 +394,7 @@ namespace Game.Tests
         [Fact]
         public void TheGuidesDemoFightRunsToItsEndWithoutTheServer()
         {
-            Panel<guideHandler>("GuideObject").bg.AddComponent<UITexture>();
+            GameFixture.Prefab<guideHandler>("GuideObject").bg.AddComponent<UITexture>();
             game.servers.accounts.Register("battle_demo", GameFixture.Password);
             GameServer.Account a = game.servers.accounts.Find("battle_demo");
             game.servers.accounts.CreateCharacter(a, "battle_demo", 1, 1).guide_stage = 0;
@@ -523,14 +453,7 @@ namespace Game.Tests
         {
             Gladiatus fighter = null;
             Beltefen.Item sword = new Beltefen.Item { guid = 9002, cfgindex = 2001, count = 1, wear = 50, max_wear = 50, bagpos = -5 };
-            Player p = game.EnterHome("battle_gear", x =>
-            {
-                fighter = Fighter(x, 0, 30);
-                sword.extend.Add(new Beltefen.Item.EquipProp { type = GladiatusPropertyType.ATTACK, value = 6 });
-                x.items.Add(sword);
-                fighter.equipments.AddRange(new ulong[] { 0, 0, 0, 0, sword.guid });
-                fighter.attack += 6;
-            });
+            Player p = game.EnterHome("battle_gear", x => fighter = Armed(x, Fighter(x, 0, 30), sword));
             ArenaPvePrepareHandler prepare = Prepare(1, 1);
             GladiatorData gd = Game.player.FindGladiator(fighter.guid);
 

@@ -75,19 +75,42 @@ namespace Game.Tests
             return screen;
         }
 
-        static T Build<T>(GameObject root) where T : Component
+        /// <summary>
+        /// Builds a handler on root as its prefab would: each public widget field gets a fresh object
+        /// under the handler's object, the game's own behaviours among them get theirs in turn, a
+        /// field of an enclosing handler's type points back at it (its Inspector wiring), and a
+        /// fighter's figure gets its animator and sprites.
+        /// </summary>
+        public static T Build<T>(GameObject root) where T : Component
         {
-            T handler = root.AddComponent<T>();
-            foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
+            return (T)Build(typeof(T), root, new Component[0]);
+        }
+
+        static Component Build(Type t, GameObject root, Component[] owners)
+        {
+            Component handler = root.GetComponent(t) ?? root.AddComponent(t);
+            owners = owners.Concat(new[] { handler }).ToArray();
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
                 Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
-                if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
+                if ((!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject)) || type.IsAbstract)
+                    continue;
+                Component owner = owners.FirstOrDefault(o => type.IsInstanceOfType(o));
+                // The battle scene's manager is the scene's, not the screen's: its fighters find it there.
+                if (owner == null && type == typeof(ArenaShowManager))
                     continue;
                 Func<int, object> make = i =>
                 {
+                    if (owner != null)
+                        return owner;
                     GameObject go = new GameObject(f.Name + i);
                     go.transform.parent = root.transform;
-                    return type == typeof(GameObject) ? go : go.AddComponent(type);
+                    if (type == typeof(GameObject))
+                        return go;
+                    if (type == typeof(GladiatorShow))
+                        Body(go);
+                    bool own = type.Namespace == "Game" || type.Assembly == typeof(BagManager).Assembly && !type.Name.StartsWith("UI");
+                    return own && owners.Length < 7 ? Build(type, go, owners) : go.AddComponent(type);
                 };
                 if (!f.FieldType.IsArray)
                     f.SetValue(handler, make(0));
@@ -100,7 +123,40 @@ namespace Game.Tests
                     f.SetValue(handler, items);
                 }
             }
+            gladiatorPropertyPanel properties = handler as gladiatorPropertyPanel;
+            if (properties != null)
+            {
+                Build<propertyTitle>(properties.prefabTitle);
+                Build<propertyItem>(properties.prefabItem);
+            }
             return handler;
+        }
+
+        /// <summary>The sprites of a fighter's figure: its body (with the face's) and each part's equipment.</summary>
+        static readonly string[] figureSprites = {
+            "l_gloves", "r_gloves", "l_bracer", "r_bracer", "helmet", "armor", "plastron", "r_epaulettes", "l_epaulettes",
+            "l_tasses", "l_greaves", "l_shoe", "l_toeclips", "r_tasses", "r_greaves", "r_shoe", "r_toeclips", "skirt", "shorts",
+            "belt", "l_weapon", "r_weapon", "belly", "buttocks", "l_leg", "l_foreleg", "l_foot", "l_toe", "r_leg", "r_foreleg",
+            "r_foot", "r_toe", "l_arm", "l_forearm", "l_hand", "r_arm", "r_forearm", "r_hand" };
+
+        /// <summary>A fighter's figure as its prefab holds it, before its GladiatorShow: animator, body and face sprites, equipment sprites.</summary>
+        public static void Body(GameObject go)
+        {
+            if (go.GetComponent<Animator>() == null)
+                go.AddComponent<Animator>();
+            GameObject face = Sprite(Sprite(go, "body"), "face");
+            Sprite(face, "hair");
+            Sprite(face, "beard");
+            foreach (string name in figureSprites)
+                Sprite(go, name);
+        }
+
+        static GameObject Sprite(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            go.AddComponent<SpriteRenderer>();
+            return go;
         }
 
         public const string Password = "password1";

@@ -18,90 +18,6 @@ namespace Game.Tests
         }
 
         #region helpers
-        /// <summary>
-        /// Builds a screen as its prefab would, deeper than GameFixture: each public widget field
-        /// gets a fresh object under the handler's object, and the game's own behaviours among
-        /// them get theirs in turn.
-        /// </summary>
-        static T Build<T>(GameObject root) where T : Component
-        {
-            return (T)Build(typeof(T), root, 0);
-        }
-
-        static Component Build(Type t, GameObject root, int depth)
-        {
-            Component handler = root.GetComponent(t) ?? root.AddComponent(t);
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
-                if ((!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject)) || type == typeof(ArenaShowManager))
-                    continue;
-                Func<int, object> make = i =>
-                {
-                    GameObject go = new GameObject(f.Name + i);
-                    go.transform.parent = root.transform;
-                    if (type == typeof(GameObject))
-                        return go;
-                    if (type == typeof(GladiatorShow))
-                        return Figure(go);
-                    if (type.Namespace == "Game" && depth < 4)
-                        return Build(type, go, depth + 1);
-                    return go.AddComponent(type);
-                };
-                if (!f.FieldType.IsArray)
-                    f.SetValue(handler, make(0));
-                else
-                {
-                    Array old = (Array)f.GetValue(handler);
-                    Array items = Array.CreateInstance(type, old == null ? 0 : old.Length);
-                    for (int i = 0; i < items.Length; i++)
-                        items.SetValue(make(i), i);
-                    f.SetValue(handler, items);
-                }
-            }
-            gladiatorPropertyPanel properties = handler as gladiatorPropertyPanel;
-            if (properties != null)
-            {
-                Build<propertyTitle>(properties.prefabTitle);
-                Build<propertyItem>(properties.prefabItem);
-            }
-            return handler;
-        }
-
-        static readonly string[] figureSprites = {
-            "l_gloves", "r_gloves", "l_bracer", "r_bracer", "helmet", "armor", "plastron", "r_epaulettes", "l_epaulettes",
-            "l_tasses", "l_greaves", "l_shoe", "l_toeclips", "r_tasses", "r_greaves", "r_shoe", "r_toeclips", "skirt", "shorts",
-            "belt", "l_weapon", "r_weapon", "belly", "buttocks", "l_leg", "l_foreleg", "l_foot", "l_toe", "r_leg", "r_foreleg",
-            "r_foot", "r_toe", "l_arm", "l_forearm", "l_hand", "r_arm", "r_forearm", "r_hand" };
-
-        static GameObject Sprite(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            go.AddComponent<SpriteRenderer>();
-            return go;
-        }
-
-        /// <summary>A fighter's figure as its prefab holds it: animator, body and face sprites, equipment sprites.</summary>
-        static GladiatorShow Figure(GameObject go)
-        {
-            go.AddComponent<Animator>();
-            GameObject face = Sprite(Sprite(go, "body"), "face");
-            Sprite(face, "hair");
-            Sprite(face, "beard");
-            foreach (string name in figureSprites)
-                Sprite(go, name);
-            GladiatorShow gs = go.AddComponent<GladiatorShow>();
-            gs.weaponTrail = Sprite(go, "trail").AddComponent<TrailRenderer>();
-            return gs;
-        }
-
-        /// <summary>A panel the code loads by name (a blank 002_Game/res/objects/name.prefab lists it).</summary>
-        static T Panel<T>(string name) where T : Component
-        {
-            return Build<T>(EngineLoop.CreatePrefab(name));
-        }
-
         static void Click(Component c)
         {
             EngineLoop.Step();
@@ -178,7 +94,7 @@ namespace Game.Tests
         static slaveMarketUiHandler OpenMarket()
         {
             EngineLoop.CreatePrefab("nulishuaxin");
-            slaveMarketUiHandler market = Panel<slaveMarketUiHandler>("SlaveMarket");
+            slaveMarketUiHandler market = GameFixture.Prefab<slaveMarketUiHandler>("SlaveMarket");
             for (int i = 0; i < market.slaves.Length; i++)
             {
                 slaveInMarket card = market.slaves[i];
@@ -294,14 +210,14 @@ namespace Game.Tests
         #region roster, rename, job change
         static gladiatorsHandler OpenRoster()
         {
-            gladiatorsHandler roster = Panel<gladiatorsHandler>("GladiatorsList");
+            gladiatorsHandler roster = GameFixture.Prefab<gladiatorsHandler>("GladiatorsList");
             for (int i = 0; i < roster.btnGroup.Length; i++)
             {
                 roster.btnGroup[i].gameObject.AddComponent<gladiatorGroupButton>().type = (gladiatorGroupButton.Type)i;
                 roster.btnGroup[i].gameObject.AddComponent<UITextureDynamic>();
             }
-            Build<gladiatorListHandler>(roster.panel[(int)gladiatorsHandler.Panel.GLADIATOR_LIST]);
-            Build<gladiatorChangeRoleHandler>(roster.panel[(int)gladiatorsHandler.Panel.ROLE_CHANGE]);
+            GameFixture.Build<gladiatorListHandler>(roster.panel[(int)gladiatorsHandler.Panel.GLADIATOR_LIST]);
+            GameFixture.Build<gladiatorChangeRoleHandler>(roster.panel[(int)gladiatorsHandler.Panel.ROLE_CHANGE]);
             roster = gladiatorsHandler.instance;
             roster.gameObject.SetActive(true);
             EngineLoop.Step();
@@ -359,8 +275,8 @@ namespace Game.Tests
         public void ViewingAFighterShowsItInTheInfoScreen()
         {
             Account("view", p => Fighter(p, "shown", skills: new uint[] { 1, 2 | (1u << 16) }));
-            Panel<gladiatorInfoHandler>("GladiatorInfo");
-            Panel<skillInfoPanel>("SkillInfo");
+            GameFixture.Prefab<gladiatorInfoHandler>("GladiatorInfo");
+            GameFixture.Prefab<skillInfoPanel>("SkillInfo");
             gladiatorsHandler roster = OpenRoster();
 
             Select(roster, "shown");
@@ -484,7 +400,7 @@ namespace Game.Tests
             GameObject root = new GameObject("homeOpPanel");
             root.transform.parent = GameObject.Find("UI Root (2D)").transform;
             root.SetActive(false);
-            homeOpPanel menu = Build<homeOpPanel>(root);
+            homeOpPanel menu = GameFixture.Build<homeOpPanel>(root);
             menu.panelTrain.gameObject.SetActive(false);
             menu.panelBlacksmith.gameObject.SetActive(false);
             root.SetActive(true);
@@ -501,7 +417,7 @@ namespace Game.Tests
 
         static trainTypeSelectPanel TimePanel()
         {
-            trainTypeSelectPanel panel = Panel<trainTypeSelectPanel>("TrainTimePanel");
+            trainTypeSelectPanel panel = GameFixture.Prefab<trainTypeSelectPanel>("TrainTimePanel");
             for (int i = 0; i < panel.times.Length; i++)
                 panel.times[i].type = (TrainType)i;
             return panel;
@@ -509,8 +425,8 @@ namespace Game.Tests
 
         static trainResultPanel ResultPanel()
         {
-            trainResultPanel panel = Panel<trainResultPanel>("TrainResultPanel");
-            Build<trainPropertyItem>(panel.prefabItem);
+            trainResultPanel panel = GameFixture.Prefab<trainResultPanel>("TrainResultPanel");
+            GameFixture.Build<trainPropertyItem>(panel.prefabItem);
             return panel;
         }
 
@@ -549,8 +465,8 @@ namespace Game.Tests
         {
             Player p = Account("trainer", x => { x.coin = 1000; Fighter(x, "pupil"); Fighter(x, "master", Gladiatus.Type.TRAINER); });
             TimePanel();
-            trainTrainerSelectPanel select = Panel<trainTrainerSelectPanel>("TrainTrainerSelectPanel");
-            Build<trainerItem>(select.prefabItem);
+            trainTrainerSelectPanel select = GameFixture.Prefab<trainTrainerSelectPanel>("TrainTrainerSelectPanel");
+            GameFixture.Build<trainerItem>(select.prefabItem);
             GladiatorData pupil = Gd(p.gladiatus[0]), master = Gd(p.gladiatus[1]);
             homeOpPanel menu = Menu(pupil);
 
@@ -578,8 +494,8 @@ namespace Game.Tests
                 Fighter(x, "free", Gladiatus.Type.TRAINER);
                 Fighter(x, "next");
             });
-            trainTrainerSelectPanel select = Panel<trainTrainerSelectPanel>("TrainTrainerSelectPanel");
-            Build<trainerItem>(select.prefabItem);
+            trainTrainerSelectPanel select = GameFixture.Prefab<trainTrainerSelectPanel>("TrainTrainerSelectPanel");
+            GameFixture.Build<trainerItem>(select.prefabItem);
             homeOpPanel menu = Menu(Gd(p.gladiatus[3]));
 
             Click(menu.btnTrainTrainer);
@@ -653,11 +569,11 @@ namespace Game.Tests
         public void ForgettingASkillDropsItFromTheFighter()
         {
             Player p = Account("drop", x => Fighter(x, "pupil", skills: new uint[] { 1, 2, 4 }));
-            Panel<skillInfoPanel>("SkillInfo");
+            GameFixture.Prefab<skillInfoPanel>("SkillInfo");
             GladiatorData gd = Gd(p.gladiatus[0]);
             GameObject root = new GameObject("skillPanel");
             root.transform.parent = GameObject.Find("UI Root (2D)").transform;
-            skillPanel panel = Build<skillPanel>(root);
+            skillPanel panel = GameFixture.Build<skillPanel>(root);
             panel.SetData(gd);
             Assert.Equal("重击", panel.skills[0].textName.text);
 
@@ -682,7 +598,7 @@ namespace Game.Tests
                 Fighter(x, "master", Gladiatus.Type.TRAINER, Gladiatus.State.TRAIN, skills: new uint[] { 6 }).train_time_or_target = pupil.guid;
             });
             ResultPanel();
-            skillChooseHandler choose = Panel<skillChooseHandler>("skillChoosePanel");
+            skillChooseHandler choose = GameFixture.Prefab<skillChooseHandler>("skillChoosePanel");
             GladiatorData gd = Gd(p.gladiatus[0]);
             homeOpPanel menu = Menu(gd);
 
@@ -718,12 +634,12 @@ namespace Game.Tests
         #region healing room
         static healingRoomHandler Healing(GladiatorData gd)
         {
-            healingRoomHandler room = Panel<healingRoomHandler>("HealingRoom");
+            healingRoomHandler room = GameFixture.Prefab<healingRoomHandler>("HealingRoom");
             room.gameObject.SetActive(false);
             for (int i = 0; i < room.healingItem.Length; i++)
                 room.healingItem[i].itemId = 2000000 + i;
-            Panel<equipInfoPanel>("EquipInfo");
-            Panel<GroupBag>("GroupBag");
+            GameFixture.Prefab<equipInfoPanel>("EquipInfo");
+            GameFixture.Prefab<GroupBag>("GroupBag");
             room = healingRoomHandler.instance;
             room.ShowGladiator(gd);
             EngineLoop.Step();

@@ -20,53 +20,6 @@ namespace Game.Tests
         }
 
         #region helpers
-        /// <summary>
-        /// Builds a screen as its prefab would: each public widget field gets a fresh object
-        /// under the handler's object, and the game's own behaviours among them get theirs in turn.
-        /// </summary>
-        static T Build<T>(GameObject root) where T : Component
-        {
-            return (T)Build(typeof(T), root, 0);
-        }
-
-        static Component Build(Type t, GameObject root, int depth)
-        {
-            Component handler = root.GetComponent(t) ?? root.AddComponent(t);
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
-                if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
-                    continue;
-                Func<int, object> make = i =>
-                {
-                    GameObject go = new GameObject(f.Name + i);
-                    go.transform.parent = root.transform;
-                    if (type == typeof(GameObject))
-                        return go;
-                    if ((type.Namespace == "Game" || type.Assembly == typeof(BagManager).Assembly && !type.Name.StartsWith("UI")) && depth < 4)
-                        return Build(type, go, depth + 1);
-                    return go.AddComponent(type);
-                };
-                if (!f.FieldType.IsArray)
-                    f.SetValue(handler, make(0));
-                else
-                {
-                    Array old = (Array)f.GetValue(handler);
-                    Array items = Array.CreateInstance(type, old == null ? 0 : old.Length);
-                    for (int i = 0; i < items.Length; i++)
-                        items.SetValue(make(i), i);
-                    f.SetValue(handler, items);
-                }
-            }
-            return handler;
-        }
-
-        /// <summary>A panel the code loads by name (a blank 002_Game/res/objects/name.prefab lists it).</summary>
-        static T Panel<T>(string name) where T : Component
-        {
-            return Build<T>(EngineLoop.CreatePrefab(name));
-        }
-
         static void Click(Component c)
         {
             Click(c.gameObject);
@@ -235,7 +188,7 @@ namespace Game.Tests
         public void BagBrowsesUsesAndSells()
         {
             Account("bag", p => { Stack(p, 3000000, 2, 0); Stack(p, 1000001, 5, 1); Piece(p, 1001, 2, (uint)GladiatusPropertyType.ATTACK, 8); });
-            bagHandler prefab = Panel<bagHandler>("Bag");
+            bagHandler prefab = GameFixture.Prefab<bagHandler>("Bag");
             for (int i = 0; i < prefab.btnTypes.Length; i++)
             {
                 prefab.btnTypes[i].gameObject.AddComponent<bagGroupButton>().type = (BagManager.Type)(i - 1);
@@ -331,7 +284,7 @@ namespace Game.Tests
                 Stack(p, 1000003, 4, 0);
                 Stack(p, 1000002, 2, 1);
             });
-            Panel<makingResultPanel>("MakingResultPanel");
+            GameFixture.Prefab<makingResultPanel>("MakingResultPanel");
             GladiatorData gd = Game.player.FindGladiator(smith.guid);
             ulong coin = Game.player.coin, diamonds = Game.player.diamonds;
 
@@ -376,16 +329,23 @@ namespace Game.Tests
         #endregion
 
         #region shop
-        [Fact]
-        public void ShopPagesBuysAndPromotes()
+        /// <summary>The shop (002_Game/res/objects/Shop.prefab lists it), shown with its two pages' buttons.</summary>
+        static shopHandler OpenShop()
         {
-            Account("shop");
-            shopHandler prefab = Panel<shopHandler>("Shop");
+            shopHandler prefab = GameFixture.Prefab<shopHandler>("Shop");
             prefab.prefabPageButton.AddComponent<UIButton>();
             prefab.prefabPageButton.AddComponent<UITexture>();
             prefab.prefabPageButton.AddComponent<pageButton>();
             shopHandler h = shopHandler.instance;
             Until(() => h.pageButtonContainer.transform.childCount == 2);
+            return h;
+        }
+
+        [Fact]
+        public void ShopPagesBuysAndPromotes()
+        {
+            Account("shop");
+            shopHandler h = OpenShop();
             Assert.Equal("蓝钻 x60", h.goodsItems[0].textName.text);
             Assert.Equal("铜矿石 x10", h.goodsItems[3].textName.text);
             ulong coin = Game.player.coin;
@@ -409,12 +369,7 @@ namespace Game.Tests
         public void ShopOrderStaysUnpaidUntilBillingConfirmsIt()
         {
             Account("order");
-            shopHandler prefab = Panel<shopHandler>("Shop");
-            prefab.prefabPageButton.AddComponent<UIButton>();
-            prefab.prefabPageButton.AddComponent<UITexture>();
-            prefab.prefabPageButton.AddComponent<pageButton>();
-            shopHandler h = shopHandler.instance;
-            Until(() => h.pageButtonContainer.transform.childCount == 2);
+            shopHandler h = OpenShop();
             ulong diamonds = Game.player.diamonds;
             Click(h.goodsItems[0].btnBuy);
             Shows(Config.payment_notify);
@@ -454,7 +409,7 @@ namespace Game.Tests
         #region exchange code
         exchangeCodeHandler OpenExchange()
         {
-            Panel<exchangeCodeHandler>("exchangeCodePanel");
+            GameFixture.Prefab<exchangeCodeHandler>("exchangeCodePanel");
             exchangeCodeHandler h = exchangeCodeHandler.instance;
             EngineLoop.Step();
             return h;
@@ -508,7 +463,7 @@ namespace Game.Tests
         #region mining
         mineralPointHandler OpenMine()
         {
-            mineralPointHandler prefab = Panel<mineralPointHandler>("MineralPoint");
+            mineralPointHandler prefab = GameFixture.Prefab<mineralPointHandler>("MineralPoint");
             for (int i = 0; i < prefab.progress.Length; i++)
                 prefab.progress[i].miningType = (MiningType)i;
             mineralPointHandler h = mineralPointHandler.instance;

@@ -33,6 +33,8 @@ namespace Game
 			}
 			
 			_items = new Dictionary<UInt32, ItemData>();
+			_all_decorate.Clear();
+			Array.ForEach(_decorate, l => l.Clear());
 			try
 			{
 				XmlNodeList defaultList = xml.GetElementsByTagName("items");

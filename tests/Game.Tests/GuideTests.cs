@@ -1,0 +1,212 @@
+using System;
+using System.Linq;
+using Beltefen;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("game")]
+    public class GuideTests
+    {
+        readonly GameFixture game;
+
+        public GuideTests(GameFixture game)
+        {
+            this.game = game;
+        }
+
+        #region helpers
+        static void Click(GameObject go)
+        {
+            UICamera.Notify(go, "OnClick", null);
+        }
+
+        static bool Frames(Func<bool> done, double seconds = 10)
+        {
+            return EngineLoop.RunUntil(done, seconds);
+        }
+
+        /// <summary>The guide's overlay that the current procedure made.</summary>
+        static guideHandler Guide()
+        {
+            return GameObject.Find("UI Root (2D)").GetComponentsInChildren<guideHandler>().LastOrDefault();
+        }
+
+        /// <summary>Waits for the guide to have typed its talk out, and ends it with a tap.</summary>
+        static void Talk(string text)
+        {
+            Func<bool> shown = () => Guide() != null && Guide().textContent.text == text && Guide().spriteNext.activeSelf;
+            Fast(shown, "no talk: " + text);
+            // The speakers' slides end after the typing may have begun; a tap then would only finish it.
+            Fast(() => false, null, 0.1f);
+            Assert.True(shown());
+            Click(Guide().bg);
+            EngineLoop.Step();
+        }
+
+        /// <summary>The guide's arrow and notice shown on the object registered under id; a touchable one is lifted above the dimmed screen.</summary>
+        static void Pointed(GuideObjectIndex id, string notice, bool lifted = true)
+        {
+            Assert.True(Guide().spriteArrow.activeSelf);
+            Assert.Equal(notice, Guide().textNotice.text);
+            Transform target = Game.guide.GetNoticeObject(id);
+            Assert.NotNull(target);
+            Assert.Equal(lifted, target.parent == Guide().transform);
+        }
+
+        /// <summary>Steps frames twenty times as fast (the fight's steps wait for frames, not time) until done.</summary>
+        static void Fast(Func<bool> done, string failure = "timed out", float seconds = 30)
+        {
+            Time.timeScale = 20;
+            try
+            {
+                float until = Time.realtimeSinceStartup + seconds;
+                while (!done() && Time.realtimeSinceStartup < until)
+                    EngineLoop.Step();
+            }
+            finally
+            {
+                Time.timeScale = 1;
+            }
+            if (failure != null)
+                Assert.True(done(), failure);
+        }
+
+        /// <summary>The battle's start button, taking touches through its collider and bound as the scene binds it.</summary>
+        static void StartFight(ArenaShowManager battle)
+        {
+            battle.startButton.onClick.Add(new EventDelegate(battle.startButtonClicked));
+            Click(battle.startButton.gameObject);
+        }
+
+        static void InBattle()
+        {
+            Assert.True(Frames(() => Game.procedure.CurrentProcedure == "battle" && !Game.procedure.ChangingProcedure, 30));
+            ArenaShowManager.instance.startButton.gameObject.AddComponent<BoxCollider>();
+        }
+
+        static void Draw(string shape)
+        {
+            PointCloudGesture g = new PointCloudGesture { RecognizedTemplate = new PointCloudGestureTemplate { name = shape } };
+            for (int i = 0; i < 8; i++)
+                g.RawPoints.Add(new PointCloudRegognizer.Point(new Vector2(100 + i * 10, 200)));
+            ArenaShowManager.instance.OnCustomGesture(g);
+        }
+
+        /// <summary>The panels a fight's end and the home's arena screen load by name, as their prefabs hold them.</summary>
+        static void Prefabs()
+        {
+            battleStatis statis = GameFixture.Prefab<battleStatis>("BattleStatis");
+            statis.listItem = EngineLoop.CreatePrefab("wearlost");
+            GameFixture.Build<wearLostHandler>(statis.listItem);
+            statis.listItemSkill = EngineLoop.CreatePrefab("skilladd");
+            GameFixture.Build<skillAddHandler>(statis.listItemSkill);
+            statis.pvpNotice.AddComponent<UILabel>();
+            // Its buttons take touches through their colliders.
+            statis.btnOk.gameObject.AddComponent<BoxCollider>();
+            GameFixture.Prefab<flagPveSuccessHandler>("FlagPveSuccess");
+            GameFixture.Prefab<flagFailedHandler>("FlagFailed");
+            GameFixture.Prefab<levelUpInfoPanel>("levelUpInfoPanel");
+            GameFixture.Prefab<equipInfoPanel>("EquipInfo").panelEquipInfo.listItemPrefab = EngineLoop.CreatePrefab("propertyLine");
+            GameFixture.Prefab<GroupBag>("GroupBag").listItemPrefab = EngineLoop.CreatePrefab("bagSlot");
+            // The arena screen's PvE map: its picture, a location's flag, the entry button touched through its collider.
+            ArenaPveMapHandler map = GameFixture.Prefab<arenaHandler>("Arena").panelPveMap;
+            map.spriteMap.sprite2D = Sprite.Create(new Texture2D(64, 16), new Rect(0, 0, 64, 16), new Vector2(0.5f, 0.5f), 100);
+            map.locationPrefab = EngineLoop.CreatePrefab("mapLocation");
+            GameFixture.Build<ArenaMapPoint>(map.locationPrefab);
+            map.btnEnter.gameObject.AddComponent<BoxCollider>();
+        }
+        #endregion
+
+        [Fact]
+        public void GuideLeadsANewPlayerThroughTheDemoFightAndTheFirstFightHome()
+        {
+            // The battle scene's content, as the battle tests make it when the level loads.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BattleTests).TypeHandle);
+            GameFixture.Prefab<guideHandler>("GuideObject").bg.AddComponent<UITexture>();
+            Prefabs();
+            game.servers.accounts.Register("guide_new", GameFixture.Password);
+            Player p = game.servers.accounts.CreateCharacter(game.servers.accounts.Find("guide_new"), "guide_new", 0, 1);
+            p.guide_stage = 0;
+            Gladiatus fighter = new Gladiatus
+            {
+                guid = game.servers.accounts.NewGuid(), name = "Thracian", type = Gladiatus.Type.WARRIOR, state = Gladiatus.State.BATTLE,
+                battle_type = (uint)Beltefen.ArenaType.ARENA_TYPE_BLACK, quality = Quality.QUALITY_NORMAL, liveability = 100,
+                attack = 80, defence = 80, hit = 80, speed = 80,
+            };
+            for (int i = 0; i < (int)Gladiatus.PartType.COUNT; i++)
+                fighter.parts.Add(new Gladiatus.PartProperty { hp = 200 });
+            p.gladiatus.Add(fighter);
+            loginUiHandler login = game.ToLogin();
+            login.nameInput.value = "guide_new";
+            login.passwordInput.value = GameFixture.Password;
+            Click(login.enterGame.gameObject);
+
+            // stage000, the demo fight: its talk, then the start button pointed at above the dimmed screen.
+            InBattle();
+            Assert.Equal("level_show", Game.arena.levelName);
+            Talk("主人！欢迎来到斯巴达克斯，这里是地下竞技场，在您的角斗士上场前，先欣赏一场高水平的战斗吧！");
+            ArenaShowManager battle = ArenaShowManager.instance;
+            Pointed(GuideObjectIndex.GOI_BATTLE_START_BUTTON, "点击开始战斗");
+            StartFight(battle);
+            Assert.False(Guide().spriteArrow.activeSelf);
+
+            // Its end leads into the first fight of the player's own (stage001), asked of the server.
+            Fast(() => Game.arena.levelName == "pve_1_1");
+            Assert.True(Frames(() => Game.procedure.CurrentProcedure == "battle" && !Game.procedure.ChangingProcedure && ArenaShowManager.instance != battle, 30));
+            Assert.Contains(game.servers.game.received, m => m is ArenaRequest3 r && r.location == 1 && r.level == 1);
+            InBattle();
+            battle = ArenaShowManager.instance;
+            // The scene holds no level-up panel: the end panel makes one only when the player levels up.
+            battle.endPanel.panelLevelUp = null;
+            Talk("主人！您的角斗士准备上场了，我们去看看吧。");
+            Talk("这个色雷斯人看起来很结实的样子，看看她能干点什么吧。");
+            Pointed(GuideObjectIndex.GOI_BATTLE_HOME_BOARD, "我的角斗士", false);
+            Talk("左上方为您的角斗士的状态信息。");
+            Pointed(GuideObjectIndex.GOI_BATTLE_VISIOTOR_BOARD, "对方的角斗士", false);
+            Talk("右上方为对方角斗士的状态信息。");
+            Pointed(GuideObjectIndex.GOI_BATTLE_HOME_PART_NOTICE, "不同图形对应不同部位");
+            Talk("找准对手的弱点，才能出奇制胜，这里有手势提示");
+            Pointed(GuideObjectIndex.GOI_BATTLE_START_BUTTON, "点击“开始战斗”");
+
+            // The fight stops for each gesture the guide teaches; a wrong one is refused and the hint shown again.
+            StartFight(battle);
+            string[][] lessons =
+            {
+                new[] { "line", "对手穿着重重的盔甲，不过裸露的手臂和双腿是他的弱点，在屏幕上画“-”攻击手臂" },
+                new[] { "stroke", "干得漂亮，在屏幕上画“｜”攻击双腿" },
+                new[] { "triangle", "好的，他已经无力再战了，趁机攻击他的胸口，在屏幕画“△”" },
+                new[] { "circle", "他已经奄奄一息了，上去砍下他的头颅吧！在屏幕上画“○”" },
+            };
+            foreach (string[] lesson in lessons)
+            {
+                Fast(() => Guide().current_content == lesson[1]);
+                Assert.False(Guide().spriteArrow.activeSelf);
+                Draw(lesson[0] == "circle" ? "line" : "circle");
+                Assert.NotNull(Guide().current_content);
+                Draw(lesson[0]);
+                Assert.Null(Guide().current_content);
+            }
+
+            // The won fight's flag, then the first win's talk and the finish button pointed at (stage006 next).
+            Fast(() => battle.endPanel.GetComponentsInChildren<flagPveSuccessHandler>().Any(f => f.gameObject.activeInHierarchy));
+            Assert.Equal(2u, p.pve_level);
+            Click(battle.endPanel.GetComponentsInChildren<flagPveSuccessHandler>().First().gameObject);
+            Talk("首次胜利，让我们再挑战一次吧！");
+            Pointed(GuideObjectIndex.GOI_BATTLE_FINISH_BUTTON, "点击确定");
+            Click(Game.guide.GetNoticeObject(GuideObjectIndex.GOI_BATTLE_FINISH_BUTTON).gameObject);
+
+            // Home: the guide opens the PvE map, talks, and points at the map's entry.
+            Assert.True(Frames(() => Game.procedure.CurrentProcedure == "home" && !Game.procedure.ChangingProcedure, 30));
+            Talk("让我们继续下一场战斗吧");
+            Assert.True(arenaHandler.instance.panelPveMap.gameObject.activeInHierarchy);
+            Pointed(GuideObjectIndex.GOI_HOME_ARENA_PVE_MAP_ENTER, "点击进入");
+            Assert.True(Game.guide.IsGuiding);
+
+            // Leaving for the login screen ends the guide.
+            game.ToLogin();
+            Assert.Null(Game.guide);
+        }
+    }
+}
