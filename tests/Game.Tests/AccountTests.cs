@@ -80,22 +80,6 @@ namespace Game.Tests
                 return game.servers.game.received.OfType<T>().Count();
         }
 
-        static Gladiatus Fighter(Player p, ulong guid, Gladiatus.State state)
-        {
-            Gladiatus g = new Gladiatus
-            {
-                guid = guid, name = "fighter" + guid, gender = 1, type = Gladiatus.Type.WARRIOR, state = state,
-                quality = Quality.QUALITY_NORMAL, liveability = 100, buy_index = (uint)p.gladiatus.Count,
-            };
-            g.head.AddRange(new uint[] { 1, 1, 0 });
-            for (int i = 0; i < 5; i++)
-                g.parts.Add(new Gladiatus.PartProperty { hp = 30 });
-            for (int i = 0; i < 16; i++)
-                g.init_prop.Add(i == 0 ? 0u : 100u);
-            p.gladiatus.Add(g);
-            return g;
-        }
-
         // ---- register ----
 
         /// <summary>The register panel as its prefab holds it, opened from the login screen.</summary>
@@ -277,7 +261,7 @@ namespace Game.Tests
                 p.mail.Add(new Beltefen.Mail { guid = 2, title = "b", content = "b" });
                 p.missions.Clear();
                 p.missions.Add(new Beltefen.Mission { mission_id = 1, finished = true, received = false });
-                Fighter(p, 9006, Gladiatus.State.TREAT);
+                GameFixture.Fighter(p, 9006, state: Gladiatus.State.TREAT);
             });
             playerInfoHandler info = GameFixture.Screen<playerInfoHandler>();
             GameObject panel = new GameObject("panel");
@@ -513,7 +497,7 @@ namespace Game.Tests
             {
                 p.pvp_index = 1;
                 p.coin = p.diamonds = 100000;
-                Fighter(p, 9015, Gladiatus.State.REST);
+                GameFixture.Fighter(p, 9015);
             });
             Assert.False(me.dorvavik.NetworkStateCheck.alarms.ContainsKey("PVP_REWARD"));
 

@@ -119,20 +119,13 @@ namespace Game.Tests
         /// <summary>A warrior of the character; in a team when the type is given.</summary>
         Gladiatus Fighter(Player p, string name, Beltefen.ArenaType team = Beltefen.ArenaType.ARENA_TYPE_INVALID, uint pos = 0)
         {
-            Gladiatus g = new Gladiatus
-            {
-                guid = game.servers.accounts.NewGuid(), name = name, gender = 1, type = Gladiatus.Type.WARRIOR, quality = Quality.QUALITY_NORMAL,
-                state = team == Beltefen.ArenaType.ARENA_TYPE_INVALID ? Gladiatus.State.REST : Gladiatus.State.BATTLE,
-                battle_type = team == Beltefen.ArenaType.ARENA_TYPE_INVALID ? 0 : (uint)team, battle_team_pos = pos,
-                attack = 10, defence = 5, speed = 10, liveability = 100, buy_index = (uint)p.gladiatus.Count,
-            };
-            g.head.AddRange(new uint[] { 1, 1, 0 });
-            for (int i = 0; i < 5; i++)
-            {
-                g.parts.Add(new Gladiatus.PartProperty { hp = 50 });
-                g.equipments.Add(0);
-            }
-            p.gladiatus.Add(g);
+            bool rest = team == Beltefen.ArenaType.ARENA_TYPE_INVALID;
+            Gladiatus g = GameFixture.Fighter(p, game.servers.accounts.NewGuid(), name, state: rest ? Gladiatus.State.REST : Gladiatus.State.BATTLE, hp: 50);
+            g.battle_type = rest ? 0 : (uint)team;
+            g.battle_team_pos = pos;
+            g.attack = 10;
+            g.defence = 5;
+            g.speed = 10;
             return g;
         }
 

@@ -166,19 +166,17 @@ namespace Game.Tests
         /// <summary>A fighter in the character's PvE team (slot pos), with one value for its fighting values.</summary>
         Gladiatus Fighter(Player p, uint pos, uint power, params uint[] skills)
         {
-            Gladiatus g = new Gladiatus
-            {
-                guid = game.servers.accounts.NewGuid(), name = "fighter" + pos, gender = 1, type = Gladiatus.Type.WARRIOR,
-                state = Gladiatus.State.BATTLE, battle_type = (uint)Beltefen.ArenaType.ARENA_TYPE_BLACK, battle_team_pos = pos,
-                quality = Quality.QUALITY_NORMAL, liveability = 100, attack = power, defence = power, hit = power, dodge = 5,
-                block = 20, block_rate = 5, crit = 150, crit_rate = 5, speed = 60, buy_index = (uint)p.gladiatus.Count,
-                type_index = (uint)p.gladiatus.Count,
-            };
-            g.head.AddRange(new uint[] { 1, 1, 0 });
-            for (int i = 0; i < 5; i++)
-                g.parts.Add(new Gladiatus.PartProperty { hp = i == 4 ? 0u : power * 2 });
-            g.skills.AddRange(skills);
-            p.gladiatus.Add(g);
+            Gladiatus g = GameFixture.Fighter(p, game.servers.accounts.NewGuid(), "fighter" + pos, state: Gladiatus.State.BATTLE, hp: power * 2, skills: skills);
+            g.battle_type = (uint)Beltefen.ArenaType.ARENA_TYPE_BLACK;
+            g.battle_team_pos = pos;
+            g.attack = g.defence = g.hit = power;
+            g.dodge = 5;
+            g.block = 20;
+            g.block_rate = 5;
+            g.crit = 150;
+            g.crit_rate = 5;
+            g.parry = g.parry_rate = 0;
+            g.speed = 60;
             return g;
         }
 
@@ -187,7 +185,7 @@ namespace Game.Tests
         {
             sword.extend.Add(new Beltefen.Item.EquipProp { type = GladiatusPropertyType.ATTACK, value = 6 });
             p.items.Add(sword);
-            fighter.equipments.AddRange(new ulong[] { 0, 0, 0, 0, sword.guid });
+            fighter.equipments[4] = sword.guid;
             fighter.attack += 6;
             return fighter;
         }
@@ -524,7 +522,7 @@ namespace Game.Tests
                 Gladiatus g = Fighter(x, 1, 30);
                 helmet.extend.Add(new Beltefen.Item.EquipProp { type = GladiatusPropertyType.DODGE, value = 10 });
                 x.items.Add(helmet);
-                g.equipments.AddRange(new ulong[] { 0, helmet.guid, 0, 0, 0 });
+                g.equipments[1] = helmet.guid;
                 g.parts[1].armor_hp = 20;
                 g.dodge += 10;
             });

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Beltefen;
 using UnityEngine;
 using Xunit;
@@ -19,45 +18,6 @@ namespace Game.Tests
         }
 
         #region helpers
-        /// <summary>
-        /// Gives each widget of a prefab's own behaviours its object, as the prefab holds them
-        /// (GameFixture builds only the top handler's widgets).
-        /// </summary>
-        static T Fill<T>(T c, int depth = 0) where T : Component
-        {
-            foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-            {
-                Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
-                if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
-                    continue;
-                Func<object, int, object> fill = (old, i) =>
-                {
-                    Component have = old as Component;
-                    if (old == null || (old is UnityEngine.Object o && o == null))
-                    {
-                        GameObject go = new GameObject(f.Name + i);
-                        go.transform.parent = c.transform;
-                        if (type == typeof(GameObject))
-                            return go;
-                        have = go.AddComponent(type);
-                    }
-                    if (have != null && type.Assembly == typeof(BagManager).Assembly && !type.Name.StartsWith("UI") && depth < 2)
-                        Fill(have, depth + 1);
-                    return have ?? old;
-                };
-                if (!f.FieldType.IsArray)
-                    f.SetValue(c, fill(f.GetValue(c), 0));
-                else
-                {
-                    Array items = (Array)f.GetValue(c) ?? Array.CreateInstance(type, 0);
-                    for (int i = 0; i < items.Length; i++)
-                        items.SetValue(fill(items.GetValue(i), i), i);
-                    f.SetValue(c, items);
-                }
-            }
-            return c;
-        }
-
         static void Click(Component c)
         {
             Click(c.gameObject);
@@ -110,13 +70,13 @@ namespace Game.Tests
         #region decoration
         static decoratePanelHandler OpenDecorate(homeUiHandler home)
         {
-            decoratePanelHandler prefab = Fill(GameFixture.Prefab<decoratePanelHandler>("decoratePanel"));
+            decoratePanelHandler prefab = GameFixture.Prefab<decoratePanelHandler>("decoratePanel");
             // Saved inactive: the home screen hands it its character panel before it shows.
             prefab.gameObject.SetActive(false);
             for (int i = 0; i < prefab.btnGroups.Length; i++)
                 prefab.btnGroups[i].type = (DecorateType)(i - 1);
             prefab.btnContainers[1].type = decorateContainerButton.Type.DEPOT;
-            Fill(prefab.prefabItem.AddComponent<decorateItem>());
+            GameFixture.Build<decorateItem>(prefab.prefabItem);
             Click(home.btnDecorate);
             return decoratePanelHandler.instance;
         }
@@ -204,35 +164,19 @@ namespace Game.Tests
         #region crafting from the blacksmith screen
         Gladiatus Smith(Player p, params uint[] making)
         {
-            Gladiatus g = new Gladiatus
-            {
-                guid = game.servers.accounts.NewGuid(), name = "Smith", gender = 1, type = Gladiatus.Type.IRONWORKER, state = Gladiatus.State.REST,
-                quality = Quality.QUALITY_NORMAL, liveability = 100, attack = 30, defence = 30, speed = 30,
-            };
-            g.head.AddRange(new uint[] { 1, 1, 0 });
-            for (int i = 0; i < 5; i++)
-            {
-                g.parts.Add(new Gladiatus.PartProperty { hp = i < 4 ? 30u : 0 });
-                g.equipments.Add(0);
-            }
-            for (int i = 0; i < 16; i++)
-                g.init_prop.Add(i == 0 ? 0u : 100u);
+            Gladiatus g = GameFixture.Fighter(p, game.servers.accounts.NewGuid(), "Smith", Gladiatus.Type.IRONWORKER);
             g.making_property.AddRange(making);
-            p.gladiatus.Add(g);
             return g;
         }
 
         static blacksmithShopHandler OpenForge(bottomBarHandler bar)
         {
-            blacksmithShopHandler prefab = Fill(GameFixture.Prefab<blacksmithShopHandler>("BlacksmithShop"));
+            blacksmithShopHandler prefab = GameFixture.Prefab<blacksmithShopHandler>("BlacksmithShop");
             for (int i = 0; i < prefab.btnCreativeGroup.Length; i++)
                 prefab.btnCreativeGroup[i].type = (MakingType)i;
-            Fill(prefab.panelCreativeList.itemPrefab.AddComponent<creativeItemHandler>());
+            GameFixture.Build<creativeItemHandler>(prefab.panelCreativeList.itemPrefab);
             prefab.panelCreativeDetail.panelGenProperty.itemPrefab.AddComponent<UILabel>();
             prefab.panelMakingDetail.panelGenProperty.itemPrefab.AddComponent<UILabel>();
-            // The fighter's show gets its arena's manager from the arena (SetArenaShowManager), not from the prefab.
-            foreach (GladiatorShow show in new[] { prefab.panelCharacter.mMale, prefab.panelCharacter.mFemale })
-                UnityEngine.Object.DestroyImmediate(show.m_showManager.gameObject);
             Click(bar.btnMaking);
             return blacksmithShopHandler.instance;
         }
@@ -266,7 +210,7 @@ namespace Game.Tests
             Shows("当前金币不足");
 
             // Short of ore: the box leads to the mine, in place of the forge.
-            mineralPointHandler minePrefab = Fill(GameFixture.Prefab<mineralPointHandler>("MineralPoint"));
+            mineralPointHandler minePrefab = GameFixture.Prefab<mineralPointHandler>("MineralPoint");
             for (int i = 0; i < minePrefab.progress.Length; i++)
                 minePrefab.progress[i].miningType = (MiningType)i;
             Click(h.btnCreativeItemToGroup);

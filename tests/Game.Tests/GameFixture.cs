@@ -159,6 +159,34 @@ namespace Game.Tests
             return go;
         }
 
+        /// <summary>
+        /// A fighter of the character, as the server holds one, added to p.gladiatus: head, five parts
+        /// (hp each, the fifth 0), five empty equipment slots, every fighting value 30, trainable
+        /// values up to 100 (init_prop), bought last and last of its type. Named "fighter"+guid unless named.
+        /// </summary>
+        public static Beltefen.Gladiatus Fighter(Beltefen.Player p, ulong guid, string name = null, Beltefen.Gladiatus.Type type = Beltefen.Gladiatus.Type.WARRIOR,
+            Beltefen.Gladiatus.State state = Beltefen.Gladiatus.State.REST, Beltefen.Quality quality = Beltefen.Quality.QUALITY_NORMAL, uint hp = 30, params uint[] skills)
+        {
+            Beltefen.Gladiatus g = new Beltefen.Gladiatus
+            {
+                guid = guid, name = name ?? "fighter" + guid, gender = 1, type = type, state = state, quality = quality,
+                liveability = 100, attack = 30, defence = 30, dodge = 30, hit = 30, block = 30, block_rate = 30, crit = 30,
+                crit_rate = 30, parry = 30, parry_rate = 30, speed = 30,
+                buy_index = (uint)p.gladiatus.Count, type_index = (uint)p.gladiatus.Count(x => x.type == type),
+            };
+            g.head.AddRange(new uint[] { 1, 1, 0 });
+            for (int i = 0; i < 5; i++)
+            {
+                g.parts.Add(new Beltefen.Gladiatus.PartProperty { hp = i < 4 ? hp : 0 });
+                g.equipments.Add(0);
+            }
+            for (int i = 0; i < 16; i++)
+                g.init_prop.Add(i == 0 ? 0u : 100u);
+            g.skills.AddRange(skills);
+            p.gladiatus.Add(g);
+            return g;
+        }
+
         public const string Password = "password1";
 
         /// <summary>

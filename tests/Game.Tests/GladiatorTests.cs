@@ -62,21 +62,7 @@ namespace Game.Tests
         Gladiatus Fighter(Player p, string name, Gladiatus.Type type = Gladiatus.Type.WARRIOR, Gladiatus.State state = Gladiatus.State.REST,
             Quality quality = Quality.QUALITY_NORMAL, params uint[] skills)
         {
-            Gladiatus g = new Gladiatus
-            {
-                guid = game.servers.accounts.NewGuid(), name = name, gender = 1, type = type, state = state, quality = quality,
-                liveability = 100, attack = 30, defence = 30, dodge = 30, hit = 30, block = 30, block_rate = 30, crit = 30,
-                crit_rate = 30, parry = 30, parry_rate = 30, speed = 30,
-                buy_index = (uint)p.gladiatus.Count, type_index = (uint)p.gladiatus.Count(x => x.type == type),
-            };
-            g.head.AddRange(new uint[] { 1, 1, 0 });
-            for (int i = 0; i < 5; i++)
-                g.parts.Add(new Gladiatus.PartProperty { hp = i < 4 ? 30u : 0 });
-            for (int i = 0; i < 16; i++)
-                g.init_prop.Add(i == 0 ? 0u : 100u);
-            g.skills.AddRange(skills);
-            p.gladiatus.Add(g);
-            return g;
+            return GameFixture.Fighter(p, game.servers.accounts.NewGuid(), name, type, state, quality, skills: skills);
         }
 
         Player Account(string name, Action<Player> seed)
@@ -367,7 +353,7 @@ namespace Game.Tests
             {
                 Fighter(x, "last");
                 Fighter(x, "busy", Gladiatus.Type.TRAINER, Gladiatus.State.TRAIN);
-                Fighter(x, "smith", Gladiatus.Type.IRONWORKER).equipments.AddRange(new ulong[] { 0, 0, 0, 0, 7 });
+                Fighter(x, "smith", Gladiatus.Type.IRONWORKER).equipments[4] = 7;
                 Fighter(x, "smith2", Gladiatus.Type.IRONWORKER);
             });
             int sent = game.servers.game.received.OfType<JobRequest>().Count();
@@ -776,7 +762,7 @@ namespace Game.Tests
                 Fighter(x, "burnt", state: Gladiatus.State.DEAD);
                 Gladiatus g = Fighter(x, "dropped", state: Gladiatus.State.DEAD);
                 x.items.Add(new Beltefen.Item { guid = 77, cfgindex = 1001, count = 1, bagpos = 0 });
-                g.equipments.AddRange(new ulong[] { 0, 0, 0, 0, 77 });
+                g.equipments[4] = 77;
             });
             healingRoomHandler room = Healing(Gd(p.gladiatus[0]));
             Click(room.btnBury);

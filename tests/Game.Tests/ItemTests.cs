@@ -96,22 +96,7 @@ namespace Game.Tests
 
         Gladiatus Fighter(Player p, string name, Gladiatus.Type type = Gladiatus.Type.WARRIOR, Quality quality = Quality.QUALITY_NORMAL)
         {
-            Gladiatus g = new Gladiatus
-            {
-                guid = game.servers.accounts.NewGuid(), name = name, gender = 1, type = type, state = Gladiatus.State.REST, quality = quality,
-                liveability = 100, attack = 30, defence = 30, dodge = 30, hit = 30, block = 30, block_rate = 30, crit = 30,
-                crit_rate = 30, parry = 30, parry_rate = 30, speed = 30, buy_index = (uint)p.gladiatus.Count,
-            };
-            g.head.AddRange(new uint[] { 1, 1, 0 });
-            for (int i = 0; i < 5; i++)
-            {
-                g.parts.Add(new Gladiatus.PartProperty { hp = i < 4 ? 30u : 0 });
-                g.equipments.Add(0);
-            }
-            for (int i = 0; i < 16; i++)
-                g.init_prop.Add(i == 0 ? 0u : 100u);
-            p.gladiatus.Add(g);
-            return g;
+            return GameFixture.Fighter(p, game.servers.accounts.NewGuid(), name, type, quality: quality);
         }
 
         static uint Count(uint cfg)
