@@ -285,10 +285,9 @@ namespace GameServer
         {
             lock (this)
             {
-                bossDamage[scheduleId] = BossDamage(scheduleId) + damage;
                 ulong total;
-                bossDamageBy.TryGetValue(a.name, out total);
-                bossDamageBy[a.name] = total + damage;
+                BossDamageBy(scheduleId).TryGetValue(a.name, out total);
+                BossDamageBy(scheduleId)[a.name] = total + damage;
             }
         }
 
@@ -309,10 +308,10 @@ namespace GameServer
         {
             rank = damage = 0;
             ulong mine;
-            if (!bossDamageBy.TryGetValue(a.name, out mine) || mine == 0)
+            if (!BossDamageBy(scheduleId).TryGetValue(a.name, out mine) || mine == 0)
                 return;
             damage = (uint)mine;
-            rank = (uint)bossDamageBy.Values.Count(x => x > mine) + 1;
+            rank = (uint)BossDamageBy(scheduleId).Values.Count(x => x > mine) + 1;
         }
 
         /// <summary>0 not open yet (another day, or before its window today), 1 open, 2 over (after its window today, or killed).</summary>
@@ -347,7 +346,7 @@ namespace GameServer
             BossStanding(s.account, id, out rank, out damage);
             reply.boss_rank = rank;
             reply.boss_damage = damage;
-            foreach (KeyValuePair<string, ulong> e in bossDamageBy.Where(x => x.Value > 0).OrderByDescending(x => x.Value).Take(10))
+            foreach (KeyValuePair<string, ulong> e in BossDamageBy(id).Where(x => x.Value > 0).OrderByDescending(x => x.Value).Take(10))
             {
                 Player r = accounts.Find(e.Key).player;
                 reply.rank.Add(new BossInfoReply.DamageRank { name = r.name, sex = r.gender, face = r.head, level = r.level, damage = (uint)e.Value });

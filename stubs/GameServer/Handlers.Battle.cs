@@ -24,9 +24,8 @@ namespace GameServer
         }
 
         readonly Dictionary<ulong, Fight> fights = new Dictionary<ulong, Fight>();
-        /// <summary>Damage each boss (by schedule id) has taken, and each account's total on it.</summary>
-        readonly Dictionary<uint, ulong> bossDamage = new Dictionary<uint, ulong>();
-        readonly Dictionary<string, ulong> bossDamageBy = new Dictionary<string, ulong>();
+        /// <summary>Damage each boss (by schedule id) has taken from each account.</summary>
+        readonly Dictionary<uint, Dictionary<string, ulong>> bossDamageBy = new Dictionary<uint, Dictionary<string, ulong>>();
         /// <summary>The server's clock for the boss windows.</summary>
         public Func<DateTime> clock = () => DateTime.Now;
 
@@ -95,8 +94,16 @@ namespace GameServer
 
         ulong BossDamage(uint boss)
         {
-            ulong d;
-            return bossDamage.TryGetValue(boss, out d) ? d : 0;
+            return BossDamageBy(boss).Values.Aggregate(0ul, (sum, d) => sum + d);
+        }
+
+        /// <summary>Each account's damage on a boss schedule.</summary>
+        Dictionary<string, ulong> BossDamageBy(uint boss)
+        {
+            Dictionary<string, ulong> by;
+            if (!bossDamageBy.TryGetValue(boss, out by))
+                bossDamageBy[boss] = by = new Dictionary<string, ulong>();
+            return by;
         }
 
         /// <summary>pve_map's levels in order (as the character's pve_ranks), and one by location and level id.</summary>
@@ -170,6 +177,7 @@ namespace GameServer
             g.head.AddRange(new[] { (uint)show.Attribute("face"), (uint)show.Attribute("hair"), (uint)show.Attribute("beard") });
             for (int i = 0; i < 5; i++)
                 g.parts.Add(new Gladiatus.PartProperty { hp = i == 4 ? 0u : (uint)(i == 0 ? 60 + 10 * level : 30 + 5 * level) });
+            g.skills.AddRange(c.Elements("skill").Select(x => (uint)x.Attribute("id")));
             return g;
         }
 
@@ -199,8 +207,8 @@ namespace GameServer
                     PvpResult(p, f, win, r);
                     break;
                 case ArenaType.ARENA_TYPE_BOSS:
-                    // The damage done: each home attack counts its attacker's attack.
-                    uint damage = (uint)attacks.Where(o => o.op_index < f.home.Count).Sum(o => (long)f.home[o.op_index].attack);
+                    // The damage done: each home attack counts its attacker's attack, up to the boss's hit points left.
+                    uint damage = (uint)Math.Min(BossHpLeft(f.boss), (ulong)attacks.Where(o => o.op_index < f.home.Count).Sum(o => (long)f.home[o.op_index].attack));
                     AddBossDamage(s.account, f.boss, damage);
                     uint rank, total;
                     BossStanding(s.account, f.boss, out rank, out total);

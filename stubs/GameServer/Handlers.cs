@@ -104,9 +104,10 @@ namespace GameServer
             s.Send(FriendListOf(s.account.player));
         }
 
-        static Player Now(Player p)
+        /// <summary>The character with the server's time, on the clock of the boss windows.</summary>
+        Player Now(Player p)
         {
-            p.system_now = (ulong)(DateTime.Now - new DateTime(1400, 1, 1)).TotalSeconds;
+            p.system_now = (ulong)(clock() - new DateTime(1400, 1, 1)).TotalSeconds;
             return p;
         }
 

@@ -51,7 +51,7 @@ namespace Game.Tests
         }
 
         /// <summary>The home's bottom bar; a click on its arena (or team) button opens the arena screen.</summary>
-        static arenaHandler Open(Func<bottomBarHandler, GameObject> button)
+        internal static arenaHandler Open(Func<bottomBarHandler, GameObject> button)
         {
             ArenaPrefab();
             bottomBarHandler bar = GameFixture.Screen<bottomBarHandler>();
@@ -89,7 +89,7 @@ namespace Game.Tests
             Assert.True(EngineLoop.RunUntil(done, seconds), "timed out");
         }
 
-        static T[] Entries<T>(Component list) where T : Component
+        internal static T[] Entries<T>(Component list) where T : Component
         {
             return list.GetComponentsInChildren<T>().Where(x => x.gameObject.activeInHierarchy).ToArray();
         }

@@ -52,7 +52,7 @@ namespace Game.Tests
         /// </summary>
         class Clips : MonoBehaviour
         {
-            static readonly string[] triggers = { "prepare", "jumpattack", "attack", "dodge", "behit", "throw" };
+            static readonly string[] triggers = { "prepare", "jumpattack", "attack", "boss_attack", "dodge", "behit", "throw" };
 
             void Update()
             {
@@ -65,7 +65,7 @@ namespace Game.Tests
                     a.SetBool(t, false);
                     gs.AnimationEventAnimationStart();
                     gs.AnimationEventAnimationMiddle();
-                    if (t == "attack" || t == "jumpattack")
+                    if (t.EndsWith("attack"))
                         gs.AnimationEventAttack();
                     if (t == "throw")
                         gs.AnimationEventThrow();
@@ -75,11 +75,11 @@ namespace Game.Tests
         }
 
         /// <summary>A fighter's figure as its prefab holds it: animator, sound, sprites, weapon trail, damage texts.</summary>
-        static GladiatorShow Figure(string name)
+        static T Figure<T>(string name) where T : GladiatorShow
         {
             GameObject go = Prefab(name, typeof(Animator), typeof(AudioSource), typeof(gladiatorSound), typeof(Clips));
             GameFixture.Body(go);
-            GladiatorShow gs = go.AddComponent<GladiatorShow>();
+            T gs = go.AddComponent<T>();
             gs.weaponTrail = Child(go, "trail", typeof(TrailRenderer)).GetComponent<TrailRenderer>();
             gs.damageText = gs.damageTextCrit = HudText();
             return gs;
@@ -119,10 +119,14 @@ namespace Game.Tests
             battle = GameFixture.Build<ArenaShowManager>(root);
             UnityEngine.Object.DestroyImmediate(battle.prefabGladiatorMale.gameObject);
             UnityEngine.Object.DestroyImmediate(battle.prefabGladiatorFemale.gameObject);
-            battle.prefabGladiatorMale = Figure("male");
-            battle.prefabGladiatorFemale = Figure("female");
+            battle.prefabGladiatorMale = Figure<GladiatorShow>("male");
+            battle.prefabGladiatorFemale = Figure<GladiatorShow>("female");
+            // The scene's board for a boss.
+            UnityEngine.Object.DestroyImmediate(battle.bossVisitorBoard.gameObject);
+            battle.bossVisitorBoard = GameFixture.Build<bossStatistBoard>(Child(root, "bossVisitorBoard"));
             battle.skillNameBoard.AddComponent<Animator>();
             Prefab("blood");
+            Prefab("Shield");
             // The scene's value of this public field: with the code's 1 no fighter would ever act.
             battle.qte_wait = 0;
             progressIndicator bar = battle.gladiatorProgressIndicator;
@@ -196,10 +200,7 @@ namespace Game.Tests
         /// </summary>
         static ArenaPvePrepareHandler Prepare(int location, int level)
         {
-            GameFixture.Prefab<equipInfoPanel>("EquipInfo").panelEquipInfo.listItemPrefab = Prefab("propertyLine", typeof(UILabel));
-            GroupBag bag = GameFixture.Prefab<GroupBag>("GroupBag");
-            bag.listItemPrefab = Prefab("bagSlot");
-            GameFixture.Build<bagSlot>(bag.listItemPrefab);
+            GearPanels();
             arenaHandler arena = GameFixture.Prefab<arenaHandler>("Arena");
             ArenaPvePrepareHandler prepare = arena.panelPvePrepare;
             prepare.listItemPrefab = Prefab("property", typeof(propertyItem));
@@ -213,6 +214,15 @@ namespace Game.Tests
             arena.EnterMapLevel(ml.levels[level - 1]);
             EngineLoop.Step();
             return arena.panelPvePrepare;
+        }
+
+        /// <summary>The preparation's panels of a piece of gear and of the bag, as their prefabs are.</summary>
+        static void GearPanels()
+        {
+            GameFixture.Prefab<equipInfoPanel>("EquipInfo").panelEquipInfo.listItemPrefab = Prefab("propertyLine", typeof(UILabel));
+            GroupBag bag = GameFixture.Prefab<GroupBag>("GroupBag");
+            bag.listItemPrefab = Prefab("bagSlot");
+            GameFixture.Build<bagSlot>(bag.listItemPrefab);
         }
 
         static void Click(Component c)
@@ -232,6 +242,12 @@ namespace Game.Tests
         {
             battle.startButton.onClick.Add(new EventDelegate(battle.startButtonClicked));
             Click(battle.startButton);
+            Run(end);
+        }
+
+        /// <summary>Lets the fight run, twenty times as fast, until end.</summary>
+        static void Run(Func<bool> end)
+        {
             Time.timeScale = 20;
             try
             {
@@ -611,6 +627,69 @@ namespace Game.Tests
                 Assert.Equal(r <= 12 ? 2u : r <= 24 ? 1u : uint.MaxValue, picked == null ? uint.MaxValue : picked.skill.id);
             }
             Home(battle.endButtonClicked);
+        }
+
+        [Fact]
+        public void ABossFightFromItsCardAnswersTheQteAndKeepsTheDamageForThatBoss()
+        {
+            // The fighter is slower than the boss (speed 40), which takes the first turn.
+            game.EnterHome("battle_boss", x => Fighter(x, 0, 30).speed = 30);
+            EndPanels();
+            GearPanels();
+            BossShow figure = Figure<BossShow>("boss_003");
+            figure.attackTargetPos = Child(figure.gameObject, "target").transform;
+            arenaHandler arena = ArenaTests.Open(bar => bar.btnArena);
+            Until(() => ArenaTests.Entries<ArenaTypeAncient>(arena.panelSelect.listRoot).Any(x => x.boss_id == 103));
+            Click(ArenaTests.Entries<ArenaTypeAncient>(arena.panelSelect.listRoot).Single(x => x.boss_id == 103).btnEnter);
+            Until(() => arena.panelBossStatis.textName.text == "角斗士之王");
+            Click(arena.panelBossStatis.btnStart);
+            Click(arena.panelPvePrepare.btnStart);
+            InBattle();
+
+            BossInArena boss = Assert.IsType<BossInArena>(Game.arena.GetGladiator(1));
+            bossStatistBoard board = (bossStatistBoard)battle.bossVisitorBoard;
+            Assert.True(board.gameObject.activeSelf);
+            int before = int.Parse(board.TotalValue.text.Split('/')[0]);
+            // A seed whose first draws (the turn's record, then the skill's roll of at most 20) give the boss's first turn its QTE skill.
+            uint seed = 0;
+            dorvaVik.Network.LFSR113 rolls;
+            do
+            {
+                rolls = new dorvaVik.Network.LFSR113(++seed, 2, 3, 4);
+                rolls.rgen(0, 999);
+            } while (rolls.rgen(0, 99) > 20);
+            Game.arena.SetRng(new dorvaVik.Network.LFSR113(seed, 2, 3, 4));
+            Fight(() => battle.qte_processing);
+
+            // Each shape that the QTE shows, drawn in turn: a block, and the fighter strikes back.
+            foreach (UITextureDynamic icon in battle.qteIndicatorIcon)
+                GuideTests.Draw(icon.texPath.Substring("Indicator/".Length));
+            Assert.True(battle.qte_success);
+            Run(() => Shown<flagBossDoneHandler>() != null);
+            // The blows took the leg first (leg, arm, head, body) and the board shows what is left.
+            int leg, body;
+            Assert.True(boss.data.getPartHp(GladiatorData.BodyPart.Leg, out leg) < leg);
+            Assert.Equal(boss.data.getPartHp(GladiatorData.BodyPart.Body, out body), body);
+            int after = int.Parse(board.TotalValue.text.Split('/')[0]);
+            Assert.True(after < before);
+            Assert.Equal(after, Enumerable.Range(0, 4).Sum(i => boss.data.getPartHp((GladiatorData.BodyPart)i)));
+
+            string dealt = Shown<flagBossDoneHandler>().textDamage.text.Substring("本次伤害：".Length);
+            Assert.NotEqual("0", dealt);
+            UICamera.Notify(Shown<flagBossDoneHandler>().gameObject, "OnClick", null);
+            Assert.StartsWith("本次伤害：" + dealt + "\n累计伤害：" + dealt + "\n", Shown<battleStatis>().textBossStatis.text);
+            Click(Shown<battleStatis>().btnOk);
+            Until(() => Game.procedure.CurrentProcedure == "home" && !Game.procedure.ChangingProcedure);
+
+            // Home shows the boss's card again with the damage; it is kept for that boss only.
+            arena = arenaHandler.instance;
+            Until(() => arena.panelBossStatis.textDamage.text == "累计伤害：" + dealt);
+            arena.Back();
+            Until(() => ArenaTests.Entries<ArenaTypeAncient>(arena.panelSelect.listRoot).Length == 3);
+            Assert.Equal("伤害：" + dealt, ArenaTests.Entries<ArenaTypeAncient>(arena.panelSelect.listRoot).Single(x => x.boss_id == 103).textDamage.text);
+            Assert.Equal("伤害：0", ArenaTests.Entries<ArenaTypeAncient>(arena.panelSelect.listRoot).Single(x => x.boss_id == 101).textDamage.text);
+            arena.gameObject.SetActive(false);
+            EngineLoop.Step();
         }
     }
 }

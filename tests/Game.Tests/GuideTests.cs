@@ -86,7 +86,7 @@ namespace Game.Tests
             ArenaShowManager.instance.startButton.gameObject.AddComponent<BoxCollider>();
         }
 
-        static void Draw(string shape)
+        internal static void Draw(string shape)
         {
             PointCloudGesture g = new PointCloudGesture { RecognizedTemplate = new PointCloudGestureTemplate { name = shape } };
             for (int i = 0; i < 8; i++)
