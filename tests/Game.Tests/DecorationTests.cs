@@ -169,7 +169,7 @@ namespace Game.Tests
             return g;
         }
 
-        static blacksmithShopHandler OpenForge(bottomBarHandler bar)
+        internal static blacksmithShopHandler OpenForge(bottomBarHandler bar)
         {
             blacksmithShopHandler prefab = GameFixture.Prefab<blacksmithShopHandler>("BlacksmithShop");
             for (int i = 0; i < prefab.btnCreativeGroup.Length; i++)
@@ -177,6 +177,12 @@ namespace Game.Tests
             GameFixture.Build<creativeItemHandler>(prefab.panelCreativeList.itemPrefab);
             prefab.panelCreativeDetail.panelGenProperty.itemPrefab.AddComponent<UILabel>();
             prefab.panelMakingDetail.panelGenProperty.itemPrefab.AddComponent<UILabel>();
+            // It opens on the blueprint groups: the list and the details are hidden until chosen.
+            foreach (Component panel in new Component[] { prefab.panelCreativeList, prefab.panelCreativeDetail, prefab.panelMakingDetail })
+                panel.gameObject.SetActive(false);
+            // Its buttons take touches through their colliders.
+            prefab.panelCreativeDetail.btnMaking.gameObject.AddComponent<BoxCollider>();
+            prefab.panelMakingDetail.panelMakingDetail.btnOperation.gameObject.AddComponent<BoxCollider>();
             Click(bar.btnMaking);
             return blacksmithShopHandler.instance;
         }

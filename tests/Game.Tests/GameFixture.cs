@@ -32,6 +32,7 @@ namespace Game.Tests
             foreach (UIButton button in new[] { box.mButtonYes, box.mButtonNo })
             {
                 button.gameObject.AddComponent<UIAnchor>();
+                button.gameObject.AddComponent<BoxCollider>();
                 GameObject label = new GameObject("Label");
                 label.transform.parent = button.transform;
                 label.AddComponent<UILabel>();

@@ -55,6 +55,22 @@ namespace Game.Tests
             Assert.Equal(lifted, target.parent == Guide().transform);
         }
 
+        /// <summary>Taps the object the guide points at with notice.</summary>
+        static void Tap(GuideObjectIndex id, string notice, bool lifted = true)
+        {
+            Pointed(id, notice, lifted);
+            Click(Game.guide.GetNoticeObject(id).gameObject);
+            EngineLoop.Step();
+        }
+
+        /// <summary>Answers the box on screen with yes.</summary>
+        static void Yes()
+        {
+            Fast(() => GameFixture.ShownBox() != null, "no message box");
+            EngineLoop.Step();
+            Click(GameFixture.ShownBox().mButtonYes.gameObject);
+        }
+
         /// <summary>Steps frames twenty times as fast (the fight's steps wait for frames, not time) until done.</summary>
         static void Fast(Func<bool> done, string failure = "timed out", float seconds = 30)
         {
@@ -207,6 +223,48 @@ namespace Game.Tests
             // Leaving for the login screen ends the guide.
             game.ToLogin();
             Assert.Null(Game.guide);
+        }
+
+        [Fact]
+        public void ForgeLessonLeadsANewSmithToTheForgedWeapon()
+        {
+            GameFixture.Prefab<guideHandler>("GuideObject").bg.AddComponent<UITexture>();
+            GameFixture.Prefab<makingResultPanel>("MakingResultPanel");
+            // Level 3 at stage004 (index 5) with the smith that stage003 made, no proficiency yet, and the weapon's materials.
+            game.EnterHome("guide_forge", p =>
+            {
+                p.level = 3;
+                p.guide_stage = 5;
+                GameFixture.Fighter(p, game.servers.accounts.NewGuid(), "Smith", Gladiatus.Type.IRONWORKER);
+                p.items.Add(new Beltefen.Item { guid = game.servers.accounts.NewGuid(), cfgindex = 1000002, count = 3, bagpos = 0 });
+                p.items.Add(new Beltefen.Item { guid = game.servers.accounts.NewGuid(), cfgindex = 1000006, count = 1, bagpos = 1 });
+            });
+            bottomBarHandler bar = GameFixture.Screen<bottomBarHandler>();
+            Yes();
+            Talk("主人，您可以为角斗士打造装备了！您可以双击屏幕铁匠铺，或者从“打造”找到他。");
+            Pointed(GuideObjectIndex.GOI_HOME_BLACKSMITH, "点击打造", false);
+            blacksmithShopHandler h = DecorationTests.OpenForge(bar);
+            Talk("为角斗士打造一把趁手的武器");
+            Tap(GuideObjectIndex.GOI_HOME_BLACKSMITH_WEAPON_HEAVY, "点击双手武器", false);
+            Talk("铁匠能打造的图纸随着熟练度而增加。选择绿色的图纸，成功率比较高！");
+            Tap(GuideObjectIndex.GOI_HOME_BLACKSMITH_MAKING_LIST, "点击武器图纸", false);
+            Talk("材料充足的情况下，就让铁匠开始打造吧！");
+            Talk("这把武器打造出来是什么样？您一定无法想象！它的最终属性，是根据铁匠的手艺决定的！");
+            // The new smith may make the drawing pointed at: its confirm box, not a refusal.
+            Tap(GuideObjectIndex.GOI_HOME_BLACKSMITH_MAKEING, "点击打造");
+            Fast(() => GameFixture.ShownBox() != null, "no message box");
+            Tap(GuideObjectIndex.GOI_MESSAGE_BOX_YES, "点击确定");
+            Talk("让铁匠加把劲！");
+            Tap(GuideObjectIndex.GOI_HOME_BLACKSMITH_SPEEDUP, "点击加速");
+            Fast(() => GameFixture.ShownBox() != null, "no message box");
+            Tap(GuideObjectIndex.GOI_MESSAGE_BOX_YES, "点击确定");
+            Fast(() => Guide().textNotice.text == "点击提取");
+            Tap(GuideObjectIndex.GOI_HOME_BLACKSMITH_SPEEDUP, "点击提取");
+            Talk("噢！不错的武器，给您的角斗士穿上吧");
+            Assert.Contains(Game.bag.GetTypeItemList(BagManager.Type.EQUIPMENT), i => i.data.id == 2001);
+            Pointed(GuideObjectIndex.GOI_HOME_BLACKSMITH_RESULT_OK, "点击立即装备", false);
+            h.gameObject.SetActive(false);
+            UnityEngine.Object.Destroy(bar.gameObject);
         }
     }
 }
