@@ -266,5 +266,22 @@ namespace Game.Tests
             h.gameObject.SetActive(false);
             UnityEngine.Object.Destroy(bar.gameObject);
         }
+
+        [Fact]
+        public void FriendLessonEndsTheGuideWhenTheFriendPanelCloses()
+        {
+            GameFixture.Prefab<guideHandler>("GuideObject").bg.AddComponent<UITexture>();
+            // stage009 (index 9), the last, with the treat, mining and skill lessons done: its end ends the guide.
+            game.EnterHome("guide_friend", p => p.guide_stage = 9 | 0x70);
+            Yes();
+            Talk("您可以探访一下其他的奴隶主，并与他们进行一些不错的”贸易“。");
+            friendHander h = SocialTests.OpenFriends();
+            Talk("这里是您的好友列表，您可以购买好友作为自己的角斗士参加竞技场，但首先您需要添加一位好友。");
+            // Closing the panel ends the lesson and the guide, and the panel goes.
+            h.gameObject.SetActive(false);
+            EngineLoop.Step();
+            Assert.Null(Game.guide);
+            Assert.True(h == null);
+        }
     }
 }

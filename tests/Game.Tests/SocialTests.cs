@@ -150,7 +150,7 @@ namespace Game.Tests
         }
 
         /// <summary>Opens the friends panel from the home screen's bottom bar.</summary>
-        static friendHander OpenFriends()
+        internal static friendHander OpenFriends()
         {
             FriendPanelPrefab();
             bottomBarHandler bar = Screen<bottomBarHandler>();

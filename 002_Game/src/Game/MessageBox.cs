@@ -83,7 +83,7 @@ namespace Game
 			if (show_guide) 
 			{
 				show_guide = false;
-				if (Game.guide.OnGuideEvent (GuideEvent.GE_PANEL_OPEN, "message_box"))
+				if (Game.guide == null || Game.guide.OnGuideEvent (GuideEvent.GE_PANEL_OPEN, "message_box"))
 					NormalBindEscape ();
 				else
 					Game.PushEscapeClicked (OnYesClicked);

@@ -238,9 +238,9 @@ namespace Game
             Game.player.OnFriendRequestCountChanged -= onFriendReqUpdate;
             if (Game.guide != null)
             {
-                Game.guide.OnGuideEvent(GuideEvent.GE_PANEL_CLOSE, "friend");
                 Game.guide.UnRegisterNoticeObject(GuideObjectIndex.GOI_HOME_FRIEND_LIST);
                 Game.guide.UnRegisterNoticeObject(GuideObjectIndex.GOI_HOME_FRIEND_SEARCH);
+                Game.guide.OnGuideEvent(GuideEvent.GE_PANEL_CLOSE, "friend");
             }
             // When destroyOnDisable is set, closing the panel also destroys it. Clearing _instance
             // first makes the next access to instance load a fresh panel.
