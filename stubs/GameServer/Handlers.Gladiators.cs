@@ -131,7 +131,7 @@ namespace GameServer
                 g.buy_index = p.gladiatus.Select(x => x.buy_index + 1).DefaultIfEmpty(0u).Max();
                 g.type_index = Glad.NextTypeIndex(p, g.type);
                 p.gladiatus.Add(g);
-                p.exp += Glad.SlaveBuyExp;
+                Rules.AddExp(p, Glad.SlaveBuyExp);
                 reply.coin = price;
                 reply.glad = g;
                 reply.exp = Glad.SlaveBuyExp;

@@ -69,6 +69,8 @@ namespace GameServer
         public string resVersion = ResourceServer.version;
         /// <summary>The notices the version check hands out, as its &lt;notice name title content/&gt; entries (none unless a test sets them).</summary>
         public string notices = string.Empty;
+        /// <summary>The notice the client shows for the diamond goods while payment is off.</summary>
+        public string paymentNotify = "充值暂未开放，敬请期待";
         public readonly List<string> clientReports = new List<string>();
 
         public LoginServer(Accounts accounts, int port, int gamePort) : base(port)
@@ -91,7 +93,7 @@ namespace GameServer
                         break;
                     }
                     text = "<versions><version appVersion=\"" + SecurityElementEscape(form["appVersion"]) + "\" resVersion=\"" + resVersion
-                        + "\" appPath=\"\" forceUpdate=\"false\" payment=\"false\" paymentNotify=\"\"/>" + notices + "</versions>";
+                        + "\" appPath=\"\" forceUpdate=\"false\" payment=\"false\" paymentNotify=\"" + paymentNotify + "\"/>" + notices + "</versions>";
                     break;
                 case "syvilix/player/register":
                     // A name of other than letters, digits and '_' is not made: 2, failed.

@@ -145,7 +145,7 @@ namespace Game.Tests
         [Fact]
         public void BuyingASlaveTakesItsPriceAndAddsTheFighter()
         {
-            Player p = Account("buy", x => { x.coin = 2000; x.slave_refresh_count = 1; });
+            Player p = Account("buy", x => { x.coin = 2000; x.slave_refresh_count = 1; x.exp = 95; });
             slaveMarketUiHandler market = OpenMarket();
             market.OnRefreshClicked();
             Answer(true);
@@ -160,7 +160,8 @@ namespace Game.Tests
 
             Assert.Equal(2000 - price, Game.player.coin);
             Assert.Equal(2000 - price, p.coin);
-            Assert.Equal(10u, Game.player.exp);
+            // 95 exp and the buy's 10 pass level 1's 100: client and server level up alike.
+            Assert.Equal((2u, 5u, 2u, 5u), (Game.player.level, Game.player.exp, p.level, p.exp));
             Assert.False(card.gameObject.activeSelf);
             Assert.Equal(1u, Game.player.GetGladiatorTypeCount(Gladiatus.Type.WARRIOR));
             Assert.Single(p.gladiatus);

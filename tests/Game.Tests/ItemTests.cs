@@ -357,7 +357,7 @@ namespace Game.Tests
             shopHandler h = OpenShop();
             ulong diamonds = Game.player.diamonds;
             Click(h.goodsItems[0].btnBuy);
-            Shows(Config.payment_notify);
+            Shows(game.servers.login.paymentNotify);
             Config.payment = true;
             try
             {
