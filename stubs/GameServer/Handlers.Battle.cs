@@ -100,10 +100,7 @@ namespace GameServer
         /// <summary>Each account's damage on a boss schedule.</summary>
         Dictionary<string, ulong> BossDamageBy(uint boss)
         {
-            Dictionary<string, ulong> by;
-            if (!bossDamageBy.TryGetValue(boss, out by))
-                bossDamageBy[boss] = by = new Dictionary<string, ulong>();
-            return by;
+            return Table(bossDamageBy, boss);
         }
 
         /// <summary>pve_map's levels in order (as the character's pve_ranks), and one by location and level id.</summary>

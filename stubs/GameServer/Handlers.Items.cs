@@ -198,18 +198,18 @@ namespace GameServer
 
         // ---- crafting ----
 
-        /// <summary>The account's end times of one kind of timer, made on first use.</summary>
-        static Dictionary<K, DateTime> Ends<K>(Dictionary<Account, Dictionary<K, DateTime>> ends, Account a)
+        /// <summary>The table kept under a key (an account's end times of one kind of timer, a boss's damage by account), made on first use.</summary>
+        static Dictionary<K, V> Table<O, K, V>(Dictionary<O, Dictionary<K, V>> tables, O owner)
         {
-            Dictionary<K, DateTime> m;
-            if (!ends.TryGetValue(a, out m))
-                ends[a] = m = new Dictionary<K, DateTime>();
+            Dictionary<K, V> m;
+            if (!tables.TryGetValue(owner, out m))
+                tables[owner] = m = new Dictionary<K, V>();
             return m;
         }
 
         Dictionary<ulong, DateTime> Makings(Account a)
         {
-            return Ends(makingEnds, a);
+            return Table(makingEnds, a);
         }
 
         /// <summary>Seconds until the fighter's piece is done; what the character was sent with when this server didn't start it.</summary>
@@ -324,7 +324,7 @@ namespace GameServer
 
         Dictionary<uint, DateTime> Minings(Account a)
         {
-            return Ends(miningEnds, a);
+            return Table(miningEnds, a);
         }
 
         uint MiningLeft(Account a, Mining m)

@@ -152,7 +152,7 @@ namespace Game.Tests
             root.SetActive(true);
         }
 
-        static void EndPanels()
+        internal static battleStatis EndPanels()
         {
             battleStatis statis = GameFixture.Prefab<battleStatis>("BattleStatis");
             statis.listItem = Prefab("wearlost", typeof(wearLostHandler));
@@ -165,6 +165,7 @@ namespace Game.Tests
             GameFixture.Prefab<flagBossDoneHandler>("FlagBossDone");
             GameFixture.Prefab<flagFailedHandler>("FlagFailed");
             GameFixture.Prefab<levelUpInfoPanel>("levelUpInfoPanel");
+            return statis;
         }
 
         /// <summary>A fighter in the character's PvE team (slot pos), with one value for its fighting values.</summary>
@@ -217,7 +218,7 @@ namespace Game.Tests
         }
 
         /// <summary>The preparation's panels of a piece of gear and of the bag, as their prefabs are.</summary>
-        static void GearPanels()
+        internal static void GearPanels()
         {
             GameFixture.Prefab<equipInfoPanel>("EquipInfo").panelEquipInfo.listItemPrefab = Prefab("propertyLine", typeof(UILabel));
             GroupBag bag = GameFixture.Prefab<GroupBag>("GroupBag");

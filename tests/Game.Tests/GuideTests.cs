@@ -113,19 +113,9 @@ namespace Game.Tests
         /// <summary>The panels a fight's end and the home's arena screen load by name, as their prefabs hold them.</summary>
         static void Prefabs()
         {
-            battleStatis statis = GameFixture.Prefab<battleStatis>("BattleStatis");
-            statis.listItem = EngineLoop.CreatePrefab("wearlost");
-            GameFixture.Build<wearLostHandler>(statis.listItem);
-            statis.listItemSkill = EngineLoop.CreatePrefab("skilladd");
-            GameFixture.Build<skillAddHandler>(statis.listItemSkill);
-            statis.pvpNotice.AddComponent<UILabel>();
-            // Its buttons take touches through their colliders.
-            statis.btnOk.gameObject.AddComponent<BoxCollider>();
-            GameFixture.Prefab<flagPveSuccessHandler>("FlagPveSuccess");
-            GameFixture.Prefab<flagFailedHandler>("FlagFailed");
-            GameFixture.Prefab<levelUpInfoPanel>("levelUpInfoPanel");
-            GameFixture.Prefab<equipInfoPanel>("EquipInfo").panelEquipInfo.listItemPrefab = EngineLoop.CreatePrefab("propertyLine");
-            GameFixture.Prefab<GroupBag>("GroupBag").listItemPrefab = EngineLoop.CreatePrefab("bagSlot");
+            // The end's statistics take touches on their button through its collider.
+            BattleTests.EndPanels().btnOk.gameObject.AddComponent<BoxCollider>();
+            BattleTests.GearPanels();
             // The arena screen's PvE map: its picture, a location's flag, the entry button touched through its collider.
             ArenaPveMapHandler map = GameFixture.Prefab<arenaHandler>("Arena").panelPveMap;
             map.spriteMap.sprite2D = Sprite.Create(new Texture2D(64, 16), new Rect(0, 0, 64, 16), new Vector2(0.5f, 0.5f), 100);
