@@ -60,9 +60,7 @@ namespace Game.Tests
         /// <summary>Answers the box with this message.</summary>
         static void Answer(string message, bool yes = true)
         {
-            MessageBox box = Box(message);
-            Click(yes ? box.mButtonYes : box.mButtonNo);
-            Until(() => !box.gameObject.activeSelf);
+            GameFixture.Answer(Box(message), yes);
         }
 
         void EnterGame(loginUiHandler login, string account, string password)

@@ -100,9 +100,8 @@ namespace Game.Tests
             Until(() => GameFixture.ShownBox() != null);
             MessageBox box = GameFixture.ShownBox();
             string caption = box.mTextCaption.text, shown = box.mTextMessage.text;
-            Click(box.mButtonYes);
             // The box goes, or shows the next message of a queue.
-            Until(() => !box.gameObject.activeSelf || box.mTextMessage.text != shown);
+            GameFixture.Answer(box);
             return caption + ":" + shown.Replace("\n", "");
         }
 

@@ -41,8 +41,8 @@ namespace Game.Tests
         {
             MessageBox box = Box();
             Assert.Contains(text, box.mTextCaption.text + "|" + box.mTextMessage.text);
-            Click(yes ? box.mButtonYes : box.mButtonNo);
-            Assert.True(EngineLoop.RunUntil(() => !box.gameObject.activeSelf, 5));
+            GameFixture.Answer(box, yes);
+            EngineLoop.Step();
         }
 
         int Sent<T>()

@@ -237,6 +237,31 @@ namespace Game.Tests
             GameObject ui = GameObject.Find("UI Root (2D)");
             return ui == null ? null : ui.GetComponentsInChildren<MessageBox>().FirstOrDefault(b => b.gameObject.activeInHierarchy);
         }
+
+        /// <summary>
+        /// Clicks yes or no on the box and asserts that the box took the click: that it closed. The
+        /// click may send a request whose answer opens the same box again, within the next frame or
+        /// at once, so the box's closings are counted rather than its state looked at afterwards.
+        /// </summary>
+        public static void Answer(MessageBox box, bool yes = true)
+        {
+            // One frame first: a box just shown binds its buttons in its Start.
+            EngineLoop.Step();
+            Closings closings = box.GetComponent<Closings>() ?? box.gameObject.AddComponent<Closings>();
+            int closed = closings.count;
+            UICamera.Notify((yes ? box.mButtonYes : box.mButtonNo).gameObject, "OnClick", null);
+            Assert.True(closings.count > closed, "the box did not close");
+        }
+
+        class Closings : MonoBehaviour
+        {
+            public int count;
+
+            void OnDisable()
+            {
+                count++;
+            }
+        }
     }
 
     [CollectionDefinition("game")]

@@ -46,10 +46,7 @@ namespace Game.Tests
         /// <summary>Answers the box on screen (the box may come back at once with the next question).</summary>
         static void Answer(bool yes)
         {
-            MessageBox box = Box();
-            string message = box.mTextMessage.text;
-            Click(yes ? box.mButtonYes : box.mButtonNo);
-            Assert.True(EngineLoop.RunUntil(() => !box.gameObject.activeSelf || box.mTextMessage.text != message, 5));
+            GameFixture.Answer(Box(), yes);
         }
 
         /// <summary>Pumps frames until the condition holds.</summary>

@@ -40,9 +40,7 @@ namespace Game.Tests
         /// <summary>Answers the box on screen.</summary>
         static void Answer(bool yes)
         {
-            MessageBox box = Box();
-            Click(yes ? box.mButtonYes : box.mButtonNo);
-            Assert.True(EngineLoop.RunUntil(() => !box.gameObject.activeSelf, 5));
+            GameFixture.Answer(Box(), yes);
         }
 
         /// <summary>Asserts the box on screen says text, and closes it.</summary>
