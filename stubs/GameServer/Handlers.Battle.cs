@@ -175,6 +175,19 @@ namespace GameServer
             for (int i = 0; i < 5; i++)
                 g.parts.Add(new Gladiatus.PartProperty { hp = i == 4 ? 0u : (uint)(i == 0 ? 60 + 10 * level : 30 + 5 * level) });
             g.skills.AddRange(c.Elements("skill").Select(x => (uint)x.Attribute("id")));
+            // Its configured pieces (an id by part, 0 for none), worn as a player's fighter wears
+            // one: the client takes their look and values from equipitems, the armour from the parts.
+            PadEquipments(g);
+            foreach (XAttribute piece in c.Element("equip").Attributes().Where(a => (uint)a != 0))
+            {
+                Item item = Rules.NewEquipment((uint)piece);
+                item.guid = accounts.NewGuid();
+                int part = Rules.EquipPart(item.cfgindex);
+                item.bagpos = -(part + 1);
+                g.equipments[part] = item.guid;
+                g.equipitems.Add(item);
+                ItemRules.ApplyProps(g, item, 1);
+            }
             return g;
         }
 

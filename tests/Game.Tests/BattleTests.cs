@@ -32,7 +32,7 @@ namespace Game.Tests
             return go;
         }
 
-        static GameObject Child(GameObject parent, string name, params Type[] components)
+        internal static GameObject Child(GameObject parent, string name, params Type[] components)
         {
             GameObject go = new GameObject(name);
             go.transform.parent = parent.transform;
@@ -75,7 +75,7 @@ namespace Game.Tests
         }
 
         /// <summary>A fighter's figure as its prefab holds it: animator, sound, sprites, weapon trail, damage texts.</summary>
-        static T Figure<T>(string name) where T : GladiatorShow
+        internal static T Figure<T>(string name) where T : GladiatorShow
         {
             GameObject go = Prefab(name, typeof(Animator), typeof(AudioSource), typeof(gladiatorSound), typeof(Clips));
             GameFixture.Body(go);
@@ -199,7 +199,7 @@ namespace Game.Tests
         /// The arena screen as its prefab is (blank 002_Game/res/objects/Arena.prefab lists it),
         /// taken as the player does to a PvE level's preparation: PvE, the location, the level.
         /// </summary>
-        static ArenaPvePrepareHandler Prepare(int location, int level)
+        internal static ArenaPvePrepareHandler Prepare(int location, int level)
         {
             GearPanels();
             arenaHandler arena = GameFixture.Prefab<arenaHandler>("Arena");
@@ -276,13 +276,13 @@ namespace Game.Tests
             return Game.skillmgr.GetSkill(skill).auras[level - 1];
         }
 
-        static T Shown<T>() where T : Component
+        internal static T Shown<T>() where T : Component
         {
             return battle.endPanel.GetComponentsInChildren<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
         }
 
         /// <summary>Back home from the battle, with the arena screen that home reopens after a battle closed.</summary>
-        static void Home(Action end)
+        internal static void Home(Action end)
         {
             end();
             Until(() => Game.procedure.CurrentProcedure == "home" && !Game.procedure.ChangingProcedure);
@@ -667,13 +667,13 @@ namespace Game.Tests
                 GuideTests.Draw(icon.texPath.Substring("Indicator/".Length));
             Assert.True(battle.qte_success);
             Run(() => Shown<flagBossDoneHandler>() != null);
-            // The blows took the leg first (leg, arm, head, body) and the board shows what is left.
+            // The blows took the leg first (leg, arm, head, body) and the board shows what is left, armour included.
             int leg, body;
             Assert.True(boss.data.getPartHp(GladiatorData.BodyPart.Leg, out leg) < leg);
             Assert.Equal(boss.data.getPartHp(GladiatorData.BodyPart.Body, out body), body);
             int after = int.Parse(board.TotalValue.text.Split('/')[0]);
             Assert.True(after < before);
-            Assert.Equal(after, Enumerable.Range(0, 4).Sum(i => boss.data.getPartHp((GladiatorData.BodyPart)i)));
+            Assert.Equal(after, Enumerable.Range(0, 4).Sum(i => boss.data.getPartHp((GladiatorData.BodyPart)i) + boss.data.getPartArmorHp((GladiatorData.BodyPart)i)));
 
             string dealt = Shown<flagBossDoneHandler>().textDamage.text.Substring("本次伤害：".Length);
             Assert.NotEqual("0", dealt);

@@ -273,5 +273,60 @@ namespace Game.Tests
             Assert.Null(Game.guide);
             Assert.True(h == null);
         }
+
+        [Fact]
+        public void NormalBossLessonTalksWhenTheChampionsArmourBreaksAndTheFightGoesOn()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(BattleTests).TypeHandle);
+            GameFixture.Prefab<guideHandler>("GuideObject").bg.AddComponent<UITexture>();
+            BattleTests.EndPanels();
+            BossShow figure = BattleTests.Figure<BossShow>("boss_004");
+            figure.attackTargetPos = BattleTests.Child(figure.gameObject, "target").transform;
+            // The lessons over, past the levels that start them, and each side lesson done but the 1-5
+            // fight's (0x400). One fighter at 1-5 that far outpaces the enemies, and whose blow (no
+            // crit) breaks through the champion's leg, arm, head and armour without killing him.
+            Player p = game.EnterHome("guide_normal_boss", x =>
+            {
+                x.guide_stage = 10 | 0x70 | 0x200 | 0x800 | 0x1000;
+                x.level = 10;
+                x.pve_level = 5;
+                Gladiatus g = GameFixture.Fighter(x, game.servers.accounts.NewGuid(), state: Gladiatus.State.BATTLE, hp: 500);
+                g.battle_type = (uint)Beltefen.ArenaType.ARENA_TYPE_BLACK;
+                g.attack = 250;
+                g.hit = g.speed = 1000;
+                g.crit_rate = 0;
+            });
+            Click(BattleTests.Prepare(1, 5).btnStart.gameObject);
+            InBattle();
+            ArenaShowManager battle = ArenaShowManager.instance;
+            // The scene holds no level-up panel: the end panel makes one only when the player levels up.
+            battle.endPanel.panelLevelUp = null;
+
+            // The veteran wears the helmet that his preview shows; the champion, a boss, his armour.
+            Assert.Equal(1, Game.arena.GetGladiator(1).data.equipment[(int)Gladiatus.EquipmentType.EQUIPMENT_HEAD]);
+            BossInArena champion = Assert.IsType<BossInArena>(Game.arena.GetGladiator(2));
+            Assert.True(champion.data.getPartArmorHp(GladiatorData.BodyPart.Body) > 0);
+            Talk("看来来了个难缠的家伙，我们需要小心应对");
+            Pointed(GuideObjectIndex.GOI_BATTLE_START_BUTTON, "点击“开始战斗”");
+            StartFight(battle);
+
+            // The armour breaks: the lesson talks, and the fight waits until the talk is read.
+            const string praise = "漂亮的一击，他似乎有点招架不住了，加把劲吧！";
+            Fast(() => Guide().textContent.text == praise, "no talk: " + praise);
+            Assert.Equal(0, champion.data.getPartArmorHp(GladiatorData.BodyPart.Body));
+            Assert.False(champion.death);
+            Assert.Equal("WAITING_BEGIN", typeof(ArenaManager).GetField("_state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Game.arena).ToString());
+            Talk(praise);
+            Fast(() => BattleTests.Shown<flagPveSuccessHandler>() != null, "the fight did not go on to its result");
+            Assert.True(champion.death);
+            Assert.Equal(2u, p.pve_location);
+
+            // The statistics end the lesson, which opens the boss icon; the guide is done.
+            Click(BattleTests.Shown<flagPveSuccessHandler>().gameObject);
+            Assert.True(Game.player.IsIconOpened(PlayerManager.IconId.II_BOSS));
+            Assert.Null(Game.guide);
+            EngineLoop.Step();
+            BattleTests.Home(() => Click(BattleTests.Shown<battleStatis>().btnOk.gameObject));
+        }
     }
 }
