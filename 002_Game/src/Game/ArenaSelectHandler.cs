@@ -110,11 +110,13 @@ namespace Game {
 
 			panelPvp.SetData(reply);
 
-			for (int i = 0; i < listRoot.transform.childCount; i++) {
+			for (int i = listRoot.transform.childCount - 1; i >= 0; i--) {
 				Transform ch = listRoot.transform.GetChild(i);
 				if (ch.name == "ArenaTypeAncient") {
 					// Old boss entries are found by the name given to them below. Their
 					// destruction is deferred to the end of the frame.
+					ch.gameObject.SetActive(false);
+					ch.parent = null;
 					GameObject.DestroyObject(ch.gameObject);
 				}
 			}
@@ -140,8 +142,7 @@ namespace Game {
 
 			scrollBar.value = 0;
 			listRoot.repositionNow = true;
-			// Destroyed children are still counted this frame, so total_element can include the
-			// old boss entries.
+			// Old boss entries were detached above, so total_element counts only current entries.
 			UpdatePageParam ();
 		}
 	}
