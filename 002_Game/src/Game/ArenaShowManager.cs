@@ -102,6 +102,7 @@ namespace Game
             _current_visitor = -1;
             _current_home = -1;
 			StopAllCoroutines();
+			extInitCount = 0;
 			for(int i = 0; i < 5; i++) 
 			{
 				if(_listGladiatorsHome[i] != null) 
