@@ -126,8 +126,8 @@ namespace Game
 
             // Each page button is enabled only while the other team is shown, so it always
             // switches away from the current one.
-            this.btnPageLeft.isEnabled = type == Beltefen.ArenaType.ARENA_TYPE_AREA_OF_DAY;
-            this.btnPageRight.isEnabled = type == Beltefen.ArenaType.ARENA_TYPE_BLACK;
+            this.btnPageLeft.isEnabled = type == Beltefen.ArenaType.ARENA_TYPE_AREA_OF_DAY && Game.player.IsIconOpened(PlayerManager.IconId.II_PVP);
+            this.btnPageRight.isEnabled = type == Beltefen.ArenaType.ARENA_TYPE_BLACK && Game.player.IsIconOpened(PlayerManager.IconId.II_PVP);
             
             // Updates the op button label for the new team, since joined or leave depends on
             // teamType.
@@ -297,7 +297,7 @@ namespace Game
                     // Reached when a slot is free, or nothing is chosen and the team is full. A
                     // chosen empty slot wins over the first free one.
                     if (posIdx == -1) { posIdx = 0; }
-                    if (_currentInBattleSelect._gd == null) { posIdx = _currentInBattleSelect.index; }
+                    if (_currentInBattleSelect._gd == null && !_currentInBattleSelect.locked) { posIdx = _currentInBattleSelect.index; }
                     Game.player.ChangeArenaTeam(teamType, posIdx, _currentSelect.guid);
                 }
             }
@@ -322,7 +322,10 @@ namespace Game
         /// </summary>
         void OnArenaTeamChanged(Beltefen.ArenaType type, int pos, GladiatorData gd, GladiatorData oldgd)
         {
-            inBattleGladiator[pos].SetData(gd, Game.arena.GetTeamUnlock(type).unlock_level[pos], pos);
+            if (type == teamType)
+            {
+                inBattleGladiator[pos].SetData(gd, Game.arena.GetTeamUnlock(type).unlock_level[pos], pos);
+            }
             //处理显示
             if (_currentSelect == null) return;
             if (gd == _currentSelect)
