@@ -411,6 +411,10 @@ namespace Game
 				Debug.Log("item " + end.guid + " update bagpos " + end.bagpos + " ==> " + reply.start_pos);
 				UpdateItem(reply.start_pos, end);
 			}
+			else if (start != null)
+			{
+				UpdateItem(reply.start_pos, null);
+			}
 		}
 		
 		void onEqiupReply(Connection conn, Beltefen.EquipReply reply)
@@ -456,6 +460,7 @@ namespace Game
 						UpdateItem(reply.bagpos, old_equipment);
 					} else {
 						Game.bag.DelItem(old_equpment_guid); 
+						UpdateItem(reply.bagpos, null);
 						
 						string content = "角斗士 [-]"; 
 						content += Game.creative.GetQualityColor(gd.quality) + gd.name + "[-]" + MessageBox.DefaultColor + " 的以下装备\n"; 
