@@ -58,6 +58,7 @@ namespace Game
 
         private string root = "/sdcard/";
         private FileStream logfile_ = null;
+        private readonly object logLock = new object();
 
         private static GameObject msgprefab = null;
         private static MessageBox _messageBox = null;
@@ -423,7 +424,6 @@ namespace Game
                     logfile_ = File.Create(path);
                 else
                     logfile_ = File.Open(path, FileMode.Append);
-                Application.RegisterLogCallback(HandleLog);
                 Application.RegisterLogCallbackThreaded(HandleLog);
             }
             catch (Exception e)
@@ -469,8 +469,11 @@ namespace Game
             byte[] info = System.Text.Encoding.Default.GetBytes(log);
             // logfile_ is assumed non-null here. The callbacks are registered only after the file
             // opens successfully.
-            logfile_.Write(info, 0, info.Length);
-            logfile_.Flush();
+            lock (logLock)
+            {
+                logfile_.Write(info, 0, info.Length);
+                logfile_.Flush();
+            }
             if (type == LogType.Error || type == LogType.Exception)
             {
                 PostClientReport(log, type);
