@@ -942,15 +942,14 @@ namespace Game
             {
                 anim.SetBool("run", false);
                 anim.SetBool("idle", true);
-                // Only fixed-point runs (home or a given point) snap exactly onto the home
-                // position and turn to face the arena centre. Runs that chase a target stop
+                // Only fixed-point runs (home or a given point) snap exactly onto their
+                // destination and turn to face the arena centre. Runs that chase a target stop
                 // wherever the overshoot left them.
                 if (m_runningTargetObject == null)
                 {
-                    // The snap uses m_vecHome, not m_vec2RunDest, so a run_to(Vector2) to some
-                    // other point also ends at home.
-                    this.transform.position = m_vecHome;
-                    Debug.Log("target is " + m_vecHome);
+                    // The snap uses m_vec2RunDest, so a run_to(Vector2) ends at the given point.
+                    this.transform.position = m_vec2RunDest;
+                    Debug.Log("target is " + m_vec2RunDest);
                     FaceToTarget(new Vector2(0, 0));
                 }
 
@@ -1380,7 +1379,7 @@ namespace Game
                             Transform[] lstTrans = gameObject.GetComponentsInChildren<Transform>();
                             foreach (Transform t in lstTrans)
                             {
-                                if (t.gameObject.name == "l_weapon")
+                                if (t.gameObject.name == "left")
                                 {
                                     goLeftWeaponGameObject = t.gameObject;
                                     break;
@@ -1716,18 +1715,18 @@ namespace Game
         /// </summary>
         public void do_attack()
         {
-            is_attacked = false;
-            attacking = true;
             onAttack = on_attack;
             onAnimationEnd = on_attack_done;
+            is_attacked = false;
+            attacking = true;
             anim.SetTrigger("attack");
         }
         public void do_skill_attack()
         {
-            is_attacked = false;
-            attacking = true;
             onAttack = on_attack;
             onAnimationEnd = on_attack_done;
+            is_attacked = false;
+            attacking = true;
             anim.SetTrigger("jumpattack");
         }
         protected void on_attack()
@@ -1746,8 +1745,8 @@ namespace Game
         /// </summary>
         public void do_dodge()
         {
-            dodging = true;
             onAnimationEnd = on_dodge_done;
+            dodging = true;
             anim.SetTrigger("dodge");
             ShowHUDText("闪避", transform.position, Color.white, new Vector2(0,0), string.Empty, m_dodgeColor);
         }
@@ -1848,8 +1847,8 @@ namespace Game
         bool _hitting = false;
         public void show_hit()
         {
-            _hitting = true;
             onAnimationEnd = on_hit_end;
+            _hitting = true;
             anim.SetTrigger("behit");
         }
         public bool hitting
@@ -1872,10 +1871,10 @@ namespace Game
         /// </summary>
         public void do_throw()
         {
-            is_throw_out = false;
-            is_throwing = true;
             onAnimationEnd = on_throw_end;
             onThrow = on_throw_out;
+            is_throw_out = false;
+            is_throwing = true;
             anim.SetTrigger("throw");
         }
         private void on_throw_out()
