@@ -438,6 +438,10 @@ namespace Game
             {
                 GladiatorData gd = new GladiatorData(glad);
                 _gladiators.Add(gd.guid, gd);
+                if (onGladiatorAdded != null)
+                {
+                    onGladiatorAdded(gd);
+                }
                 Debug.Log("add gladiatus: " + gd.guid + " " + gd.name + " " + gd.buy_index + " " + gd.type_index);
                 // The next buy index is set to one more than the highest index seen. Example:
                 // indexes 0, 3 and 7 give a next index of 8.
