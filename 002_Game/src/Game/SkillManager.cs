@@ -95,6 +95,11 @@ namespace Game
 					XmlNode node = table.FirstChild;
 					while(node != null)
 					{
+                        if (node.NodeType != XmlNodeType.Element)
+                        {
+                            node = node.NextSibling;
+                            continue;
+                        }
                         // The Skill constructor runs before the action table is cleared, so it can
                         // still reach actions through GetSkillAction during parsing.
                         Skill skilldata = new Skill(node);
