@@ -59,6 +59,25 @@ public class trainPanel : MonoBehaviour {
 		Game.player.onGladiatorRemoved += OnGladiatorRemove;
 		Game.player.onGladiatorUpdated += OnGladiatorUpdate;
 	}
+	void OnEnable()
+	{
+		if(glads == null)
+		{
+			return;
+		}
+		Game.player.onGladiatorAdded += OnGladiatorAdd;
+		Game.player.onGladiatorRemoved += OnGladiatorRemove;
+		Game.player.onGladiatorUpdated += OnGladiatorUpdate;
+		if(Game.guide != null)
+		{
+			for(int i = 0;i < units.Length;i++)
+			{
+				Game.guide.RegisterNoticeObject((GuideObjectIndex)(700000+i),units[i].transform);
+			}
+		}
+		glads = Game.player.getGladiators(Gladiatus.Type.WARRIOR);
+		UpdateAllCell();
+	}
 	void OnDisable()
 	{
 		Game.player.onGladiatorAdded -= OnGladiatorAdd;
