@@ -57,7 +57,7 @@ public class trainUnit : MonoBehaviour {
 	void Update () {
 		// totalTime of 0 means no timer is running; it is set to 0 once the timer completes so
 		// this block stops.
-		if(totalTime != 0)
+		if(totalTime != 0 && gd != null)
 		{
 			float now = Time.realtimeSinceStartup;
 			
