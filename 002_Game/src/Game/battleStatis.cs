@@ -88,7 +88,8 @@ namespace Game {
             }
             else
             {
-
+                textRankLevel.text = "";
+                spriteStatisGold.mainTexture = null;
             }
 
             ShowResult(result);
