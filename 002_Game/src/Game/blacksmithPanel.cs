@@ -17,6 +17,7 @@ namespace Game
         private int gdIdx;
         private int gdCount;
         private List<GladiatorData> blacksmiths;
+        private bool started;
 
         public void Reset()
         {
@@ -49,6 +50,14 @@ namespace Game
 
             Game.player.onGladiatorUpdated += OnGladiatorUpdated;
             Game.player.onGladiatorRemoved += OnGladiatorUpdated;
+            started = true;
+        }
+        void OnEnable()
+        {
+            if (!started) return;
+            Game.player.onGladiatorUpdated += OnGladiatorUpdated;
+            Game.player.onGladiatorRemoved += OnGladiatorUpdated;
+            RefreshList();
         }
         void OnDisable()
         {
