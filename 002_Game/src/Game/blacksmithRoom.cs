@@ -125,6 +125,8 @@ namespace Game
             Game.resource.AssignTexture("Blacksmith/TabletNoWorking", spriteTablet);
             spriteIcon.mainTexture = null;
             textName.text = null;
+            totalTime = 0;
+            textState.text = null;
             if (gd != null)
             {
                 currentGs = gd.sex == 0 ? female : male;
@@ -184,6 +186,8 @@ namespace Game
                 spriteIcon.mainTexture = null;
                 effectMake.SetActive(false);
                 effectReport.SetActive(false);
+                totalTime = 0;
+                textState.text = null;
                 Game.resource.AssignTexture("Blacksmith/TabletNoWorking", spriteTablet);
             }
             else
