@@ -392,6 +392,7 @@ namespace Game
                 panelCharacter.gameObject.SetActive(true);
                 panelCharacterProperty.gameObject.SetActive(true);
                 panelCreativeList.gameObject.SetActive(false);
+                btnCreativeListToGroup.SetActive(true);
 
                 if ( mIronWorkers.Count > 1 )
                 {
