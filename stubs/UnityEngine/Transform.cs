@@ -104,6 +104,9 @@ namespace UnityEngine
 
         public Transform FindChild(string name) { return Find(name); }
 
+        // Unparents every child, keeping its world position.
+        public void DetachChildren() { foreach (Transform c in m_children.ToArray()) c.parent = null; }
+
         // ---- world space ----
 
         public Vector3 position

@@ -49,10 +49,12 @@ namespace Game
         public void SetData(Beltefen.BossInfoReply reply)
         {
 
-            // Destroy is deferred until the end of the frame, so old rows still count in the grid
-            // when the new rows are added.
+            // Destroy is deferred until the end of the frame, so old rows are detached from the grid
+            // before the new rows are added.
             for (int i = 0; i < listRoot.transform.childCount; i++)
                 Destroy(listRoot.transform.GetChild(i).gameObject);
+            listRoot.transform.DetachChildren();
+            listRoot.repositionNow = true;
 
             if (reply.rank == null || reply.rank.Count == 0)
                 return;
