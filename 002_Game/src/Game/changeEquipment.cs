@@ -347,6 +347,10 @@ namespace Game
 			// settings are copied below.
 			Transform bindObj = part_map[part];
 			SpriteRenderer sr = bindObj.GetComponent<SpriteRenderer>();
+			if (sr == null)
+			{
+				return;
+			}
 			Object obj = Resources.Load(partical);
 			GameObject particleObj = Instantiate(obj) as GameObject;
 			particleObj.AddComponent (typeof(particleHelper));
