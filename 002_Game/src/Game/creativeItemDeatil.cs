@@ -107,8 +107,9 @@ namespace Game
             }
             else if (money_need > 0)
             {
-                Game.ShowNotice("金币不足", Color.yellow);
-                Game.MsgBoxWithMoney("打造失败", "本次打造需要", "当前金币不足，无法开始打造", Game.MessageType.INFO, Game.MoneyType.COIN, money_need, null, "确定");
+                bool coin = Game.creative.GetCreativeItem(makingItem).money_type == Game.MoneyType.COIN;
+                Game.ShowNotice(coin ? "金币不足" : "钻石不足", Color.yellow);
+                Game.MsgBoxWithMoney("打造失败", "本次打造需要", coin ? "当前金币不足，无法开始打造" : "当前钻石不足，无法开始打造", Game.MessageType.INFO, coin ? Game.MoneyType.COIN : Game.MoneyType.DIAMONDS, money_need, null, "确定");
                 if (Game.guide != null)
                 {
                     Game.guide.OnGuideEvent(GuideEvent.GE_NOT_ENOUGH_MONEY, null);
