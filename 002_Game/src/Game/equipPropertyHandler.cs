@@ -182,7 +182,7 @@ namespace Game
                     _tmpComparePropData[(int)e.props[i].type].existIdx = i;
                 }
             }
-            if (replace != null)
+            if (r != null)
             {
                 for (int i = 0; i < r.props.Count; i++)
                 {
@@ -222,10 +222,10 @@ namespace Game
                 ShowComparePropData(_tmpComparePropData[i], i, e, r, ref sum_value, ref sum_r_value, specProp);
             }
             ShowComparePropData(_tmpComparePropData[0], 0, e, r, ref sum_value, ref sum_r_value, specProp);
-            // replace and r are dereferenced here whatever the null check above found.
-            textName.text = Game.creative.GetQualityColor(replace.data.quality) + replace.data.name + "[-]";
+            // A missing replace clears the name, and a non-equipment replace clears the wear.
+            textName.text = replace != null ? (Game.creative.GetQualityColor(replace.data.quality) + replace.data.name + "[-]") : string.Empty;
 
-            textWear.text = "耐久度：" + r.wear + "/" + r.max_wear;
+            textWear.text = r != null ? ("耐久度：" + r.wear + "/" + r.max_wear) : string.Empty;
 
             // The difference is truncated toward zero, e.g. 10.7 minus 3.2 gives 7.
             int gs_offset = (int)(sum_r_value - sum_value);
