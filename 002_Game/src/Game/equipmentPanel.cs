@@ -71,7 +71,7 @@ namespace Game
         {
             gb.btnOk.gameObject.SetActive(true);
             panelEquipProperty.textSwitch.text = "更换";
-            panelEquipProperty.ShowItem(panelEquipSlots.selectSlot.item, false);
+            panelEquipProperty.ShowItem(panelEquipSlots.selectSlot != null ? panelEquipSlots.selectSlot.item : null, false);
         }
 
         /// <summary>
