@@ -397,9 +397,10 @@ namespace Game
                             Friend f = Game.player.friends[reply.guid];
 
                             // This runs for self-redemption too, because the player's own guid can
-                            // be a key here. It sets the player as owner of that entry.
-                            f.owner = Game.player.guid;
-                            f.ownername = Game.player.name;
+                            // be a key here. A bought friend gets the player as owner; a redeemed
+                            // self entry gets no owner.
+                            f.owner = reply.guid != Game.player.guid ? Game.player.guid : 0;
+                            f.ownername = reply.guid != Game.player.guid ? Game.player.name : null;
                             // A non-positive coin keeps the friend's previous worth. Elsewhere
                             // coin is treated as the new worth, and it is also subtracted from the
                             // player's coins.
