@@ -195,7 +195,9 @@ namespace Game
 			{
 				if (movement.magnitude > 0.5f)
 				{
+					Vector3 inertia = movement;
 					ProcessMovement(new Vector2(0, movement.y));
+					movement = inertia;
 				}
 				else
 				{
