@@ -84,7 +84,9 @@ namespace Game
             {
                 if (movement.magnitude > 0.5f)
                 {
+                    Vector3 momentum = this.movement;
                     this.ProcessMovement(new Vector2(0.0f, this.movement.y));
+                    this.movement = momentum;
                 }
                 else
                 {
