@@ -64,7 +64,11 @@ namespace Game
 
         void OnDisable()
         {
-            if (_gd != null) { }
+            if (_gd != null)
+            {
+                _gd.onEquipmentChanged -= OnEquipmentChanged;
+                _gd.onStateChanged -= OnStateChanged;
+            }
         }
 
         string mPrefix = string.Empty;
