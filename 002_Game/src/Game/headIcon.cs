@@ -79,14 +79,15 @@ namespace Game
         {
             // A helmet hides hair, so hair is set to 0 when any helmet is worn.
             if (helmet != 0) hair = 0;
+            male = sex == "m";
             SetShow(spriteFace, "face", face, sex);
             SetShow(spriteHair, "hair", hair, sex);
             SetShow(spriteBeard, "beard", beard, sex);
             SetShow(spriteHelmet, "helmet", helmet, sex);
             verifySize(spriteFace, 0, 0, false);
             verifySize(spriteBeard, 0, 0);
-            // Per-layer offsets differ between male and female art, chosen by the male field and
-            // not by the sex passed in.
+            // Per-layer offsets differ between male and female art, chosen by the male field,
+            // which follows the sex passed in.
             verifySize(spriteHair, (male ? 0 : 2), (male ? -2 : -1));
             verifySize(spriteHelmet, (male ? -17 : -13), (male ? 1 : -2));
         }
