@@ -60,8 +60,23 @@ namespace Game {
 			UIEventListener.Get(btnSignin.gameObject).onClick = OnSigninClicked;
 			UIEventListener.Get(btnNotice.gameObject).onClick = OnNoticeClicked;
 
-			// Each handler subscribed here is removed in OnDisable. Start runs only once, so after
-			// the object is disabled and enabled again the badges no longer update.
+			// Five decoration slots, indexed by DecorateType; the scene's own sprites are saved
+			// first so SetDecoreate can fall back to them.
+			for (int i = 0; i < 5; ++i) {
+				homeDecorateDefault[i] = homeDecorate[i].sprite;
+
+				DecorateData dd = Game.itemmgr.GetItemData(Game.player._decorate[i]) as DecorateData;
+				if (dd != null) {
+					SetDecoreate((DecorateType)i, dd.res);
+				}
+			}
+			// instance is only set after setup, so it stays null until Start has finished.
+			instance = this;
+
+		}
+
+		void OnEnable() {
+			// Each handler subscribed here is removed in OnDisable.
 			Game.player.onMailUpdate += onMailUpdate;
 			Game.player.onRewardUpdate += onRewardUpdate;
 			Game.player.onTreatUpdate += onTreatUpdate;
@@ -83,19 +98,6 @@ namespace Game {
 			onSlaveRefreshCountUpdate();
 			onMakingFinishCountUpdate();
 			onMiningFinishCountUpdate();
-
-			// Five decoration slots, indexed by DecorateType; the scene's own sprites are saved
-			// first so SetDecoreate can fall back to them.
-			for (int i = 0; i < 5; ++i) {
-				homeDecorateDefault[i] = homeDecorate[i].sprite;
-
-				DecorateData dd = Game.itemmgr.GetItemData(Game.player._decorate[i]) as DecorateData;
-				if (dd != null) {
-					SetDecoreate((DecorateType)i, dd.res);
-				}
-			}
-			// instance is only set after setup, so it stays null until Start has finished.
-			instance = this;
 
 			if (Game.guide != null) {
 				Game.guide.RegisterNoticeObject(GuideObjectIndex.GOI_HOME_MISSION, btnMission.transform);
