@@ -437,6 +437,12 @@ namespace Game
 			}
 			string result = www.text;
 			var vars = result.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (vars.Length == 0)
+			{
+				Game.MsgBox("进入游戏", "登陆信息有误，请稍后重试", Game.MessageType.INFO, null, "确定");
+				Debug.LogWarning("login result failed: " + result);
+				yield break;
+			}
 			Debug.LogWarning("login result code: " + (vars.Length > 0 ? vars[0] : string.Empty));
 			switch (vars[0])
 			{
