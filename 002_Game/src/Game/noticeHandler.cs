@@ -92,10 +92,10 @@ namespace Game
             if (current_notice == null)
             {
                 // update all notice
-                for (int i = 0; i < Game.notice.notices.Count; ++i)
+                for (int i = 0; i < Game.notice.notices.Count && i < notices.Length; ++i)
                 {
-                    // Indexes notices[] by Game.notice.notices position, so more notices than
-                    // buttons would go past the array.
+                    // Indexes notices[] by Game.notice.notices position; notices beyond the
+                    // button count are not shown.
                     notices[i].gameObject.SetActive(true);
                     notices[i].notice = Game.notice.notices[i];
                     Activity activity = Game.notice.GetActivity(Game.notice.notices[i].id);
