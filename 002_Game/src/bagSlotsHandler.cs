@@ -353,7 +353,8 @@ public class bagSlotsHandler : MonoBehaviour
         }
 
         // The speed kept for inertia after release.
-        movement = Vector3.Lerp(movement, movement + change * 0.35f, 0.67f);
+        if (this.draged)
+            movement = Vector3.Lerp(movement, movement + change * 0.35f, 0.67f);
     }
 
 }
