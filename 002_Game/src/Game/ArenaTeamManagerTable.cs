@@ -488,8 +488,9 @@ namespace Game
             {
                 this.rows[i].transform.localPosition += move;
             }
-            // Carries part of this step into the momentum for LateUpdate.
-            movement = Vector3.Lerp(movement, movement + move * 0.35f, 0.67f);
+            // A drag carries part of its step into the momentum for LateUpdate; coasting adds none.
+            if (this.draged)
+                movement = Vector3.Lerp(movement, movement + move * 0.35f, 0.67f);
         }
 
         /// <summary>
