@@ -169,6 +169,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BossListPagesOnlyTheNewEntriesWhenTheChoiceOfFightsComesBack()
+        {
+            game.EnterHome("arena_pages");
+            arenaHandler arena = Open(bar => bar.btnArena);
+            try
+            {
+                ArenaSelectHandler select = arena.panelSelect;
+                Until(() => arena.arenaStatis != null && Entries<ArenaTypeAncient>(select.listRoot).Length == 3);
+                Click(select.panelPve.btnEnter);
+                ArenaStatisReply first = arena.arenaStatis;
+                Click(arena.panelPveMap.btnBack);
+                Until(() => arena.arenaStatis != first);
+
+                // The three bosses fill one page, so nothing lies to the right.
+                Assert.False(select.pageRight.activeSelf);
+            }
+            finally
+            {
+                Close(arena);
+            }
+        }
+
+        [Fact]
         public void PvpAndBossStayLockedUntilTheGuideOpensThem()
         {
             GameFixture.Prefab<guideHandler>("GuideObject").bg.AddComponent<UITexture>();
@@ -323,6 +346,16 @@ namespace Game.Tests
                 {
                     Server.StartPvpRound();
                 }
+
+                // A chosen locked slot gives way to a free one.
+                Click(team.inBattleGladiator[0]);
+                Click(team.btnOp);
+                Until(() => Game.player.team_member[1, 0] == null);
+                Click(team.GetComponentsInChildren<ArenaInListGladiator>().First(x => x._gd != null && x._gd.name == "Oenomaus"));
+                Click(team.inBattleGladiator[1]);
+                Click(team.btnOp);
+                Until(() => Game.player.team_member[1, 0] != null);
+                Assert.Equal("Oenomaus", Game.player.team_member[1, 0].name);
             }
             finally
             {

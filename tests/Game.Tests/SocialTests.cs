@@ -764,6 +764,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NoticeBoardShowsTheFirstFourOfMoreNotices()
+        {
+            NoticePanelPrefab();
+            game.EnterHome("social_notices", p => { for (ulong i = 1; i <= 5; i++) p.notice.Add(Notice(i, "News" + i)); });
+            Assert.True(Frames(() => noticeHandler.hasInstance && noticeHandler.instance.gameObject.activeSelf), NoticeBlocked());
+            noticeHandler h = noticeHandler.instance;
+            Assert.Equal(Game.notice.notices[0].title, h.textTitle.text);
+            Assert.Equal(Game.notice.notices[3].name, h.notices[3].textLabel.text);
+            Close(h);
+        }
+
+        [Fact]
         public void ActivityRewardIsClaimedWhenItsTargetIsReached()
         {
             NoticePanelPrefab();
