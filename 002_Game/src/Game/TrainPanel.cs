@@ -41,8 +41,8 @@ public class trainPanel : MonoBehaviour {
 			units[i].Init();
 			if(Game.guide != null)
 			{
-				// Guide ids 700000 to 700002 point at the three cells.
-				Game.guide.RegisterNoticeObject((GuideObjectIndex)(700000+i),units[i].transform);
+				// The guide ids from GOI_HOME_TRAIN_GLADIATOR on point at the three cells.
+				Game.guide.RegisterNoticeObject(GuideObjectIndex.GOI_HOME_TRAIN_GLADIATOR + i,units[i].transform);
 			}
 		}
 
@@ -72,7 +72,7 @@ public class trainPanel : MonoBehaviour {
 		{
 			for(int i = 0;i < units.Length;i++)
 			{
-				Game.guide.RegisterNoticeObject((GuideObjectIndex)(700000+i),units[i].transform);
+				Game.guide.RegisterNoticeObject(GuideObjectIndex.GOI_HOME_TRAIN_GLADIATOR + i,units[i].transform);
 			}
 		}
 		glads = Game.player.getGladiators(Gladiatus.Type.WARRIOR);
@@ -87,7 +87,7 @@ public class trainPanel : MonoBehaviour {
 		{
 			for(int i = 0;i < units.Length;i++)
 			{
-				Game.guide.UnRegisterNoticeObject((GuideObjectIndex)(700000+i));
+				Game.guide.UnRegisterNoticeObject(GuideObjectIndex.GOI_HOME_TRAIN_GLADIATOR + i);
 			}
 		}
 	}
