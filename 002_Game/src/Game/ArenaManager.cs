@@ -142,10 +142,10 @@ namespace Game
                 }
                 if ( Game.guide != null )
                 {
-                    // Guide ids are 100000 plus the side index for home fighters and 200000 plus
-                    // the side index for visitors. UnRegisterGuideObject rebuilds the same ids and
-                    // must stay in step with these offsets.
-                    Game.guide.RegisterNoticeObject((GuideObjectIndex) (100000 + gia.side_index), gia.gs.transform);
+                    // Guide ids are GOI_BATTLE_HOME_GLADIATOR plus the side index for home fighters and
+                    // GOI_BATTLE_VISITOR_GLADIATOR plus it for visitors. UnRegisterGuideObject rebuilds
+                    // the same ids and must stay in step with these offsets.
+                    Game.guide.RegisterNoticeObject(GuideObjectIndex.GOI_BATTLE_HOME_GLADIATOR + gia.side_index, gia.gs.transform);
                 }
             }
 
@@ -176,7 +176,7 @@ namespace Game
                 }
                 if ( Game.guide != null )
                 {
-                    Game.guide.RegisterNoticeObject((GuideObjectIndex)(200000 + gia.side_index), gia.gs.transform);
+                    Game.guide.RegisterNoticeObject(GuideObjectIndex.GOI_BATTLE_VISITOR_GLADIATOR + gia.side_index, gia.gs.transform);
                 }
             }
 
@@ -596,7 +596,7 @@ namespace Game
 
             for ( int n = 0; n < _listGladiator.Count; n++ )
             {
-                Game.guide.UnRegisterNoticeObject ( (GuideObjectIndex) (_listGladiator[n].home ? 100000 : 200000) + _listGladiator[n].side_index);
+                Game.guide.UnRegisterNoticeObject ( (_listGladiator[n].home ? GuideObjectIndex.GOI_BATTLE_HOME_GLADIATOR : GuideObjectIndex.GOI_BATTLE_VISITOR_GLADIATOR) + _listGladiator[n].side_index);
             }
         }
 

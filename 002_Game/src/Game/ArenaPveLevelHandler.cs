@@ -57,7 +57,7 @@ namespace Game
 				
 				if(Game.guide!=null)
 				{
-					Game.guide.UnRegisterNoticeObject( (GuideObjectIndex)(GuideObjectIndex.GOI_HOME_ARENA_PVE_LEVEL + i) );					
+					Game.guide.UnRegisterNoticeObject( GuideObjectIndex.GOI_HOME_ARENA_PVE_LEVEL + i );					
 				}
 			}
 			// A location already passed shows every level enabled and allows moving to the next
@@ -72,7 +72,7 @@ namespace Game
 					
 					if(Game.guide!=null)
 					{
-						Game.guide.RegisterNoticeObject( (GuideObjectIndex)(GuideObjectIndex.GOI_HOME_ARENA_PVE_LEVEL + i), item.btnEnter.transform);					
+						Game.guide.RegisterNoticeObject( GuideObjectIndex.GOI_HOME_ARENA_PVE_LEVEL + i, item.btnEnter.transform);					
 					}
 				}
 				btnNext.gameObject.SetActive(true);
@@ -91,7 +91,7 @@ namespace Game
 					
 					if(Game.guide!=null)
 					{
-						Game.guide.RegisterNoticeObject( (GuideObjectIndex)(GuideObjectIndex.GOI_HOME_ARENA_PVE_LEVEL + i), item.btnEnter.transform);					
+						Game.guide.RegisterNoticeObject( GuideObjectIndex.GOI_HOME_ARENA_PVE_LEVEL + i, item.btnEnter.transform);					
 					}
 					
 				}
@@ -126,7 +126,7 @@ namespace Game
 				GameObject.Destroy(listRoot.transform.GetChild(i).gameObject);
 				if(Game.guide!=null)
 				{
-					Game.guide.UnRegisterNoticeObject( (GuideObjectIndex)(GuideObjectIndex.GOI_HOME_ARENA_PVE_LEVEL + i) );					
+					Game.guide.UnRegisterNoticeObject( GuideObjectIndex.GOI_HOME_ARENA_PVE_LEVEL + i );					
 				}
 			}
 			
@@ -138,7 +138,7 @@ namespace Game
 				{
 					GameObject.Destroy(listRoot.transform.GetChild(i).gameObject);
 					
-					Game.guide.UnRegisterNoticeObject( (GuideObjectIndex)(GuideObjectIndex.GOI_HOME_ARENA_PVE_LEVEL + i) );
+					Game.guide.UnRegisterNoticeObject( GuideObjectIndex.GOI_HOME_ARENA_PVE_LEVEL + i );
 				}
 				Game.guide.OnGuideEvent(GuideEvent.GE_PANEL_CLOSE, "pve_level");
 			}

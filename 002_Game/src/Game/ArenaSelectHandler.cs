@@ -91,7 +91,7 @@ namespace Game {
 				// slots are unregistered.
 				int count = listRoot.transform.childCount - 2;
 				for (int i = 0; i < count; i++) {
-					Game.guide.UnRegisterNoticeObject((GuideObjectIndex)(GuideObjectIndex.GOI_HOME_ARENA_BOSS + i));
+					Game.guide.UnRegisterNoticeObject(GuideObjectIndex.GOI_HOME_ARENA_BOSS + i);
 				}
 			}
 			Umeng.Analytics.PageEnd("ArenaSelect");
@@ -133,7 +133,7 @@ namespace Game {
 				};
 
 				if (Game.guide != null) {
-					Game.guide.RegisterNoticeObject ((GuideObjectIndex)(GuideObjectIndex.GOI_HOME_ARENA_BOSS + i), anc.btnEnter.transform);
+					Game.guide.RegisterNoticeObject (GuideObjectIndex.GOI_HOME_ARENA_BOSS + i, anc.btnEnter.transform);
 					if (i == 0) {
 						Game.guide.SetBossState (reply.bosses[i].boss_status == 1);
 					}

@@ -258,7 +258,7 @@ namespace Game
                         // Guide ids start at 800000 and follow row-major order: row 0 gives 800000
                         // and 800001, row 1 gives 800002, and so on. OnDestroy must release the
                         // same ids.
-                        Game.guide.RegisterNoticeObject((GuideObjectIndex)(800000 + row * 2 + col), rows[row][col].transform);
+                        Game.guide.RegisterNoticeObject(GuideObjectIndex.GOI_HOME_ARENA_WARRIOR + row * 2 + col, rows[row][col].transform);
                     }
                 }
             }
@@ -309,7 +309,7 @@ namespace Game
                 {
                     for (int col = 0; col < 2; col++)
                     {
-                        Game.guide.UnRegisterNoticeObject((GuideObjectIndex)(800000 + row * 2 + col));
+                        Game.guide.UnRegisterNoticeObject(GuideObjectIndex.GOI_HOME_ARENA_WARRIOR + row * 2 + col);
                     }
                 }
             }

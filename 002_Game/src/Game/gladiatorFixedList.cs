@@ -106,7 +106,7 @@ namespace Game
                 {
                     // Guide indices are assumed contiguous from GOI_HOME_GLADIATOR_LIST, one per
                     // row item.
-                    Game.guide.RegisterNoticeObject((GuideObjectIndex)(GuideObjectIndex.GOI_HOME_GLADIATOR_LIST + i), this.items[i].transform);
+                    Game.guide.RegisterNoticeObject(GuideObjectIndex.GOI_HOME_GLADIATOR_LIST + i, this.items[i].transform);
                 }
             }
         }
@@ -117,7 +117,7 @@ namespace Game
             {
                 for (int i = 0; i < this.items.Length; i++)
                 {
-                    Game.guide.UnRegisterNoticeObject((GuideObjectIndex)(GuideObjectIndex.GOI_HOME_GLADIATOR_LIST + i));
+                    Game.guide.UnRegisterNoticeObject(GuideObjectIndex.GOI_HOME_GLADIATOR_LIST + i);
                 }
             }
         }

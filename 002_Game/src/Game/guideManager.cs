@@ -582,7 +582,7 @@ namespace Game
 			}
 			if (best != null)
 			{
-				Game.guide.ShowNotice((GuideObjectIndex)(800000 + index), "选择角斗士");
+				Game.guide.ShowNotice(GuideObjectIndex.GOI_HOME_ARENA_WARRIOR + index, "选择角斗士");
 			}
 			return best != null;
 		}
@@ -658,7 +658,7 @@ namespace Game
 			}
 			if (best != null)
 			{
-				Game.guide.ShowNotice((GuideObjectIndex)(800000 + index), "选择角斗士");
+				Game.guide.ShowNotice(GuideObjectIndex.GOI_HOME_ARENA_WARRIOR + index, "选择角斗士");
 			}
 			return best != null;
 		}
