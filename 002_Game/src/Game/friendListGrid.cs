@@ -195,9 +195,7 @@ namespace Game
 			{
 				if (movement.magnitude > 0.5f)
 				{
-					Vector3 inertia = movement;
 					ProcessMovement(new Vector2(0, movement.y));
-					movement = inertia;
 				}
 				else
 				{
@@ -434,8 +432,9 @@ namespace Game
 				items[i].transform.localPosition = items[i].transform.localPosition + ds;
 			}
 			
-			// Keeps part of the drag speed for the inertia in LateUpdate.
-			movement = Vector3.Lerp(movement, movement + ds * 0.35f, 0.67f);
+			// Keeps part of the drag speed for the inertia in LateUpdate; coasting adds none.
+			if (draged)
+				movement = Vector3.Lerp(movement, movement + ds * 0.35f, 0.67f);
 		}
 	}
 }

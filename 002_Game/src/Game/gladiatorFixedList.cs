@@ -84,9 +84,7 @@ namespace Game
             {
                 if (movement.magnitude > 0.5f)
                 {
-                    Vector3 momentum = this.movement;
                     this.ProcessMovement(new Vector2(0.0f, this.movement.y));
-                    this.movement = momentum;
                 }
                 else
                 {
@@ -328,8 +326,9 @@ namespace Game
             }
 
             // Adds a share of this frame's motion to the momentum that LateUpdate plays back after
-            // release.
-            movement = Vector3.Lerp(movement, movement + (Vector3)localPos * 0.35f, 0.67f);
+            // release; coasting adds none.
+            if (this.draged)
+                movement = Vector3.Lerp(movement, movement + (Vector3)localPos * 0.35f, 0.67f);
         }
 
         /// <summary>
