@@ -17,7 +17,6 @@ namespace Game
         private int gdIdx;
         private int gdCount;
         private List<GladiatorData> blacksmiths;
-        private bool started;
 
         public void Reset()
         {
@@ -50,11 +49,10 @@ namespace Game
 
             Game.player.onGladiatorUpdated += OnGladiatorUpdated;
             Game.player.onGladiatorRemoved += OnGladiatorUpdated;
-            started = true;
         }
         void OnEnable()
         {
-            if (!started) return;
+            if (blacksmiths == null) return;
             Game.player.onGladiatorUpdated += OnGladiatorUpdated;
             Game.player.onGladiatorRemoved += OnGladiatorUpdated;
             RefreshList();
