@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Sockets;
@@ -163,6 +164,9 @@ namespace Game.Tests
         public void CachedAccountLogsInAgainWithoutItsPassword()
         {
             game.EnterHome("account03");
+            // The cache is kept in the game's own folder, not on shared storage.
+            Assert.True(File.Exists(Application.persistentDataPath + "/" + Config.externalDirectory + "/cache"));
+            Assert.False(File.Exists("/sdcard/" + Config.externalDirectory + "/cache"));
 
             loginUiHandler login = game.ToLogin();
             Assert.Equal("account03", login.nameInput.value);

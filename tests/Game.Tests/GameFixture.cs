@@ -21,7 +21,7 @@ namespace Game.Tests
             EngineLoop.Reset();
             Application.dataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             servers = new GameServer.Servers(Path.Combine(RepositoryRoot(), "002_Game", "res"));
-            // The game keeps its log and login cache under /sdcard/<externalDirectory>.
+            // The game keeps its log under /sdcard/<externalDirectory>.
             Config.externalDirectory = "gladiator-tests-" + Guid.NewGuid().ToString("N");
             Config.loginServer = servers.loginUrl;
             Config.resServer = servers.resUrl;

@@ -39,7 +39,8 @@ namespace Game
 			"0", "1", "2", "3", "4", "5", "6", "7",
 			"8", "9", "a", "b", "c", "d", "e", "f"
 		};
-		private string root = "/sdcard/";
+		// The login cache stays in the game's own folder, out of other apps' reach on shared storage.
+		private string root { get { return Application.persistentDataPath + '/'; } }
 
 		public static bool use_cache_auth = true;
 
