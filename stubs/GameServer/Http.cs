@@ -152,9 +152,16 @@ namespace GameServer
     public class ResourceServer : HttpServer
     {
         public const string version = "1";
-        readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
+        /// <summary>The encoded files served, by "version/path".</summary>
+        public readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
 
         public ResourceServer(string resDir, int port) : base(port)
+        {
+            Publish(version, resDir);
+        }
+
+        /// <summary>Serves a folder of the game's data as the patch of the given version.</summary>
+        public void Publish(string version, string resDir)
         {
             StringBuilder list = new StringBuilder();
             string[] paths = Directory.GetFiles(resDir, "*", SearchOption.AllDirectories).OrderBy(p => p, StringComparer.Ordinal).ToArray();

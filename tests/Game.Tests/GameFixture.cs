@@ -48,7 +48,7 @@ namespace Game.Tests
                 Directory.Delete("/sdcard/" + Config.externalDirectory, true);
         }
 
-        static string RepositoryRoot([CallerFilePath] string source = "")
+        internal static string RepositoryRoot([CallerFilePath] string source = "")
         {
             string root = Path.GetDirectoryName(source);
             while (!File.Exists(Path.Combine(root, "Game.sln")))

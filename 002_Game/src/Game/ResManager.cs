@@ -999,6 +999,12 @@ namespace Game
 
         void DiffVersion(Dictionary<String, VersionFile> newVersionFile, List<string> newFile, List<string> delFile)
         {
+            // The marks of an earlier check that did not finish are cleared first.
+            foreach (VersionFile vf in versionFile.Values)
+            {
+                vf.check = false;
+            }
+
             foreach (String path in newVersionFile.Keys)
             {
                 if (versionFile.ContainsKey(path))
