@@ -379,7 +379,7 @@ namespace Game.Tests
 
         #region training
         /// <summary>The home screen's training menu, opened on the fighter's unit (its ray test has no scene to hit).</summary>
-        static homeOpPanel Menu(GladiatorData gd)
+        internal static homeOpPanel Menu(GladiatorData gd)
         {
             GameObject root = new GameObject("homeOpPanel");
             root.transform.parent = GameObject.Find("UI Root (2D)").transform;
@@ -393,7 +393,7 @@ namespace Game.Tests
             return menu;
         }
 
-        static void CloseMenu(homeOpPanel menu)
+        internal static void CloseMenu(homeOpPanel menu)
         {
             UnityEngine.Object.Destroy(menu.gameObject);
             EngineLoop.Step();

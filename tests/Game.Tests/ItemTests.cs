@@ -276,6 +276,16 @@ namespace Game.Tests
             Assert.Equal(coin - 200, Game.player.coin);
             Assert.Equal((2u, 1u), (Count(1000003), Count(1000002)));
 
+            // Finish asked on the menu left open until the job is due: the price of 0 s.
+            homeOpPanel menu = GladiatorTests.Menu(gd);
+            float finish = gd.progress_finish_time;
+            gd.progress_finish_time = Time.realtimeSinceStartup - 10;
+            Click(menu.btnMakingFinish);
+            Assert.Equal("5", Box().mTextMoneyValue.text);
+            Answer(false);
+            gd.progress_finish_time = finish;
+            GladiatorTests.CloseMenu(menu);
+
             Sent<MakingFinishRequest>(() => Game.player.MakingFinish(smith.guid));
             Assert.Equal(diamonds - 30, Game.player.diamonds);
             Sent<MakingResultRequest>(() => Game.player.MakingResult(smith.guid));

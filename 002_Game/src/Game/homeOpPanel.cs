@@ -133,8 +133,8 @@ namespace Game
 			CancelMenu ();
 			Game.player.show_making_result = true;
 			// One second is added before truncating, so e.g. 0.3 s remaining is charged and shown
-			// as 1 s rather than 0.
-			int secs = (int)(gd.progress_finish_time - Time.realtimeSinceStartup + 1.0f);
+			// as 1 s rather than 0; a job already due counts as 0 s.
+			int secs = Mathf.Max(0, (int)(gd.progress_finish_time - Time.realtimeSinceStartup + 1.0f));
 			CreativeItem ci = Game.creative.GetCreativeItem(gd.making_item);
 			uint cost = Game.player.GetSpeedupCost((uint)secs);
             ulong money = Game.player.GetMoney(Game.player.sg_speedup_cost_type);
