@@ -1173,6 +1173,15 @@ namespace Game
 
         	string path = "scene/" + name + "_dep.dat";
         	AssetBundle ab = LoadData(path);
+        	// A missing level fails here, after the first yield, where DoLoadLevel's catch no
+        	// longer reaches; it is undone as that catch does.
+        	if (ab == null)
+        	{
+        		Debug.LogError("\nload level " + name + " failed: " + path + " not exist");
+        		loadingHandler.Waiting(true);
+        		autoUnloadAsset = true;
+        		yield break;
+        	}
         	TextAsset ta = ab.mainAsset as TextAsset;
         	string[] deps = ta.text.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
 
