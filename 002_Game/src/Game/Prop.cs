@@ -61,8 +61,8 @@ namespace Game
 
         public static Prop operator*(Prop p, int v)
         {
-            // Both operators copy through the packed form, so the operand is left unchanged.
-            Prop rp = new Prop((uint)p);
+            // Both operators copy the base and multiplier, so the operand is left unchanged.
+            Prop rp = new Prop(p._b, p._m);
             rp._m += v;
 
             return rp;
@@ -70,7 +70,7 @@ namespace Game
 
         public static Prop operator+ (Prop p, int v)
         {
-            Prop rp = new Prop((uint)p);
+            Prop rp = new Prop(p._b, p._m);
             rp._b += v;
 
             return rp;
